@@ -1,0 +1,150 @@
+using System.Drawing;
+
+namespace EVDEFEN.Project.BaseControl
+{
+	/// <summary>
+	/// Grid column that carries print layout settings along with the read-only display behaviour it
+	/// inherits.
+	/// </summary>
+	public class DataGridPrintColumn: NoEditTextBoxColumn
+	{
+		public DataGridPrintColumn()
+		{
+		}
+
+		public int PrintPos {
+			get{return _PrintPos;}
+			set{_PrintPos = value;}
+		}
+		public int PrintLen {
+			get{return _PrintLen;}
+			set{_PrintLen = value;}
+		}
+		public bool PrintOver {
+			get{return _PrintOver;}
+			set{_PrintOver = value;}
+		}
+		public bool MultiPage {
+			get{return _MultiPage;}
+			set{_MultiPage = value;}
+		}
+		public double WidthPercent {
+			get{return _WidthPercent;}
+			set 
+			{
+				if (_WidthPercent != value) {
+					_WidthPercent= value;
+				}
+			}
+		}
+		public ColumnType PrintType {
+			get{return _PrintType;}
+			set{_PrintType = value;}
+		}
+		private int _PrintPos = 0;
+		private int _PrintLen = 0;
+		private bool _PrintOver = false;
+		private bool _MultiPage = false;
+		private double _WidthPercent = 0;
+		private Font _Font = null;
+		private Color _ForeColor = Color.Empty;
+		private Color _BgColor   = Color.Empty;
+		private ColumnType  _PrintType = ColumnType.Text;
+		private DataGridPrintOption _PrintOption = null;
+
+		/// <summary>
+		/// Print colours and font are stored here only and are separate from the inherited
+		/// IUserStyle colours, which live on the TextBox.
+		/// </summary>
+		public System.Drawing.Color ForeColor {
+			set {
+				if (_ForeColor != value) {
+					_ForeColor = value;
+				}
+			}
+			get {
+				return _ForeColor;
+			}
+		}
+
+		public System.Drawing.Color BackColor	{
+			set {
+				if (_BgColor != value) {
+					_BgColor = value;
+				}
+			}
+			get {
+				return _BgColor;
+			}
+		}
+
+		public System.Drawing.Font Font
+		{
+			set
+			{
+				if (_Font != value)
+				{
+					_Font = value;
+				}
+			}
+			get
+			{
+				return _Font;
+			}
+		}
+
+		/// <summary>
+		/// Lists the flags of ft.Style in Bold, Italic, Regular, Strikeout, Underline order. For
+		/// example, Bold with Underline gives {Bold, Underline}. ft must not be null.
+		/// </summary>
+		public static System.Drawing.FontStyle[] FontStyles(Font ft) {
+			int num = 0;
+			FontStyle[] fontStyleArray1 = new FontStyle[] {
+                                                              FontStyle.Bold, FontStyle.Italic, FontStyle.Regular, FontStyle.Strikeout, FontStyle.Underline
+                                                          };
+			// Matches are packed into the front of the same array. This is safe because num never
+			// passes the index being read.
+			if ((ft.Style & fontStyleArray1[0]) != 0) {
+				fontStyleArray1[num++] = fontStyleArray1[0];
+			}
+			if ((ft.Style & fontStyleArray1[1]) != 0) {
+				fontStyleArray1[num++] = fontStyleArray1[1];
+			}
+			if ((ft.Style & fontStyleArray1[2]) != 0) {
+				fontStyleArray1[num++] = fontStyleArray1[2];
+			}
+			if ((ft.Style & fontStyleArray1[3]) != 0) {
+				fontStyleArray1[num++] = fontStyleArray1[3];
+			}
+			if ((ft.Style & fontStyleArray1[4]) != 0) {
+				fontStyleArray1[num++] = fontStyleArray1[4];
+			}
+			// When no listed flag bit is set, the result is a one-item array holding ft.Style
+			// itself, so it is never empty.
+			if (num == 0) {
+				FontStyle[] fontStyleArray2 = new FontStyle[1];
+				fontStyleArray2[0] = ft.Style;
+				return fontStyleArray2;
+			}
+			FontStyle[] fontStyleArray3 = new FontStyle[num];
+			for (num = 0; num < fontStyleArray3.Length; num++) {
+				fontStyleArray3[num] = fontStyleArray1[num];
+			}
+			return fontStyleArray3;
+		}
+
+		public DataGridPrintOption PrintOption {
+			get{return _PrintOption;}
+			set{_PrintOption = value;}
+		}
+
+		/// <summary>
+		/// Passes straight through to the base width and is separate from IUserStyle.Width and
+		/// WidthPercent.
+		/// </summary>
+		public override int Width {
+			get { return base.Width;  }
+			set {	base.Width = value;	}
+		}
+	}
+}
