@@ -7,18 +7,6 @@ using System.Drawing.Drawing2D;
 
 namespace EVDEFEN.BaseControl
 {
-	#region 委托声明
-
-	/// <summary>
-	/// 关闭窗口事件委托
-	/// </summary>
-	public delegate void CloseFormHandler(object sender, CloseFormEventArgs e);
-	/// <summary>
-	/// 选中项改变事件委托
-	/// </summary>
-	public delegate void SelectChangedHandler(object sender, SelectChangedArgs e);
-	#endregion
-
 	/// <summary>
 	/// 仿VS Mdi管理器
 	/// </summary>

@@ -4,7 +4,6 @@ namespace EVDEFEN.BaseControl
 	using System.ComponentModel; 
 	using System.Drawing;
 	using System.Windows.Forms;
-	using EVDEFEN.Common;
 
 	/// <summary>
 	/// 底线边富文本框

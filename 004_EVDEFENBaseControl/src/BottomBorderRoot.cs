@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 namespace EVDEFEN.BaseControl
 {
-	public delegate void BottomBorderEventHandler(BottomBorderRoot sender);
 	/// <summary>
 	/// BottomBorderRoot 的摘要说明。
 	/// </summary>

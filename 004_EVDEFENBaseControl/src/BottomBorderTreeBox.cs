@@ -4,7 +4,6 @@ namespace EVDEFEN.BaseControl
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using EVDEFEN.Common;
 	using System.Resources;
 	using System.Data;
 

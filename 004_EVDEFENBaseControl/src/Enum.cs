@@ -346,7 +346,15 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 时间
 		/// </summary>
-		Time = 69
+		Time = 69,
+		/// <summary>
+		/// 短日期长时间: 不变区域性下 GetDateTimeFormats() 中 "G" 格式的序号 (随区域性而变)
+		/// </summary>
+		ShortDateLongTime = 16,
+		/// <summary>
+		/// 日期和时间 (同 ShortDateLongTime)
+		/// </summary>
+		DateTime = ShortDateLongTime
 	}
 
 	/// <summary>
@@ -365,7 +373,15 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 删除
 		/// </summary>
-		Deleted
+		Deleted,
+		/// <summary>
+		/// 已从磁盘加载, 需要上传 (同 Uploading)
+		/// </summary>
+		Loaded = Uploading,
+		/// <summary>
+		/// 有待上传的数据 (同 Uploading)
+		/// </summary>
+		ViewData = Uploading
 	}
 
 	/// <summary>
@@ -529,7 +545,18 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// NESW
 		/// </summary>
-		RightBottom
+		RightBottom,
+		/// <summary>
+		/// 同 LeftTop 等: DragDesigner 使用的名称
+		/// </summary>
+		Left_Top = LeftTop,
+		Top = TopMiddle,
+		Right_Top = RightTop,
+		Left = LeftMiddle,
+		Right = RightMiddle,
+		Left_Bottom = LeftBottom,
+		Bottom = BottomMiddle,
+		Right_Bottom = RightBottom
 	}
 		
 	#endregion
