@@ -21,7 +21,43 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 透明底色
 		/// </summary>
-		TransparentBottom=2
+		TransparentBottom=2,
+		/// <summary>
+		/// 网格
+		/// </summary>
+		Grid=3,
+		/// <summary>
+		/// 凹陷
+		/// </summary>
+		Sunken=4,
+		/// <summary>
+		/// 单选按钮
+		/// </summary>
+		RadioButton=5,
+		/// <summary>
+		/// 白色圆角矩形
+		/// </summary>
+		RoundRectWhite=6,
+		/// <summary>
+		/// 平面 (同 Normal)
+		/// </summary>
+		Flat=Normal,
+		/// <summary>
+		/// 单线边框 (同 Normal)
+		/// </summary>
+		FixedSingle=Normal,
+		/// <summary>
+		/// 只有底线 (同 TransparentBottom)
+		/// </summary>
+		Bottom=TransparentBottom,
+		/// <summary>
+		/// 只有底线 (同 TransparentBottom)
+		/// </summary>
+		BottomBorder=TransparentBottom,
+		/// <summary>
+		/// 只有底线 (同 TransparentBottom)
+		/// </summary>
+		OnlyBottomBorder=TransparentBottom
 	}
 
 	/// <summary>
@@ -55,7 +91,19 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 浮动
 		/// </summary>
-		Float
+		Float,
+		/// <summary>
+		/// 自动隐藏
+		/// </summary>
+		AutoHidden,
+		/// <summary>
+		/// 浮动中 (同 Float)
+		/// </summary>
+		Floating = Float,
+		/// <summary>
+		/// 未浮动 (同 Fix)
+		/// </summary>
+		UnFloating = Fix
 	}
 	#endregion
 
@@ -124,7 +172,11 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 允许用户自定义
 		/// </summary>
-		Custom
+		Custom,
+		/// <summary>
+		/// 纯文本
+		/// </summary>
+		Plaintext
     }
 
 	/// <summary>
@@ -139,7 +191,11 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 直接使用该水印图像，而不管组的展开/折叠状态
 		/// </summary>
-		Direct
+		Direct,
+		/// <summary>
+		/// 自动着色 (同 Colourise)
+		/// </summary>
+		AutoColorize = Colourise
 	}
 
 	/// <summary>
@@ -221,7 +277,15 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 展开
 		/// </summary>
-		Expanded
+		Expanded,
+		/// <summary>
+		/// 展开 (同 Expanded)
+		/// </summary>
+		Expand = Expanded,
+		/// <summary>
+		/// 一般, 即折叠 (同 Collapsed)
+		/// </summary>
+		Normal = Collapsed
 	}
 
 	/// <summary>
@@ -236,7 +300,11 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 父子
 		/// </summary>
-		ParentSub
+		ParentSub,
+		/// <summary>
+		/// 分级编码的目录树 (同 Grade)
+		/// </summary>
+		CatalogTree = Grade
 	}
 	#endregion
 
@@ -317,6 +385,16 @@ namespace EVDEFEN.BaseControl
 		NewDataSource,
 		NewDataInfo,
 		FileName,
+		/// <summary>
+		/// 以下为同值的另一组名称: None/NoListen = NONE, HasListen = NewValue,
+		/// HasComboBoxListen = NewDataSource, HasQueryInputBoxListen = NewDataInfo, HasUploaderListen = FileName
+		/// </summary>
+		None = NONE,
+		NoListen = NONE,
+		HasListen = NewValue,
+		HasComboBoxListen = NewDataSource,
+		HasQueryInputBoxListen = NewDataInfo,
+		HasUploaderListen = FileName,
 	}
 
 	/// <summary>
@@ -482,7 +560,11 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// 按键
 		/// </summary>
-		Button=7
+		Button=7,
+		/// <summary>
+		/// 无图像 (同 None)
+		/// </summary>
+		Nothing=None
 
 	}
 
@@ -667,7 +749,21 @@ namespace EVDEFEN.BaseControl
         /// <summary>
         /// 打印
         /// </summary>
-		PRINT_DATA
+		PRINT_DATA,
+
+		/// <summary>
+		/// 短名称, 同上面对应的按钮: NEW = NEW_DATA ...
+		/// </summary>
+		NEW = NEW_DATA,
+		MODIFY = MODIFY_DATA,
+		SAVE = SAVE_DATA,
+		DELETE = DELETE_DATA,
+		CLEAR = CLEAR_DATA,
+		QUERY = QUERY_DATA,
+		RETURN = RETURN_DATA,
+		HIDE = HIDE_BAR,
+		SHOW = SHOW_BAR,
+		CANCEL = CANCEL_BACK
 	}
 
 	#endregion
