@@ -82,6 +82,8 @@ namespace EVDEFEN.BaseControl
 		{
 			get
 			{
+				// Mono 上没有 msftedit.dll (LoadLibrary 会抛出异常), 用标准的编辑框
+				if ( Type.GetType( "Mono.Runtime" ) != null ) return base.CreateParams;
 				if ( moduleHandle == IntPtr.Zero )
 				{
 					// RichEdit ver 4.1
