@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using TBase;
+using TBASE;
 
 namespace EVDEFEN.Data
 {

@@ -1,0 +1,14 @@
+// 代替 TSchema 的数据解析器（Current.Paser）。
+namespace TSchema
+{
+	/// <summary>
+	/// 数据解析器
+	/// </summary>
+	public interface DataPaser
+	{
+	}
+
+	public class DataPaserClass : DataPaser
+	{
+	}
+}
