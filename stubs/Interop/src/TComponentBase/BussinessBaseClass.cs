@@ -141,6 +141,12 @@ namespace TComponentBase
 			return def.ValueKey;
 		}
 
+		private static string Key(DataDef def)
+		{
+			if (def.Key == "") throw new Exception("数据对象" + def.Name + "没有关键字段");
+			return def.Key;
+		}
+
 		/// <summary>
 		/// 把读出的列与行放进调用方给的表（CDataTable），设 ID、RowIDKey（关键字段值唯一时）和 Captions，返回同一对象
 		/// </summary>
@@ -186,7 +192,7 @@ namespace TComponentBase
 				DataDef def = s.Resolve(dataID);
 				if (!def.IsTable) throw new Exception("数据对象不可删除");
 				Rules.CheckRights(s, def, "delete", m_caller.TakeRightKey());
-				Store.Execute("DELETE FROM " + def.Source + " WHERE " + Store.Quote(ValueKey(def)) + " = @k", Store.Param("@k", keyValue));
+				Store.Execute("DELETE FROM " + def.Source + " WHERE " + Store.Quote(Key(def)) + " = @k", Store.Param("@k", keyValue));
 			});
 		}
 
@@ -222,7 +228,7 @@ namespace TComponentBase
 					DataObject row = items.Item(i);
 					DataDef def = s.Resolve(SqlText.IsMissing(row.DataID) ? collectInfo : row.DataID);
 					if (!def.IsTable) throw new Exception("数据对象不可保存");
-					string key = ValueKey(def);
+					string key = Key(def);
 					object keyValue = SqlText.IsMissing(row.KeyValue) ? row[key] : row.KeyValue;
 					DataAction action = row.Action;
 					if (action == DataAction.Save)
@@ -284,7 +290,7 @@ namespace TComponentBase
 		{
 			ColumnDef col = FileColumn(def);
 			string nameCol = def.Attr("fileNameColumn");
-			string sql = "SELECT +" + Store.Quote(col.Code) + (nameCol != "" ? ", " + Store.Quote(def.NeedColumn(nameCol).Code) : "") + " FROM " + def.Source + " WHERE " + Store.Quote(ValueKey(def)) + " = @k";
+			string sql = "SELECT +" + Store.Quote(col.Code) + (nameCol != "" ? ", " + Store.Quote(def.NeedColumn(nameCol).Code) : "") + " FROM " + def.Source + " WHERE " + Store.Quote(Key(def)) + " = @k";
 			using (SqliteCommand cmd = Store.Command(sql, new[] { Store.Param("@k", fileID) }))
 			using (IDataReader r = cmd.ExecuteReader())
 			{
@@ -358,7 +364,7 @@ namespace TComponentBase
 			ColumnDef col = FileColumn(def);
 			string nameCol = def.Attr("fileNameColumn");
 			List<SqliteParameter> ps = new List<SqliteParameter> { Store.Param("@b", content), Store.Param("@n", name), Store.Param("@k", param) };
-			string key = Store.Quote(ValueKey(def)), file = Store.Quote(col.Code);
+			string key = Store.Quote(Key(def)), file = Store.Quote(col.Code);
 			string nameSet = nameCol != "" && name != null ? Store.Quote(def.NeedColumn(nameCol).Code) : null;
 			if (def.Attr("owner") != "")
 			{
