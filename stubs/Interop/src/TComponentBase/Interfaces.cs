@@ -63,7 +63,6 @@ namespace TComponentBase
 		void SaveDataCollect(ref IDataCollect collect, object collectInfo);
 		void Excute(int cmdID);
 		void UpdateByCase(object cmdID, ref object parameters, ref object conditions);
-		void Dispose();
 	}
 
 	/// <summary>

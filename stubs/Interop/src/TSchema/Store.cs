@@ -313,6 +313,8 @@ namespace TSchema
 				if (type == typeof(string)) return Convert.ToString(raw, CultureInfo.InvariantCulture);
 				if (type == typeof(byte[])) return raw is string ? Encoding.UTF8.GetBytes((string)raw) : raw;
 				string text = raw as string;
+				// 拼值时空的数字、日期以 '' 存入，读作空值
+				if (text != null && text.Trim() == "") return DBNull.Value;
 				if (type == typeof(bool))
 				{
 					if (text == null) return Convert.ToDouble(raw, CultureInfo.InvariantCulture) != 0;
