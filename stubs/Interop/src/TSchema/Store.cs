@@ -37,14 +37,15 @@ namespace TSchema
 		/// </summary>
 		public static T Run<T>(Func<SchemaDef, T> action)
 		{
-			SchemaDef schema = Open();
 			try
 			{
-				return action(schema);
+				return action(Open());
 			}
 			catch (SqliteException e)
 			{
-				throw Translate(e);
+				Exception translated = Translate(e);
+				if (translated == e) throw;
+				throw translated;
 			}
 			finally
 			{
@@ -81,9 +82,10 @@ namespace TSchema
 				if (s_path != path) Close();
 				SchemaDef schema = SchemaDef.Load(schemaFile);
 				s_path = path;
-				s_schema = schema;
+				s_schema = null;
 				Connect();
 				CreateTables(schema);
+				s_schema = schema;
 			}
 			Connect();
 			return s_schema;
@@ -140,6 +142,19 @@ namespace TSchema
 						if (string.Equals(c.Code, d.Key, StringComparison.OrdinalIgnoreCase)) sb.Append(" PRIMARY KEY");
 					}
 					Execute(sb.Append(")").ToString());
+					// 新建的表放入定义里的初始行 <row 列="值" …/>
+					foreach (System.Xml.XmlNode n in d.Element.SelectNodes("row"))
+					{
+						List<string> cols = new List<string>(), names = new List<string>();
+						List<SqliteParameter> ps = new List<SqliteParameter>();
+						foreach (System.Xml.XmlAttribute a in n.Attributes)
+						{
+							cols.Add(Quote(d.NeedColumn(a.Name).Code));
+							names.Add("@v" + ps.Count);
+							ps.Add(Param("@v" + ps.Count, a.Value));
+						}
+						Execute("INSERT INTO " + Quote(d.Name) + " (" + string.Join(", ", cols.ToArray()) + ") VALUES (" + string.Join(", ", names.ToArray()) + ")", ps.ToArray());
+					}
 				}
 				else
 				{
