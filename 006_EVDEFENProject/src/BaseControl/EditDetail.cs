@@ -234,7 +234,7 @@ namespace EVDEFEN.Project.BaseControl
 			this.editQuery.ToolBarStartColor = Color.FromArgb(203, 221, 239);
 			this.editQuery.TopMargin = 5;
 			this.editQuery.VerControlSpace = 1;
-			this.editQuery.ItemValueChanged += new EVDEFEN.BaseControl.ItemValueChangedHandler(this.editSheet_ItemValueChanged);
+			this.editQuery.ItemValueChanged += new EVDEFEN.Project.BaseControl.ItemValueChangedHandler(this.editSheet_ItemValueChanged);
 			this.editQuery.ToolBarButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.editSheet_ToolBarButtonClick);
 			// 
 			// sheetDg

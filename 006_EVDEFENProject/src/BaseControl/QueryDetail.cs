@@ -218,7 +218,7 @@ namespace EVDEFEN.Project.BaseControl
 			InitializeComponent();
             sheetQuery.DockPadding.Bottom = 1;
             sheetQuery.DealDeleteCommand = false;
-			sheetQuery.BeforShow += new EVDEFEN.BaseControl.BeforeShowHandler(sheetQueryBeforShow);
+			sheetQuery.BeforShow += new EVDEFEN.Project.BaseControl.BeforeShowHandler(sheetQueryBeforShow);
             sheetQuery.Paint += new System.Windows.Forms.PaintEventHandler(sheetQueryDrawHSplitLine);
 			sheetQuery.ToolBar.BottomBorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			sheetQuery.ToolBar.BottomBorderColor = Color.FromArgb(177,201,249);
@@ -288,7 +288,7 @@ namespace EVDEFEN.Project.BaseControl
             this.sheetQuery.TopMargin = 5;
             this.sheetQuery.VerControlSpace = 1;
             this.sheetQuery.ToolBarButtonClick += new System.Windows.Forms.ToolBarButtonClickEventHandler(this.toolBarButtonClick);
-            this.sheetQuery.ItemValueChanged += new EVDEFEN.BaseControl.ItemValueChangedHandler(this.sheetQueryItemValueChanged);
+            this.sheetQuery.ItemValueChanged += new EVDEFEN.Project.BaseControl.ItemValueChangedHandler(this.sheetQueryItemValueChanged);
             //
             // sheetData
             //

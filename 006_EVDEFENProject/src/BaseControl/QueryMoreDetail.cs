@@ -12,16 +12,6 @@ namespace EVDEFEN.Project.BaseControl
 {
 	#region 辅助类
 
-	/// <summary>
-	/// Exposes the child grid's caption, current row and currency manager; QueryMoreDetail
-	/// implements it explicitly, so these members are reachable only through an interface cast.
-	/// </summary>
-	internal interface IAssociationView
-	{
-		string Text{get;set;}
-		DataRow SelectedItem{get;}
-		CurrencyManager CurrencyManager{get;}
-	}
 
 	#endregion
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using EVDEFEN;
-using EVDEFEN.Tree;
 using EVDEFEN.Project.BaseControl;
 namespace EVDEFEN.Project.Forms
 {

@@ -32,7 +32,7 @@ namespace EVDEFEN.Project.BaseControl.EditGroup
 			// These detail sheet events are wired here, because InitializeComponent wires only the
 			// master editor's events.
 			mSubItemSheet.Sheet.CreateToolBarButtons += new CreateButtonsHandler (mSubItemSheet_CreateToolBarButtons);
-			mSubItemSheet.Sheet.AfterCreateControl += new EVDEFEN.BaseControl.CreateControlHandler (mSubItemSheet_AfterCreateControl);
+			mSubItemSheet.Sheet.AfterCreateControl += new EVDEFEN.Project.BaseControl.CreateControlHandler (mSubItemSheet_AfterCreateControl);
 			mSubItemSheet.Sheet.ToolBarButtonClickDown += new System.Windows.Forms.ToolBarButtonClickEventHandler(mSubItemSheet_ToolBarButtonClickDown);
 		}
 
