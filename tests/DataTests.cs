@@ -10,6 +10,10 @@ using Xunit;
 
 namespace EVDEFEN.Tests
 {
+    /// <summary>
+    /// 数据目录由环境变量指定、全进程共用一个连接：用到数据的测试类都放进 "Data" 集合，不并行
+    /// </summary>
+    [Collection("Data")]
     public class DataTests
     {
         const string Schema = @"<schema userTable='users' userIdColumn='id' userNameColumn='name' menuTable='menus' ruleTable='rules'>
@@ -72,6 +76,7 @@ namespace EVDEFEN.Tests
             NewData();
             DataPost.Insert(4, "code,name", "'s1','C#'");
             DataPost.Insert(3, "id,emp,skill", "1,'E0002','s1'");
+            // LoadUserMenus 的库名是 Path.GetFileNameWithoutExtension(程序集名)：EVDEFEN.Tests 成为 EVDEFEN
             DataPost.Insert(31, "menukey,name,parentmenukey,libname,formname,userid", "'m1','文件','','EVDEFEN','DataTests','u1'");
             DataPost.Insert(31, "menukey,name,parentmenukey,libname,formname,userid", "'m2','别人','','EVDEFEN','DataTests','u2'");
 
