@@ -212,6 +212,7 @@ namespace EVDEFEN.Tests
             Assert.Equal("未知数据对象99", CErr.FirstMessage(ex));
             Assert.StartsWith("执行命令\n违反唯一约束{id}\n", CErr.Message(Assert.Throws<Exception>(() => DataPost.Insert(2, "id,name", "'E0001','重复'"))));
             Assert.Equal("执行命令\n没有修改条件", CErr.Message(Assert.Throws<Exception>(() => DataPost.Update(2, "salary=0", ""))));
+            Assert.Equal("未指定菜单所在窗体", Assert.Throws<Exception>(() => DataGet.LoadUserMenus(null)).Message);
             Assert.Equal("未知字段{nosuch}", Assert.Throws<Exception>(() => DataGet.Load(2, Conditions.Items("nosuch", "1"))).Message);
             DataPost.Insert(32, "id,tabviewid,field,symbol,fieldvalue,type,text", "1,2,'dept','in','01','select','只能看研发'");
             Assert.Equal(3, DataGet.Load(2, Type.Missing, "{dept:01}").Rows.Count);
