@@ -73,14 +73,14 @@ namespace Example
 		}
 
 		/// <summary>
-		/// 父子关系的树数据: ID, NAME, PARENT
+		/// 父子关系的树数据: ID, NAME, PID (PARENT 是 DataTable 表达式的关键字)
 		/// </summary>
 		public static DataTable ParentTable()
 		{
 			DataTable dt = new DataTable("T");
 			dt.Columns.Add("ID");
 			dt.Columns.Add("NAME");
-			dt.Columns.Add("PARENT");
+			dt.Columns.Add("PID");
 			dt.Rows.Add("1", "华北", "");
 			dt.Rows.Add("11", "北京", "1");
 			dt.Rows.Add("12", "天津", "1");
@@ -116,7 +116,7 @@ namespace Example
 			Label status;
 			InputHostForm host = new InputHostForm();
 			host.Text = "底部边框输入框";
-			host.ClientSize = new Size(640, 640);
+			host.ClientSize = new Size(660, 420);
 			host.StartPosition = FormStartPosition.Manual;
 			host.Location = new Point(0, 0);
 			status = new Label() { Dock = DockStyle.Bottom, Height = 20, BorderStyle = BorderStyle.Fixed3D };
@@ -156,18 +156,21 @@ namespace Example
 				file, upload, folder, picture, tree, input, check, radios, rich };
 			string[] captions = { "文本", "整数", "金额", "自动编号", "日期", "日期范围", "数字范围", "下拉框", "下拉框Ex", "弹出列表", "查询符号", "分类列表",
 				"文件", "上传文件", "文件夹", "图片", "树", "数据选择", "复选框", "单选", "多行文本" };
-			int top = 8;
+			dates.Height = 18;
+			numbers.Height = 18;
+			int top = 8, left = 0;
 			for (int i = 0; i < boxes.Length; i++)
 			{
-				DataLabel caption = new DataLabel() { Text = captions[i], Location = new Point(8, top), Width = 90 };
-				boxes[i].Location = new Point(100, top);
-				boxes[i].Width = 300;
+				if (i == 11) { top = 8; left = 330; }
+				DataLabel caption = new DataLabel() { Text = captions[i], Location = new Point(left + 8, top), Width = 70 };
+				boxes[i].Location = new Point(left + 80, top);
+				boxes[i].Width = 230;
 				host.Controls.Add(caption);
 				host.Controls.Add(boxes[i]);
 				boxes[i].ValueChanged += delegate(BottomBorderRoot sender) { status.Text = sender.FieldName + " = " + sender.Value; };
-				top += boxes[i].Height + 8;
+				top += boxes[i].Height + 10;
 			}
-			button.Location = new Point(420, 8);
+			button.Location = new Point(80, top + 20);
 			button.Click += delegate
 			{
 				StringBuilder sb = new StringBuilder();
@@ -179,8 +182,10 @@ namespace Example
 			{
 				text.Value = "张三";
 				number.Value = "42";
-				date.Value = "2026-12-14";
+				date.Value = date.Text = "2026-12-14";
 				combo.Value = "G";
+				radios.Value = "F";
+				radios.Width += 1; // 单选按钮在控件尺寸改变时排列
 			};
 			return host;
 		}
@@ -277,7 +282,7 @@ namespace Example
 			Label status;
 			Form host = NewHost("CpTree", 520, 360, out status);
 			CpTree byParent = new CpTree() { Dock = DockStyle.Left, Width = 250, CheckBoxes = true };
-			byParent.BindTreeCatalog(ParentTable(), "ID", "NAME", "PARENT");
+			byParent.BindTreeCatalog(ParentTable(), "ID", "NAME", "PID");
 			byParent.ContextMenuVisible = true;
 			CpTree byGrade = new CpTree() { Dock = DockStyle.Fill, CheckBoxes = true };
 			byGrade.BindTreeCatalog(GradeTable(), "213", "CODE", "NAME", true);

@@ -158,6 +158,20 @@ namespace EVDEFEN.BaseControl
         }
 
 
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            // 绘制复选框和标题, 并记下可单击的区域
+            int left = DockPadding.Left + 1;
+            SizeF size = e.Graphics.MeasureString(Caption, Font);
+            ControlPaint.DrawCheckBox(e.Graphics, left, (Height - CHECKBOX_SIZE) / 2, CHECKBOX_SIZE, CHECKBOX_SIZE, m_checked ? ButtonState.Checked | ButtonState.Flat : ButtonState.Flat);
+            using (Brush brush = new SolidBrush(ForeColor))
+            {
+                e.Graphics.DrawString(Caption, Font, brush, left + CHECKBOX_SIZE + 2, (Height - size.Height) / 2);
+            }
+            m_rect = new Rectangle(left, 0, CHECKBOX_SIZE + 2 + (int)size.Width, Height);
+        }
+
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);

@@ -475,7 +475,8 @@ namespace EVDEFEN.BaseControl
                         DockPadding.All = 1;
                         break;
                     case BodyBorderStyle.None:
-                        Height = 16;
+                        // 填满停靠时高度由父控件决定; 在 Mono 上强设高度会与父控件的布局来回改变而不停
+                        if (Dock != DockStyle.Fill) Height = 16;
                         DockPadding.All = 0;
                         break;
                     case BodyBorderStyle.TransparentBottom:

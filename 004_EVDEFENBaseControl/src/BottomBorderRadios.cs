@@ -32,13 +32,12 @@ namespace EVDEFEN.BaseControl
 					for (int i = 0; i < value.Count; i++)
 					{
 						ArrayItem item = value[i] as ArrayItem;
-						// The buttons are created here but never added to Controls, so they are
-						// only shown if other code adds them.
 						m_radios[i] = new RadioButton();
 						m_radios[i].Tag = item.Value;
 						m_radios[i].Text = item.Text;
 						m_radios[i].BackColor = this.BackColor;
 						m_radios[i].CheckedChanged += new EventHandler(this.OnCheckedChanged);
+						this.Controls.Add(m_radios[i]);
 					}
 				}
 			}
