@@ -1,0 +1,41 @@
+using System;
+using System.Windows.Forms;
+
+namespace Example
+{
+	/// <summary>
+	/// 示例程序: Example.exe &lt;job&gt; 打开该作业的窗口
+	/// </summary>
+	public static class Program
+	{
+		[STAThread]
+		public static int Main(string[] args)
+		{
+			string job = args.Length > 0 ? args[0] : "";
+			Form form = null;
+			switch (job)
+			{
+				// 004 EVDEFEN.BaseControl
+				case "mdi": form = BaseControlJobs.Mdi(); break;
+				case "borderboxes": form = BaseControlJobs.BorderBoxes(); break;
+				case "groupbar": form = BaseControlJobs.GroupBar(); break;
+				case "tree": form = BaseControlJobs.Tree(); break;
+				case "toolbar": form = BaseControlJobs.ToolBar(); break;
+				case "designer": form = BaseControlJobs.Designer(); break;
+				case "undo": form = BaseControlJobs.Undo(); break;
+				case "panels": form = BaseControlJobs.Panels(); break;
+				case "devfile": form = BaseControlJobs.DevFileJob(); break;
+				// 004 便笺列表, 002 GarmeNix.IDE.Controls
+				case "notelist": form = NoteAndIdeJobs.NoteList(); break;
+				case "floatpanel": form = NoteAndIdeJobs.FloatPanel(); break;
+				case "toolbox": form = NoteAndIdeJobs.Toolbox(); break;
+				default:
+					Console.Error.WriteLine("用法: Example.exe <job>");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile notelist floatpanel toolbox");
+					return 2;
+			}
+			if (form != null) Application.Run(form);
+			return 0;
+		}
+	}
+}
