@@ -379,7 +379,7 @@ namespace TComponentBase
 		/// <summary>
 		/// 回滚本对象仍未结束的事务
 		/// </summary>
-		internal void Dispose()
+		public void Dispose()
 		{
 			Store.End(m_caller, false);
 		}

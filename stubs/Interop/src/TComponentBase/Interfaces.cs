@@ -63,6 +63,7 @@ namespace TComponentBase
 		void SaveDataCollect(ref IDataCollect collect, object collectInfo);
 		void Excute(int cmdID);
 		void UpdateByCase(object cmdID, ref object parameters, ref object conditions);
+		void Dispose();
 	}
 
 	/// <summary>

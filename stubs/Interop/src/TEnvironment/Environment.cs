@@ -9,13 +9,13 @@ namespace TEnvironment
 	/// <summary>
 	/// 应用程序注册信息
 	/// </summary>
-	public interface AppRegistry
+	public partial interface AppRegistry
 	{
 		string AppDataPath { get; }
 		string UserDataPath { get; }
 	}
 
-	public class AppRegistryClass : AppRegistry
+	public partial class AppRegistryClass : AppRegistry
 	{
 		/// <summary>
 		/// 应用程序数据目录（schema.xml、data.db 所在），缺省为用户应用数据目录下的 EVDEFEN

@@ -4,7 +4,7 @@ using TComponentBase;
 
 namespace TSchema
 {
-	public interface DBSchema
+	public partial interface DBSchema
 	{
 		BussinessBase Base { get; }
 		object GetDataByStringObject(ref object dataString, ref TBASE.IList list);
@@ -17,7 +17,7 @@ namespace TSchema
 		void Dispose();
 	}
 
-	public class DBSchemaClass : DBSchema
+	public partial class DBSchemaClass : DBSchema
 	{
 		private readonly BussinessBaseClass m_base = new BussinessBaseClass(null);
 

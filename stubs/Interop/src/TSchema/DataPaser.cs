@@ -4,11 +4,11 @@ namespace TSchema
 	/// <summary>
 	/// 数据解析器
 	/// </summary>
-	public interface DataPaser
+	public partial interface DataPaser
 	{
 	}
 
-	public class DataPaserClass : DataPaser
+	public partial class DataPaserClass : DataPaser
 	{
 	}
 }
