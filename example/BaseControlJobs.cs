@@ -254,7 +254,7 @@ namespace Example
 			bar.Buttons.Add("排序");
 			for (int i = 0; i < 2; i++)
 			{
-				ContextGroupBox box = new ContextGroupBox() { Size = new Size(200, 80) };
+				ContextGroupBox box = new ContextGroupBox() { Size = new Size(200, 80), Visible = false };
 				box.Controls.Add(new Label() { Text = "面板: " + bar.Buttons[i].Text, Location = new Point(8, 24), AutoSize = true });
 				box.GroupOwner = bar.Buttons[i];
 				bar.Groups.Add(box);
@@ -266,7 +266,7 @@ namespace Example
 			ContextGroupListBar listBar = new ContextGroupListBar() { X = 300, Y = 60 };
 			listBar.Parent = panel;
 			listBar.Buttons.Add("颜色");
-			ContextGroupListBox listBox = new ContextGroupListBox() { Size = new Size(160, 100) };
+			ContextGroupListBox listBox = new ContextGroupListBox() { Size = new Size(160, 100), Visible = false };
 			listBox.DataSource = Colors();
 			listBox.GroupOwner = listBar.Buttons[0];
 			listBar.Groups.Add(listBox);
@@ -328,8 +328,12 @@ namespace Example
 			Label status;
 			Form host = NewHost("CpToolBar 和图标菜单", 560, 300, out status);
 			ButtonList list = new ButtonList();
-			list.AddRegisted(RegistedButton.NEW_DATA).AddRegisted(RegistedButton.SAVE_DATA).AddRegisted(RegistedButton.DELETE_DATA)
-				.AddSeparate().AddRegisted(RegistedButton.QUERY_DATA).Add("EXPORT", "导出");
+			list.AddRegisted(RegistedButton.NEW_DATA);
+			list.AddRegisted(RegistedButton.SAVE_DATA);
+			list.AddRegisted(RegistedButton.DELETE_DATA);
+			list.AddSeparate();
+			list.AddRegisted(RegistedButton.QUERY_DATA);
+			list.Add("EXPORT", "导出");
 			CpToolBar bar = new CpToolBar();
 			for (int i = 0; i < list.Count; i++)
 			{

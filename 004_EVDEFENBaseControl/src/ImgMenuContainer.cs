@@ -70,9 +70,9 @@ namespace EVDEFEN.BaseControl
 		/// <param name="yourClickFunction">菜单点击的事件</param>
         public void UpdateMenu(System.Windows.Forms.MainMenu yourOldMenu,ImgSymMenutItemClickEvent yourClickFunction)
 		{
-            // MenuItemCollection reads the menu's live items, so the new items are appended to the
-            // same list being walked.
-            System.Collections.IList myMenu = new System.Windows.Forms.Menu.MenuItemCollection(yourOldMenu);
+            // A copy of the current items is walked (Mono's MenuItemCollection(owner) starts empty
+            // instead of reading the menu's items); the new items are appended to the menu itself.
+            System.Collections.IList myMenu = new System.Collections.ArrayList(yourOldMenu.MenuItems);
 			BuildMenuTree(myMenu,yourOldMenu,yourClickFunction);
 		}
 		/// <summary>
@@ -82,7 +82,7 @@ namespace EVDEFEN.BaseControl
 		/// <param name="yourClickFunction">菜单点击的事件</param>
         public void UpdateMenu(System.Windows.Forms.ContextMenu yourOldMenu, ImgSymMenutItemClickEvent yourClickFunction)
 		{
-            System.Collections.IList myMenu = new System.Windows.Forms.Menu.MenuItemCollection(yourOldMenu);
+            System.Collections.IList myMenu = new System.Collections.ArrayList(yourOldMenu.MenuItems);
 			BuildMenuTree(myMenu,yourOldMenu,yourClickFunction);
 		}
 		/// <summary>
@@ -148,7 +148,7 @@ namespace EVDEFEN.BaseControl
                 }
                 if (mi.IsParent)
                 {
-                    var myChildMenu = new System.Windows.Forms.Menu.MenuItemCollection(mi);
+                    var myChildMenu = new System.Collections.ArrayList(mi.MenuItems);
                     BuildMenuTree(myChildMenu, myMenuItem, yourClickFunction);
                 }
 			}
@@ -181,7 +181,7 @@ namespace EVDEFEN.BaseControl
 
                 if (mi.IsParent)
                 {
-                    var myChildMenu = new System.Windows.Forms.Menu.MenuItemCollection(mi);
+                    var myChildMenu = new System.Collections.ArrayList(mi.MenuItems);
                     BuildMenuTree(myChildMenu, myMenuItem, yourClickFunction);
                 }
             
@@ -238,7 +238,7 @@ namespace EVDEFEN.BaseControl
 
                 if (mi.IsParent)
                 {
-                    var myChildMenu = new System.Windows.Forms.Menu.MenuItemCollection(mi);
+                    var myChildMenu = new System.Collections.ArrayList(mi.MenuItems);
                     BuildMenuTree(myChildMenu, myMenuItem, yourClickFunction);
                 }
             
