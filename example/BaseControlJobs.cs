@@ -450,17 +450,20 @@ namespace Example
 		{
 			Label status;
 			Form host = NewHost("渐变面板和小控件", 640, 420, out status);
-			GradientPanel gradient = new GradientPanel() { Location = new Point(8, 8), Size = new Size(150, 80), StartColor = Color.White, EndColor = Color.SteelBlue, Angle = 90 };
-			gradient.Controls.Add(new GradientLabel() { Text = "渐变标签", Location = new Point(8, 8), Size = new Size(120, 24), StartColor = Color.Orange, EndColor = Color.Yellow });
-			BorderableGradientPanel bordered = new BorderableGradientPanel() { Location = new Point(170, 8), Size = new Size(150, 80), BorderColor = Color.Red, StartColor = Color.White, EndColor = Color.LightGreen };
+			GradientPanel gradient = new GradientPanel() { Location = new Point(8, 8), Size = new Size(150, 80), StartColor = Color.White, EndColor = Color.SteelBlue, Angle = 90, Gradient = true };
+			gradient.Controls.Add(new GradientLabel() { Text = "渐变标签", Location = new Point(8, 8), Size = new Size(120, 24), StartColor = Color.Orange, EndColor = Color.Yellow, Gradient = true });
+			BorderableGradientPanel bordered = new BorderableGradientPanel() { Location = new Point(170, 8), Size = new Size(150, 80), BorderColor = Color.Red, StartColor = Color.White, EndColor = Color.LightGreen, Gradient = true,
+				TopBorderVisible = true, LeftBorderVisible = true, BottomBorderVisible = true, RightBorderVisible = true };
 			CpPanel shadow = new CpPanel() { Location = new Point(332, 8), Size = new Size(150, 80), BackColor = Color.White };
-			GradientTabControl tabs = new GradientTabControl() { Location = new Point(8, 100), Size = new Size(312, 140) };
+			GradientTabControl tabs = new GradientTabControl() { Location = new Point(8, 100), Size = new Size(312, 140), Gradient = true, StartColor = Color.White, EndColor = Color.LightSteelBlue };
 			tabs.TabPages.Add("第一页");
 			tabs.TabPages.Add("第二页");
 			tabs.SelectedIndexChanged += delegate { status.Text = "选项卡: " + tabs.SelectedTab.Text; };
 			PopButton pop = new PopButton() { Text = "弹出按钮", Location = new Point(332, 100), Size = new Size(80, 24) };
 			pop.Click += delegate { status.Text = "单击: " + pop.Text; };
 			Separator line = new Separator() { Location = new Point(332, 135), Width = 150 };
+			bordered.Controls.Add(new Label() { Text = "带边框的渐变面板", Location = new Point(8, 30), AutoSize = true, BackColor = Color.Transparent });
+			shadow.Controls.Add(new Label() { Text = "阴影面板", Location = new Point(8, 30), AutoSize = true });
 			DomainLeftRight domain = new DomainLeftRight() { Location = new Point(332, 150), Width = 100 };
 			domain.Items.AddRange(new string[] { "低", "中", "高" });
 			domain.SelectedIndex = 1;
