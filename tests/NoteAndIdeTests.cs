@@ -65,6 +65,7 @@ namespace EVDEFEN.Tests
                 f.Show();
                 list.DataSource = Notes(20);
                 Assert.Equal(20, list.Items.Count);
+                list.Refresh();
                 Assert.True(list.AutoScrollMinSize.Height > list.ClientSize.Height);
 
                 using (Bitmap b = new Bitmap(list.Width, list.Height))
@@ -191,6 +192,7 @@ namespace EVDEFEN.Tests
                     list.Items.Add(new ListControlItem(type));
                 Assert.Equal("Cursor", list.Items[0].Title);
                 Assert.Equal("2", list.Items[2].ID);
+                list.Refresh();
 
                 // Every row draws the icon of its ControlType value; a missing icon would throw.
                 using (Bitmap b = new Bitmap(list.Width, list.AutoScrollMinSize.Height))

@@ -36,6 +36,10 @@ namespace EVDEFEN.BaseControl
         /// 成批填充数据项时暂停重新计算
         /// </summary>
         private bool m_updating = false;
+        /// <summary>
+        /// 项或控件尺寸已变, 在下次绘制或定位前重新计算各项尺寸
+        /// </summary>
+        private bool m_measureNeeded = false;
 
         /// <summary>
         /// 选中项改变时发生
@@ -247,6 +251,7 @@ namespace EVDEFEN.BaseControl
         /// <param name="index">项序号</param>
         public void ScrollToItem(int index)
         {
+            EnsureMeasured();
             this.AutoScrollPosition = new Point(-this.AutoScrollPosition.X, m_itemTops[index]);
             Invalidate();
         }
@@ -375,11 +380,23 @@ namespace EVDEFEN.BaseControl
             {
                 m_current = null;
             }
-            MeasureItems();
+            m_measureNeeded = true;
             Invalidate();
             if (lost)
             {
                 OnSelectedIndexChanged(EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 需要时重新计算各项尺寸
+        /// </summary>
+        private void EnsureMeasured()
+        {
+            if (m_measureNeeded)
+            {
+                m_measureNeeded = false;
+                MeasureItems();
             }
         }
 
@@ -446,6 +463,7 @@ namespace EVDEFEN.BaseControl
         /// </summary>
         private int IndexFromPoint(Point p)
         {
+            EnsureMeasured();
             for (int i = 0; i < m_itemTops.Length; i++)
             {
                 if (GetItemRectangle(i).Contains(p))
@@ -541,6 +559,7 @@ namespace EVDEFEN.BaseControl
 
         protected override void OnPaint(PaintEventArgs e)
         {
+            EnsureMeasured();
             base.OnPaint(e);
             int count = Math.Min(m_items.Count, m_itemTops.Length);
             for (int i = 0; i < count; i++)
@@ -558,7 +577,7 @@ namespace EVDEFEN.BaseControl
         {
             base.OnSizeChanged(e);
             // 项的尺寸可能依赖控件宽度 (如 NoteListBox 的折行), 所以改变尺寸后重新计算
-            MeasureItems();
+            m_measureNeeded = true;
         }
 
         protected override void OnScroll(ScrollEventArgs se)
