@@ -69,6 +69,21 @@ namespace EVDEFEN.Project.BaseControl
 		}
 
 		/// <summary>
+		/// 数据源；DataMember 不是新数据源的成员时先清空 DataMember（.NET 的 DataGrid 如此，Mono 的则抛出异常）
+		/// </summary>
+		[Browsable(false)]
+		public new object DataSource
+		{
+			get { return base.DataSource; }
+			set
+			{
+				if (value != null && this.DataMember != "" && ListBindingHelper.GetListItemProperties(value).Find(this.DataMember.Split('.')[0], true) == null)
+					base.DataMember = "";
+				base.DataSource = value;
+			}
+		}
+
+		/// <summary>
 		/// 绑定的数据表
 		/// </summary>
 		[Browsable(false)]
@@ -822,7 +837,7 @@ namespace EVDEFEN.Project.BaseControl
 		{
 			int height = this.CaptionFont.Height + 6;
 			int right = this.ClientSize.Width - 4;
-			if (m_checkAll != null && m_checkAll.Visible)
+			if (m_checkAll != null && m_checkBox)
 			{
 				m_checkAll.Visible = this.CaptionVisible;
 				m_checkAll.Location = new Point(right - m_checkAll.Width, Math.Max(0, (height - m_checkAll.Height) / 2));

@@ -76,8 +76,8 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				if(r.Contains(pos))
 				{
 					base.Edit(source, rowNum, bounds, readOnly);
-					// Runs after the base edit, acting on the row that is current in the stored
-					// currency manager.
+					// Runs after the base edit, acting on the edited row of the stored currency
+					// manager.
 					SetColumnDataValue();
 				}
 			}
@@ -176,7 +176,8 @@ protected void SetColumnDataValue()
 		{
 			if(m_source != null)
 			{
-				DataRow r = ((DataRowView)m_source.Current).Row;
+				// The edited row rowNum, not Current: on Mono the position moves only after Edit.
+				DataRow r = ((DataRowView)m_source.List[m_rowNum]).Row;
 				// The cast throws if the mapped value is DBNull or not a bool.
 				bool checkstatus = (bool)r[this.MappingName];
 				r[this.MappingName] = !checkstatus;

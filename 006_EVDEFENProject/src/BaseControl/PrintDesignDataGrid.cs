@@ -63,7 +63,7 @@ namespace EVDEFEN.Project.BaseControl
 		/// <summary>
 		/// 竖滚动条
 		/// </summary>
-		public new ScrollBar VScrollBar
+		public ScrollBar VScrollBar
 		{
 			get { return this.VertScrollBar; }
 		}
@@ -71,7 +71,7 @@ namespace EVDEFEN.Project.BaseControl
 		/// <summary>
 		/// 横滚动条
 		/// </summary>
-		public new ScrollBar HScrollBar
+		public ScrollBar HScrollBar
 		{
 			get { return this.HorizScrollBar; }
 		}
