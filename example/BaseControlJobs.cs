@@ -45,7 +45,7 @@ namespace Example
 			host.Controls.Add(mdi);
 			mdi.BringToFront();
 			mdi.SelectedIndexChanged += delegate { status.Text = "当前: " + (mdi.ActiveForm == null ? "" : mdi.ActiveForm.Text) + "  共 " + mdi.TabCount + " 个"; };
-			mdi.CloseForm += delegate(object s, CloseFormEventArgs e) { status.Text = "关闭: " + e.ToString(); };
+			mdi.CloseForm += delegate(object s, CloseFormEventArgs e) { status.Text = "关闭: " + e.Form.Text; };
 			// 子窗体在主窗体显示之后添加 (Mono 上先隐藏的子窗体再显示时会成为顶层窗口)
 			host.Shown += delegate
 			{
@@ -461,10 +461,10 @@ namespace Example
 			tabs.SelectedIndexChanged += delegate { status.Text = "选项卡: " + tabs.SelectedTab.Text; };
 			PopButton pop = new PopButton() { Text = "弹出按钮", Location = new Point(332, 100), Size = new Size(80, 24) };
 			pop.Click += delegate { status.Text = "单击: " + pop.Text; };
-			Separator line = new Separator() { Location = new Point(332, 135), Width = 150 };
+			Separator line = new Separator() { Location = new Point(332, 128), Size = new Size(150, 20), Text = "分隔条", TextAlign = ContentAlignment.MiddleCenter };
 			bordered.Controls.Add(new Label() { Text = "带边框的渐变面板", Location = new Point(8, 30), AutoSize = true, BackColor = Color.Transparent });
 			shadow.Controls.Add(new Label() { Text = "阴影面板", Location = new Point(8, 30), AutoSize = true });
-			DomainLeftRight domain = new DomainLeftRight() { Location = new Point(332, 150), Width = 100 };
+			DomainLeftRight domain = new DomainLeftRight() { Location = new Point(332, 152), Size = new Size(100, 22) };
 			domain.Items.AddRange(new string[] { "低", "中", "高" });
 			domain.SelectedIndex = 1;
 			domain.SelectedIndexChanged += delegate { status.Text = "选择: " + domain.Text; };
