@@ -164,8 +164,8 @@ namespace EVDEFEN.BaseControl
 				case Keys.Enter:
 					return true;
 				case Keys.X: //ctrl-X
-					// The 0x80 bit of the key state means Ctrl is currently held down.
-					if ( ( GetKeyState( VK_CONTROL ) & KS_KEYDOWN ) != 0 && Text != null )
+					// ModifierKeys tells whether Ctrl is held down (Mono has no user32 GetKeyState).
+					if ( ( Control.ModifierKeys & Keys.Control ) != 0 && Text != null )
 					{
 						WmCut();
 						return true;
@@ -173,7 +173,7 @@ namespace EVDEFEN.BaseControl
 					else
 						break;
 				case Keys.C: //ctrl-C
-					if ( ( GetKeyState( VK_CONTROL ) & KS_KEYDOWN ) != 0 && Text != null )
+					if ( ( Control.ModifierKeys & Keys.Control ) != 0 && Text != null )
 					{
 						WmCopy();
 						return true;
@@ -181,7 +181,7 @@ namespace EVDEFEN.BaseControl
 					else
 						break;
 				case Keys.V: //ctrl-V
-					if ( ( GetKeyState( VK_CONTROL ) & KS_KEYDOWN ) != 0 )
+					if ( ( Control.ModifierKeys & Keys.Control ) != 0 )
 					{
 						WmPaste();
 						return true;
