@@ -44,7 +44,6 @@ namespace EVDEFEN.BaseControl
 	/// </summary>
 	public delegate void InsertEventHandler(int index);
 
-#if LISTBAR
 	/// <summary>
 	/// 列表栏单击
 	/// </summary>
@@ -54,7 +53,6 @@ namespace EVDEFEN.BaseControl
 	/// 列表栏项目单击
 	/// </summary>
 	public delegate void ListBarItemClickEventHandler(object sender,ListBarItemClickEventArgs args);
-#endif
 
 	/// <summary>
 	/// 列表项单击
@@ -81,12 +79,10 @@ namespace EVDEFEN.BaseControl
 	/// </summary>
 	public delegate void SelectChangedHandler(object sender,SelectChangedArgs e);
 
-#if LISTBAR
 	/// <summary>
 	/// 视图滚动
 	/// </summary>
 	public delegate void ViewScrollEventHandler(object sender,ViewScrollEventArgs e);
-#endif
 
 	#endregion
 }
