@@ -413,6 +413,9 @@ namespace EVDEFEN.Project.BaseControl
 			DataGridTableStyle ts = new DataGridTableStyle();
 			ts.MappingName = dt.TableName;
 			ts.BackColor = this.BackColor;
+			ts.AlternatingBackColor = this.BackColor;
+			// Mono 画交替行时取列表自己的 AlternatingBackColor，而非列样式的
+			this.AlternatingBackColor = ts.AlternatingBackColor;
 			ts.ForeColor = this.ForeColor;
 			ts.GridLineColor = this.GridLineColor;
 			ts.HeaderBackColor = this.HeaderBackColor;
