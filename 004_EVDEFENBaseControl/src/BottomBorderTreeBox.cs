@@ -394,7 +394,8 @@ namespace EVDEFEN.BaseControl
 		{
 			base.OnMouseDown(e);
 			this.ShowTree = true;
-			this.TSLB.BorderStyle = BorderStyle.Fixed3D;
+			// Mono 改变 Label 的边框时重建窗口, 随后的 MouseUp 和 Click 都会丢失
+			if (Type.GetType("Mono.Runtime") == null) this.TSLB.BorderStyle = BorderStyle.Fixed3D;
 		}
 
 
@@ -436,6 +437,8 @@ namespace EVDEFEN.BaseControl
 
 		private void Tree_LostFocus(object sender, EventArgs e)
 		{
+			// Mono 在焦点移到新的控件之前就引发 LostFocus: 等焦点移完 (sender 为 null) 再判断
+			if (sender != null && this.IsHandleCreated) { this.BeginInvoke(new EventHandler(Tree_LostFocus), null, e); return; }
 			// A tree without a parent has no popup to keep open, so it is simply hidden.
 			if (this.m_tree.Parent == null)
 			{

@@ -328,7 +328,8 @@ namespace EVDEFEN.BaseControl
 		private void TSLB_MouseDown(object sender, MouseEventArgs e)
 		{
 			this.OnMouseDown(e);
-			this.TSLB.BorderStyle = BorderStyle.Fixed3D;
+			// Mono 改变 Label 的边框时重建窗口, 随后的 MouseUp 和 Click 都会丢失
+			if (Type.GetType("Mono.Runtime") == null) this.TSLB.BorderStyle = BorderStyle.Fixed3D;
 		}
 
 		private void TSLB_MouseUp(object sender, MouseEventArgs e)
