@@ -25,13 +25,14 @@ namespace Example
 				case "undo": form = BaseControlJobs.Undo(); break;
 				case "panels": form = BaseControlJobs.Panels(); break;
 				case "devfile": form = BaseControlJobs.DevFileJob(); break;
+				case "listbar": form = ListBarJob.ListBar(); break;
 				// 004 便笺列表, 002 GarmeNix.IDE.Controls
 				case "notelist": form = NoteAndIdeJobs.NoteList(); break;
 				case "floatpanel": form = NoteAndIdeJobs.FloatPanel(); break;
 				case "toolbox": form = NoteAndIdeJobs.Toolbox(); break;
 				default:
 					Console.Error.WriteLine("用法: Example.exe <job>");
-					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile notelist floatpanel toolbox");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox");
 					return 2;
 			}
 			if (form != null) Application.Run(form);
