@@ -735,7 +735,8 @@ namespace EVDEFEN.BaseControl
 
         private void DataCBox_LostFocus(object sender, EventArgs e)
         {
-            OnLostFocus();
+            // Mono 在焦点移到新的控件之前就引发 LostFocus: 等焦点移完再判断
+            if (IsHandleCreated) BeginInvoke(new MethodInvoker(OnLostFocus)); else OnLostFocus();
         }
 
         #region  窗体处理
