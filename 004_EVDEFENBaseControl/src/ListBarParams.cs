@@ -14,7 +14,6 @@ namespace EVDEFEN.BaseControl
 		private Font defaultFont;
 		private int width;
 		private int clientWidth;
-		private ListBarViewStyle style;
 
 		/// <summary>
 		/// 构造测量参数; width 为不显示滚动条时的宽度, clientWidth 为显示滚动条时的宽度
@@ -28,7 +27,6 @@ namespace EVDEFEN.BaseControl
 			this.defaultFont = font;
 			this.width = width;
 			this.clientWidth = clientWidth;
-			this.style = style;
 		}
 
 		/// <summary>
@@ -78,14 +76,6 @@ namespace EVDEFEN.BaseControl
 		{
 			get { return width; }
 		}
-
-		/// <summary>
-		/// 绘制风格
-		/// </summary>
-		internal ListBarViewStyle Style
-		{
-			get { return style; }
-		}
 	}
 
 	/// <summary>
@@ -107,7 +97,6 @@ namespace EVDEFEN.BaseControl
 		private int left = 0;
 		private Bitmap animBitmap;
 		private bool showFocusCues;
-		private bool showKeyboardCues;
 
 		/// <summary>
 		/// 构造绘制参数; width 为不显示滚动条时的宽度, clientWidth 为显示滚动条时的宽度,
@@ -130,7 +119,6 @@ namespace EVDEFEN.BaseControl
 			this.top = top;
 			this.animBitmap = animBitmap;
 			this.showFocusCues = showFocusCues;
-			this.showKeyboardCues = showKeyboardCues;
 		}
 
 		/// <summary>
@@ -140,7 +128,7 @@ namespace EVDEFEN.BaseControl
 		{
 			ListBarItemDrawParams param = new ListBarItemDrawParams(g, titleImageList, itemImageList,
 				defaultFont, width, clientWidth, scrollShowing, style, rightToLeft, top, null,
-				showFocusCues, showKeyboardCues);
+				showFocusCues, false);
 			param.imageList = imageList;
 			param.left = left;
 			return param;

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 namespace EVDEFEN.BaseControl
@@ -217,17 +218,30 @@ namespace EVDEFEN.BaseControl
 		/// </summary>
 		public static void Watermark(Bitmap bmp, Color color)
 		{
+			// 索引色位图不能逐点设置, 改为转换它的调色板
+			if ((bmp.PixelFormat & PixelFormat.Indexed) == PixelFormat.Indexed)
+			{
+				ColorPalette palette = bmp.Palette;
+				for (int i = 0; i < palette.Entries.Length; i++)
+					palette.Entries[i] = Tint(palette.Entries[i], color);
+				bmp.Palette = palette;
+				return;
+			}
 			for (int y = 0; y < bmp.Height; y++)
 			{
 				for (int x = 0; x < bmp.Width; x++)
 				{
-					Color pixel = bmp.GetPixel(x, y);
-					float brightness = (pixel.R * 0.3f + pixel.G * 0.59f + pixel.B * 0.11f) / 255f;
-					float factor = 0.8f + 0.2f * brightness;
-					bmp.SetPixel(x, y, Color.FromArgb(pixel.A,
-						(int)(color.R * factor), (int)(color.G * factor), (int)(color.B * factor)));
+					bmp.SetPixel(x, y, Tint(bmp.GetPixel(x, y), color));
 				}
 			}
+		}
+
+		private static Color Tint(Color pixel, Color color)
+		{
+			float brightness = (pixel.R * 0.3f + pixel.G * 0.59f + pixel.B * 0.11f) / 255f;
+			float factor = 0.8f + 0.2f * brightness;
+			return Color.FromArgb(pixel.A,
+				(int)(color.R * factor), (int)(color.G * factor), (int)(color.B * factor));
 		}
 	}
 }
