@@ -1,0 +1,269 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using EVDEFEN.Data;
+using EVDEFEN.Project;
+using EVDEFEN.Project.BaseControl;
+using Xunit;
+
+namespace EVDEFEN.Tests
+{
+    /// <summary>
+    /// 006 的作业：维护表窗口（SimpleDataFrm）与数据列表（CpDataGrid）。数据目录由环境变量指定，放进 "Data" 集合
+    /// </summary>
+    [Collection("Data")]
+    public class ProjectControlTests
+    {
+        const string Schema = @"<schema userTable='users' userIdColumn='id' userNameColumn='name'>
+  <table id='1' name='dept' caption='部门' key='code' grade='22'>
+    <column code='code' caption='编码' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='name' caption='名称' type='varchar' len='40' keyKind='4' row='1' pos='2'/>
+    <row code='01' name='研发部'/><row code='02' name='销售部'/>
+  </table>
+  <table id='2' name='emp' caption='职员' key='id'>
+    <column code='id' caption='工号' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='name' caption='姓名' type='varchar' len='20' keyKind='4' row='1' pos='2'/>
+    <column code='dept' caption='部门' type='varchar' len='10' row='2'/>
+    <column code='salary' caption='工资' type='money' row='2' pos='2'/>
+    <column code='photo' caption='照片' type='image' keyKind='6' editKind='190' row='3'/>
+    <fk column='dept' parent='dept' parentCaption='部门' referid='code' refercode='name' showInQuery='1'/>
+    <row id='E0001' name='张三' dept='01' salary='8000'/>
+    <row id='E0002' name='李四' dept='01' salary='7500'/>
+    <row id='E0003' name='王五' dept='02' salary='6800'/>
+  </table>
+  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/></table>
+</schema>";
+
+        /// <summary>
+        /// 每个测试自己的数据目录与数据定义，并以替代后台的业务对象初始化、读入当前用户
+        /// </summary>
+        static string NewData()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "evdefen-006-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
+            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
+            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
+            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
+            Current.Init(new TSchema.AppBusObjectClass());
+            Current.GetUserInfo();
+            return dir;
+        }
+
+        /// <summary>
+        /// 放在窗体上的列表，绑定职员表
+        /// </summary>
+        static CpDataGrid ShowGrid(Form form, bool checkBox)
+        {
+            CpDataGrid grid = new CpDataGrid();
+            grid.Dock = DockStyle.Fill;
+            grid.CheckBox = checkBox;
+            form.Controls.Add(grid);
+            form.Show();
+            grid.DataID = 2;
+            grid.DataSource = DataGet.Load(2);
+            grid.SetDataGridStyle();
+            return grid;
+        }
+
+        static ArrayList Headers(CpDataGrid grid)
+        {
+            ArrayList list = new ArrayList();
+            foreach (DataGridColumnStyle c in grid.TableStyles[0].GridColumnStyles)
+                list.Add(c.HeaderText);
+            return list;
+        }
+
+        /// <summary>
+        /// 名为 name 的窗体打开后执行 action（在模态窗体的消息循环中）
+        /// </summary>
+        static void WhenOpen(string name, Action<Form> action)
+        {
+            EventHandler idle = null;
+            idle = delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f.Name == name && f.Visible)
+                    {
+                        Application.Idle -= idle;
+                        action(f);
+                        return;
+                    }
+                }
+            };
+            Application.Idle += idle;
+        }
+
+        [Fact]
+        public void SimpleDataFrmListsEditsAndDeletes()
+        {
+            NewData();
+            ProjectInfo.AlertBeforeDelete = false;
+            using (EVDEFEN.Project.Forms.SimpleDataFrm frm = new EVDEFEN.Project.Forms.SimpleDataFrm())
+            {
+                frm.CurrTable = 2;
+                frm.Text = "职员";
+                frm.ShowSheet();
+                frm.Show();
+                BarQueryDetail qe = (BarQueryDetail)frm.Controls[0];
+                qe.QueryData(true);
+                CpDataGrid grid = qe.DataGrid;
+                Assert.Equal(3, grid.Table.Rows.Count);
+                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资" }, Headers(grid));
+
+                // 双击打开当前行的修改窗体
+                grid.CurrentRowIndex = 1;
+                string title = null, id = null;
+                WhenOpen("EditFrm", f =>
+                {
+                    title = f.Text;
+                    id = ((EVDEFEN.Project.Forms.EditFrm)f).Sheet.DataControls[0].Value;
+                    f.Close();
+                });
+                typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(grid, new object[] { EventArgs.Empty });
+                Assert.Equal("修改职员", title);
+                Assert.Equal("E0002", id);
+
+                // 删除选中的行：从存储中删去，列表中也去掉
+                grid.CurrentRowIndex = 2;
+                qe.DeleteSeletedQueryData();
+                Assert.Equal(2, grid.Table.Rows.Count);
+                Assert.Equal(0, DataGet.Load(2, "id='E0003'").Rows.Count);
+                Assert.Equal(2, DataGet.Load(2).Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void GridTakesColumnsAndCaptionsFromTheSchema()
+        {
+            NewData();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, false);
+                // 长数据（照片）不显示；数字列右对齐
+                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资" }, Headers(grid));
+                Assert.Equal(HorizontalAlignment.Right, grid.TableStyles[0].GridColumnStyles["salary"].Alignment);
+                Assert.Equal(4, grid.UserStyleColumns.Count);
+                Assert.True(grid.UserStyleColumns[0] is IUserStyle);
+            }
+        }
+
+        [Fact]
+        public void CheckBoxColumnChecksRows()
+        {
+            NewData();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, true);
+                Assert.True(grid.TableStyles[0].GridColumnStyles[0] is CpDataGridBoolColumn);
+                Assert.Equal("", grid.TableStyles[0].GridColumnStyles[0].HeaderText);
+                Assert.Null(grid.CheckedRows);
+
+                grid.Check("dept", "01");
+                Assert.Equal(2, grid.CheckedRows.Length);
+                grid.ChangeCheckState("E0001", "id", false);
+                Assert.Equal("E0002", grid.CheckedRows[0]["id"]);
+
+                DataTable picked = DataGet.Load(2, "id='E0003'");
+                grid.ChangeCheckState("id", "id", picked, true);
+                Assert.Equal(2, grid.CheckedRows.Length);
+
+                grid.Checked = true;
+                Assert.Equal(3, grid.CheckedRows.Length);
+                grid.Checked = false;
+                Assert.Null(grid.CheckedRows);
+                // 数据重新载入后选择列随之重建
+                grid.DataSource = DataGet.Load(2);
+                grid.SetDataGridStyle();
+                grid.Checked = true;
+                Assert.Equal(3, grid.CheckedRows.Length);
+            }
+        }
+
+        [Fact]
+        public void CurrentRowFollowsTheGridAndSelectsTheRow()
+        {
+            NewData();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, false);
+                int changes = 0;
+                grid.CurrentRowChanged += delegate { changes++; };
+                grid.CurrentRowIndex = 2;
+                Assert.Equal(1, changes);
+                Assert.Equal("王五", grid.CurrentRow["name"]);
+                Assert.Equal("E0003", grid.RowID);
+                Assert.True(grid.IsSelected(2));
+                Assert.Equal("E0003", grid.SelectedRows[0]["id"]);
+                grid.CurrentRowIndex = 2;
+                Assert.Equal(1, changes);
+            }
+        }
+
+        [Fact]
+        public void AppendMergesByKeyAndRemoveDropsRows()
+        {
+            NewData();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, false);
+                DataTable changed = DataGet.Load(2, "id='E0002'");
+                changed.Rows[0]["name"] = "李四改";
+                DataRow added = changed.NewRow();
+                added["id"] = "E0009";
+                added["name"] = "新人";
+                changed.Rows.Add(added);
+
+                grid.Append(changed);
+                Assert.Equal(4, grid.Table.Rows.Count);
+                Assert.Equal("李四改", grid.Table.Rows.Find("E0002")["name"]);
+                Assert.Equal(DataRowState.Unchanged, grid.Table.Rows.Find("E0009").RowState);
+
+                grid.Remove("E0001");
+                grid.Remove(new string[] { "E0009", "E0404" });
+                Assert.Equal(2, grid.Table.Rows.Count);
+                Assert.Null(grid.Table.Rows.Find("E0001"));
+                grid.Remove((string[])null);
+                Assert.Equal(2, grid.Table.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void UserColumnStylesAreSavedAndReadBack()
+        {
+            string dir = NewData();
+            CpDataGrid.LoadStyles();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, false);
+                // 右键菜单的“列样式...”：改“姓名”的标题、隐藏“工资”，确定
+                WhenOpen("DataGridStyleForm", f =>
+                {
+                    ListView lv = (ListView)f.Controls["lvStyles"];
+                    lv.Items[1].SubItems[0].Text = "员工姓名";
+                    lv.Items[3].Checked = false;
+                    ((Button)f.Controls["btnOK"]).PerformClick();
+                });
+                MenuItem styleItem = grid.ContextMenu.MenuItems[grid.ContextMenu.MenuItems.Count - 1];
+                styleItem.PerformClick();
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门" }, Headers(grid));
+                CpDataGrid.SaveStyles();
+            }
+            Assert.True(File.Exists(Path.Combine(dir, "DataGridStyles.xml")));
+
+            // 重新读入后，新的列表按保存的样式显示
+            CpDataGrid.LoadStyles();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form, false);
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门" }, Headers(grid));
+                Assert.Equal(4, grid.UserStyleColumns.Count);
+                Assert.Equal("normal.hide", ((IUserStyle)grid.UserStyleColumns[3]).Visual);
+            }
+        }
+    }
+}
