@@ -30,9 +30,12 @@ namespace Example
 				case "notelist": form = NoteAndIdeJobs.NoteList(); break;
 				case "floatpanel": form = NoteAndIdeJobs.FloatPanel(); break;
 				case "toolbox": form = NoteAndIdeJobs.Toolbox(); break;
+				// 006 EVDEFEN.Project.BaseControl (示例数据 data/schema.xml)
+				case "simpledata": form = ProjectJobs.SimpleData(); break;
+				case "grid": form = ProjectJobs.Grid(); break;
 				default:
 					Console.Error.WriteLine("用法: Example.exe <job>");
-					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid");
 					return 2;
 			}
 			if (form != null) Application.Run(form);
