@@ -163,7 +163,7 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
-        public void BorderBoxes_BadNumberOrTooLongText_ShowTheCodesMessage()
+        public void BorderBoxes_BadNumberTooLongTextOrNoImage_ShowTheCodesMessage()
         {
             BottomBorderTextBox number = new BottomBorderTextBox() { DataType = "int" };
             BottomBorderTextBox money = new BottomBorderTextBox() { DataType = "money", Top = 30 };
@@ -178,6 +178,21 @@ namespace EVDEFEN.Tests
                 Assert.Equal("abc", name.TextBox.Text);
                 Assert.Equal("", Answer(() => number.TextBox.Text = "345"));
             }
+
+            // a picture box handed a file that is no image says so and keeps no picture
+            BottomBorderPictureBox picture = new BottomBorderPictureBox();
+            string notImage = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(notImage, "not an image");
+                using (Shown(picture))
+                {
+                    Assert.StartsWith("错误|", Answer(() => picture.LoadLongData(notImage)));
+                    Assert.Null(picture.Picture);
+                    Assert.Equal(LongDataBoxDataState.None, picture.DataState);
+                }
+            }
+            finally { File.Delete(notImage); }
         }
 
         [Fact]
