@@ -9,6 +9,10 @@ using EVDEFEN.BaseControl;
 using EVDEFEN.Collection;
 using Xunit;
 
+// WinForms under Mono is not safe from several threads: test classes running side by side hang the
+// run, so the whole test assembly runs one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace EVDEFEN.Tests
 {
     /// <summary>
