@@ -11,6 +11,14 @@ using Xunit;
 namespace EVDEFEN.Tests
 {
     /// <summary>
+    /// "Data" 集合不与其它测试并行：Mono 的 WinForms/GDI+ 不能在几个线程上同时开窗体（会卡住或崩溃）
+    /// </summary>
+    [CollectionDefinition("Data", DisableParallelization = true)]
+    public class DataCollection
+    {
+    }
+
+    /// <summary>
     /// 006 的作业：维护表窗口（SimpleDataFrm）与数据列表（CpDataGrid）。数据目录由环境变量指定，放进 "Data" 集合
     /// </summary>
     [Collection("Data")]
@@ -81,20 +89,21 @@ namespace EVDEFEN.Tests
         /// </summary>
         static void WhenOpen(string name, Action<Form> action)
         {
-            EventHandler idle = null;
-            idle = delegate
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms)
                 {
                     if (f.Name == name && f.Visible)
                     {
-                        Application.Idle -= idle;
+                        timer.Dispose();
                         action(f);
                         return;
                     }
                 }
             };
-            Application.Idle += idle;
+            timer.Start();
         }
 
         [Fact]
