@@ -70,7 +70,7 @@ namespace Example
 			{
 				DataRowLabel(status, grid);
 			};
-			grid.MouseUp += delegate { DataRowLabel(status, grid); };
+			grid.Table.ColumnChanged += delegate { DataRowLabel(status, grid); };
 			DataRowLabel(status, grid);
 			return host;
 		}
