@@ -33,9 +33,16 @@ namespace Example
 				// 006 EVDEFEN.Project.BaseControl (示例数据 data/schema.xml)
 				case "simpledata": form = ProjectJobs.SimpleData(); break;
 				case "grid": form = ProjectJobs.Grid(); break;
+				// 006 文件与图片, 列表打印, 列样式, 控件库设置
+				case "upload": form = FilesPrintJobs.Upload(); break;
+				case "images": form = FilesPrintJobs.Images(); break;
+				case "filefields": form = FilesPrintJobs.FileFields(); break;
+				case "gridprint": form = FilesPrintJobs.GridPrint(); break;
+				case "gridstyle": form = FilesPrintJobs.GridStyle(); break;
+				case "settings": form = FilesPrintJobs.Settings(); break;
 				default:
 					Console.Error.WriteLine("用法: Example.exe <job>");
-					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid upload images filefields gridprint gridstyle settings");
 					return 2;
 			}
 			if (form != null) Application.Run(form);

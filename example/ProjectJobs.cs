@@ -18,7 +18,7 @@ namespace Example
 		/// 宿主的部分: 数据目录 (缺省为程序旁的 data) 与登录用户 (缺省 admin), 以替代后台的业务对象初始化,
 		/// 读入当前用户, 控件库设置与列表样式
 		/// </summary>
-		static void Start()
+		internal static void Start()
 		{
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("EVDEFEN_APPDATA")))
 				Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"));
