@@ -49,7 +49,8 @@ namespace EVDEFEN.BaseControl
         public CpToolBar()
         {
             // With Opaque set, the control does not erase its background before painting.
-            SetStyle(ControlStyles.Opaque, true);
+            // Mono 的平面工具栏不画背景 (靠擦除背景), 不擦除时按钮处为黑色, 故 Mono 上不设
+            SetStyle(ControlStyles.Opaque, Type.GetType("Mono.Runtime") == null);
         }
 
         /// <summary>
@@ -183,6 +184,15 @@ namespace EVDEFEN.BaseControl
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// Mono 按按钮加入时的图像大小排布按钮, 之后改了图像列表的大小 (设计器代码在后面设置) 不再重排: 建立句柄时重排一次
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            if (Type.GetType("Mono.Runtime") != null) base.OnResize(EventArgs.Empty);
         }
 
         /// <summary>
