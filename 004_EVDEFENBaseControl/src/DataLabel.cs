@@ -74,7 +74,7 @@ namespace EVDEFEN.BaseControl
 				else
 				{
 					//判断元素是否放的下去。
-					using(Graphics g = this.CreateGraphics())
+					using(Bitmap b = new Bitmap(1,1)) using(Graphics g = Graphics.FromImage(b))
 					{
 						System.Text.StringBuilder s = new System.Text.StringBuilder(value+1);
 						for(int i=0;i<value;i++)
@@ -158,7 +158,7 @@ namespace EVDEFEN.BaseControl
 				}
 				else
 				{					
-					using(Graphics g = this.CreateGraphics())
+					using(Bitmap b = new Bitmap(1,1)) using(Graphics g = Graphics.FromImage(b))
 					{
 						Size size = g.MeasureString(value+"1",this.Font).ToSize();//预算大小
 						this.Width = size.Width;
