@@ -289,6 +289,8 @@ namespace EVDEFEN.BaseControl
             if (this.openFileDialog1.ShowDialog() != DialogResult.Cancel)
             {
                 string strImageFile = this.openFileDialog1.FileName;
+                // LoadImage(string) 即把新路径存入 m_value, 故先记下原来的 (临时) 文件
+                string strOldFile = this.m_value;
                 
                 try
                 {
@@ -304,11 +306,10 @@ namespace EVDEFEN.BaseControl
                     MessageBox.Show("无效的"+ this.Text + "文件","错误",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 }
                 try{
-                    // At this point m_value still holds the previous path, so this removes the old
-                    // temp file. Errors are ignored. The new path is stored only afterwards.
-                    if(this.m_isTempFile && File.Exists(this.m_value))
+                    // This removes the old temp file kept above. Errors are ignored.
+                    if(this.m_isTempFile && File.Exists(strOldFile))
                     {
-                        File.Delete(this.m_value);
+                        File.Delete(strOldFile);
                     }
                 }catch{}
                 this.m_isTempFile = false;
