@@ -33,6 +33,20 @@ namespace Example
 				// 006 EVDEFEN.Project.BaseControl (示例数据 data/schema.xml)
 				case "simpledata": form = ProjectJobs.SimpleData(); break;
 				case "grid": form = ProjectJobs.Grid(); break;
+				// 006 主从窗口与嵌入式查询视图
+				case "editgroup": form = MasterDetailJobs.EditGroupNew(); break;
+				case "editgroupmodify": form = MasterDetailJobs.EditGroupModify(); break;
+				case "simpleedit": form = MasterDetailJobs.SimpleEdit(); break;
+				case "querymore": form = MasterDetailJobs.QueryMore(); break;
+				case "editgroupsimple": form = MasterDetailJobs.EditGroupSimple(); break;
+				case "querylist": form = MasterDetailJobs.QueryList(); break;
+				case "treequery": form = MasterDetailJobs.TreeQuery(args.Length > 1 && args[1] == "parent"); break;
+				case "querymemo": form = MasterDetailJobs.QueryMemo(); break;
+				case "gridquery": form = MasterDetailJobs.GridQuery(); break;
+				case "queryindex": form = MasterDetailJobs.QueryIndex(); break;
+				case "barquery": form = MasterDetailJobs.BarQuery(); break;
+				case "queryeditor": form = MasterDetailJobs.QueryEditorJob(false); break;
+				case "richquery": form = MasterDetailJobs.QueryEditorJob(true); break;
 				// 006 文件与图片, 列表打印, 列样式, 控件库设置
 				case "upload": form = FilesPrintJobs.Upload(); break;
 				case "images": form = FilesPrintJobs.Images(); break;

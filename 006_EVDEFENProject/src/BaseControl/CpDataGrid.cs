@@ -39,6 +39,7 @@ namespace EVDEFEN.Project.BaseControl
 		private ArrayList m_userStyleColumns = new ArrayList();
 		private ArrayList m_captionControls = new ArrayList();
 		private Hashtable m_appendedRows = new Hashtable();
+		private object m_raisedSource = null;
 		private CheckBox m_checkAll = null;
 		private bool m_settingChecked = false;
 
@@ -891,6 +892,10 @@ namespace EVDEFEN.Project.BaseControl
 
 		protected override void OnDataSourceChanged(EventArgs e)
 		{
+			// Mono 在绑定上下文改变时以同一数据源 (也可能为 null) 再次引发本事件, .NET 只在数据源改变时引发
+			if (this.DataSource == m_raisedSource)
+				return;
+			m_raisedSource = this.DataSource;
 			base.OnDataSourceChanged(e);
 			m_lastRow = -1;
 			m_appendedRows.Clear();
