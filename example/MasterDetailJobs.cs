@@ -262,5 +262,58 @@ namespace Example
 			grid.DataSource = DataGet.Load(table, conditions, checks);
 			grid.SetDataGridStyle();
 		}
+
+		/// <summary>
+		/// editgrid: 在列表中编辑订单明细的数量 (宿主为当前行的数量列提供编辑框, 改动即保存)
+		/// </summary>
+		public static Form EditGrid()
+		{
+			Start();
+			return new EditGridHost();
+		}
+
+		/// <summary>
+		/// 为 EditDataGrid 提供列的编辑控件的宿主
+		/// </summary>
+		public class EditGridHost : Form, IColumnStyleProvider
+		{
+			EditDataGrid grid = new EditDataGrid();
+
+			public EditGridHost()
+			{
+				Text = "订单明细 (数量列可编辑)";
+				ClientSize = new Size(640, 300);
+				grid.Dock = DockStyle.Fill;
+				grid.CaptionText = "订单明细";
+				// 先绑定数据与列样式再放上窗体: 当前行改变时列表按列样式为各列取编辑控件
+				grid.DataID = 4;
+				grid.DataSource = DataGet.Load(4);
+				grid.SetDataGridStyle();
+				Controls.Add(grid);
+			}
+
+			public EditDataGrid Grid
+			{
+				get { return grid; }
+			}
+
+			public object ColumnStyle(object sender, IColumnStyleArgs e)
+			{
+				if (e.ColumnMappingName != "qty" || grid.CurrentRow == null)
+					return null;
+				DataRow row = grid.CurrentRow;
+				BottomBorderTextBox box = new BottomBorderTextBox();
+				box.Value = row["qty"].ToString();
+				box.ValueChanged += delegate(BottomBorderRoot b)
+				{
+					int qty;
+					if (!int.TryParse(b.Value, out qty) || row.RowState == DataRowState.Detached)
+						return;
+					row["qty"] = qty;
+					DataPost.Update(4, "qty=" + qty, "id='" + row["id"].ToString().Replace("'", "''") + "'");
+				};
+				return box;
+			}
+		}
 	}
 }

@@ -47,6 +47,7 @@ namespace Example
 				case "barquery": form = MasterDetailJobs.BarQuery(); break;
 				case "queryeditor": form = MasterDetailJobs.QueryEditorJob(false); break;
 				case "richquery": form = MasterDetailJobs.QueryEditorJob(true); break;
+				case "editgrid": form = MasterDetailJobs.EditGrid(); break;
 				// 006 文件与图片, 列表打印, 列样式, 控件库设置
 				case "upload": form = FilesPrintJobs.Upload(); break;
 				case "images": form = FilesPrintJobs.Images(); break;

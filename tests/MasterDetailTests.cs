@@ -437,5 +437,52 @@ namespace EVDEFEN.Tests
                 Assert.Equal(new[] { "E0001", "E0003" }, new[] { view.DataGrid.Table.Rows[0]["id"], view.DataGrid.Table.Rows[1]["id"] });
             }
         }
+
+        /// <summary>
+        /// 为 EditDataGrid 的数量列提供编辑框的宿主：改动写入行并保存
+        /// </summary>
+        class EditGridHost : Form, IColumnStyleProvider
+        {
+            public EditDataGrid Grid = new EditDataGrid();
+            public BottomBorderTextBox Box;
+
+            public object ColumnStyle(object sender, IColumnStyleArgs e)
+            {
+                if (e.ColumnMappingName != "qty")
+                    return null;
+                DataRow row = Grid.CurrentRow;
+                Box = new BottomBorderTextBox();
+                Box.Value = row["qty"].ToString();
+                Box.ValueChanged += delegate(BottomBorderRoot b)
+                {
+                    row["qty"] = int.Parse(b.Value);
+                    DataPost.Update(4, "qty=" + b.Value, "id='" + row["id"] + "'");
+                };
+                return Box;
+            }
+        }
+
+        [Fact]
+        public void EditDataGridSavesTheCellChangedInTheHostsEditor()
+        {
+            NewData();
+            using (EditGridHost host = new EditGridHost())
+            {
+                host.Grid.Dock = DockStyle.Fill;
+                host.Grid.DataID = 4;
+                host.Grid.DataSource = DataGet.Load(4);
+                host.Grid.SetDataGridStyle();
+                host.Controls.Add(host.Grid);
+                host.Show();
+                host.Grid.CurrentRowIndex = 1;
+                // 编辑框放在当前行的数量格上
+                Assert.Same(host.Grid, host.Box.Parent);
+                Assert.Equal(host.Grid.GetCellBounds(1, 3).Location, host.Box.Location);
+                Assert.Equal("5", host.Box.Value);
+                host.Box.Value = "7";
+                Assert.Equal(7, Convert.ToInt32(DataGet.Load(4, "id='I00002'").Rows[0]["qty"]));
+                Assert.Equal(7, host.Grid.CurrentRow["qty"]);
+            }
+        }
     }
 }
