@@ -135,7 +135,8 @@ namespace EVDEFEN.BaseControl
 
 		private void Form_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			if(m_drag)
+			// 只在按着键时拖动: Mono 的工具条在按下后弹出的模式窗体收走了松开的消息, 拖动不再结束
+			if(m_drag && e.Button != MouseButtons.None)
 			{
 				// The new location adds the pointer's travel since the start point to the current
 				// location: with start (10,5), pointer (14,8) and location (100,200) the window
