@@ -1584,6 +1584,8 @@ namespace EVDEFEN.Project.BaseControl
 				if( rowIndex <= 0 )
 				{
 					dLabel.Visible = false ;
+					// 同 ShowSheet 重新显示时: 不在表单行上的项 (印章等) 不显示 (Mono 给宽为 0 的控件以宽度, 它会盖住第一行)
+					dataControl.Visible = false ;
 					continue ;
 				}
 				if( ! ( rowIndex ==  preRowIndex ))
