@@ -284,6 +284,11 @@ namespace EVDEFEN.Tests
                 Assert.Equal("键盘", view.AssociateDataGrid.Table.Rows[0]["product"]);
                 view.DataGrid.CurrentRowIndex = 0;
                 Assert.Equal(2, view.AssociateDataGrid.Table.Rows.Count);
+
+                // 查询表单的键框不预填下一个编号：空条件查询列出全部
+                Assert.Equal("", Field(view.Sheet, "id").Value);
+                view.QueryData(true);
+                Assert.Equal(2, view.DataGrid.Table.Rows.Count);
             }
         }
 
