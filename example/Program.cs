@@ -48,6 +48,14 @@ namespace Example
 				case "queryeditor": form = MasterDetailJobs.QueryEditorJob(false); break;
 				case "richquery": form = MasterDetailJobs.QueryEditorJob(true); break;
 				case "editgrid": form = MasterDetailJobs.EditGrid(); break;
+				// 006 查询, 添加, 修改, 删除, 参照, 多选与表单打印窗口
+				case "query": form = QueryEditJobs.Query(); break;
+				case "newdata": form = QueryEditJobs.NewData(); break;
+				case "modify": form = QueryEditJobs.Modify(); break;
+				case "delete": form = QueryEditJobs.Delete(); break;
+				case "lookup": form = QueryEditJobs.Lookup(); break;
+				case "choose": form = QueryEditJobs.Choose(); break;
+				case "printform": form = QueryEditJobs.PrintForm(); break;
 				// 006 文件与图片, 列表打印, 列样式, 控件库设置
 				case "upload": form = FilesPrintJobs.Upload(); break;
 				case "images": form = FilesPrintJobs.Images(); break;
@@ -57,7 +65,7 @@ namespace Example
 				case "settings": form = FilesPrintJobs.Settings(); break;
 				default:
 					Console.Error.WriteLine("用法: Example.exe <job>");
-					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid upload images filefields gridprint gridstyle settings");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid upload images filefields gridprint gridstyle settings query newdata modify delete lookup choose printform");
 					return 2;
 			}
 			if (form != null) Application.Run(form);
