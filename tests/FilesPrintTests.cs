@@ -1,0 +1,376 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using EVDEFEN.BaseControl;
+using EVDEFEN.Data;
+using EVDEFEN.Project;
+using EVDEFEN.Project.BaseControl;
+using EVDEFEN.Project.Forms;
+using Xunit;
+
+namespace EVDEFEN.Tests
+{
+    /// <summary>
+    /// 006 的文件与图片 (上传, 看图, 修改窗体中的文件与图片字段), 列表打印设计, 列样式与控件库设置
+    /// </summary>
+    [Collection("Data")]
+    public class FilesPrintTests
+    {
+        const string Schema = @"<schema userTable='users' userIdColumn='id' userNameColumn='name'>
+  <table id='2' name='emp' caption='职员' key='id' fileColumn='photo'>
+    <column code='id' caption='工号' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='name' caption='姓名' type='varchar' len='20' keyKind='4' row='1' pos='2'/>
+    <column code='salary' caption='工资' type='money' row='2'/>
+    <column code='photo' caption='照片' type='image' keyKind='6' editKind='190' row='3'/>
+    <row id='E0001' name='张三' salary='8000'/><row id='E0002' name='李四' salary='7500'/><row id='E0003' name='王五' salary='6800'/>
+  </table>
+  <table id='40' name='empfile' key='id' owner='empid' fileColumn='content' fileNameColumn='filename'>
+    <column code='id' type='varchar' len='10' keyKind='1' series='5,F'/>
+    <column code='empid' type='varchar' len='10'/>
+    <column code='filename' type='varchar' len='200'/>
+    <column code='content' type='image' keyKind='6'/>
+  </table>
+  <table id='41' name='doc' caption='文档' key='id' fileColumn='file'>
+    <column code='id' caption='编号' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='title' caption='标题' type='varchar' len='40' row='1' pos='2'/>
+    <column code='file' caption='文件' type='image' keyKind='6' editKind='180' row='2'/>
+    <row id='W0001' title='制度'/>
+  </table>
+  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/></table>
+</schema>";
+
+        static string NewData()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "evdefen-files-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
+            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
+            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
+            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
+            Current.Init(new TSchema.AppBusObjectClass());
+            Current.GetUserInfo();
+            return dir;
+        }
+
+        static string TextFile(string name, string text)
+        {
+            string file = Path.Combine(Current.AppDataPath, name);
+            File.WriteAllText(file, text);
+            return file;
+        }
+
+        static string Picture(string name, Color color)
+        {
+            string file = Path.Combine(Current.AppDataPath, name);
+            using (Bitmap bmp = new Bitmap(60, 40))
+            {
+                using (Graphics g = Graphics.FromImage(bmp)) g.Clear(color);
+                bmp.Save(file, ImageFormat.Png);
+            }
+            return file;
+        }
+
+        /// <summary>
+        /// 第一个符合 match 的可见窗体打开后执行 action (在模态窗体的消息循环中)
+        /// </summary>
+        static void When(Func<Form, bool> match, Action<Form> action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f.Visible && match(f))
+                    {
+                        timer.Dispose();
+                        action(f);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// 标题为 caption 的消息框以 result 作答, 返回记下的提示文字
+        /// </summary>
+        static StringBuilder Answer(string caption, DialogResult result)
+        {
+            StringBuilder asked = new StringBuilder();
+            When(m => m.Text == caption, m =>
+            {
+                // Mono 的消息框自己画提示文字, 文字只在它的字段中
+                foreach (System.Reflection.FieldInfo fi in m.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+                    if (fi.FieldType == typeof(string)) asked.Append(fi.GetValue(m)).Append('|');
+                m.DialogResult = result;
+            });
+            return asked;
+        }
+
+        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T && (match == null || match((T)c))) return (T)c;
+                T found = Find<T>(c, match);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static CpDataGrid ShowGrid(Form form)
+        {
+            CpDataGrid grid = new CpDataGrid();
+            grid.Dock = DockStyle.Fill;
+            grid.CaptionText = "职员";
+            form.Controls.Add(grid);
+            form.Show();
+            grid.DataID = 2;
+            grid.DataSource = DataGet.Load(2);
+            grid.SetDataGridStyle();
+            return grid;
+        }
+
+        /// <summary>
+        /// 上传或看图窗体的调用者, 记下刷新
+        /// </summary>
+        class Caller : Form, IFereshData
+        {
+            public bool Refreshed;
+
+            public void Feresh(object sender, IFereshArgs e)
+            {
+                Refreshed |= e.DataChanged;
+            }
+        }
+
+        [Fact]
+        public void UploadFileFrmStoresOneFileListRowPerFile()
+        {
+            NewData();
+            string a = TextFile("a.txt", "alpha"), b = TextFile("b.txt", "beta");
+            using (Caller caller = new Caller())
+            using (UploadFileFrm frm = new UploadFileFrm())
+            {
+                StringBuilder said = null;
+                When(f => f == frm, f =>
+                {
+                    ((BottomBorderFileBox)f.Controls["bottomBorderFileBox1"]).Value = a;
+                    ((BottomBorderFileBox)f.Controls["bottomBorderFileBox3"]).Value = b;
+                    CpToolBar bar = (CpToolBar)f.Controls["toolBarUpload"];
+                    said = Answer("提示", DialogResult.OK);
+                    bar.SelectButton("SAVE");
+                    bar.SelectButton("CANCEL");
+                });
+                frm.DataID = 40;
+                frm.UploadParameters = "E0001";
+                frm.Show(caller);
+                Assert.Contains("上传成功", said.ToString());
+                Assert.True(caller.Refreshed);
+            }
+            DataTable files = DataGet.Load(40, "empid='E0001'");
+            Assert.Equal(2, files.Rows.Count);
+            Assert.Equal("b.txt", files.Rows[1]["filename"]);
+            Assert.Equal("beta", Encoding.UTF8.GetString((byte[])DataGet.ReadFile(40, (string)files.Rows[1]["id"])));
+        }
+
+        [Fact]
+        public void ImageViewFormShowsStoredPicturesAndDeletesOne()
+        {
+            string dir = NewData();
+            DataGet.UploadFile(40, new string[] { Picture("red.png", Color.Red), Picture("blue.png", Color.Blue) }, "E0001");
+            ArrayList ids = new ArrayList();
+            foreach (DataRow r in DataGet.Load(40).Rows) ids.Add(r["id"]);
+            object second = ids[1];
+            string temp = Path.Combine(Path.Combine(Path.Combine(dir, "users"), "u1"), "Temp");
+            string[] downloaded = null;
+            using (Caller caller = new Caller())
+            using (ImageViewForm frm = new ImageViewForm())
+            {
+                When(f => f == frm, f =>
+                {
+                    Panel panel = (Panel)f.Controls["ImagePanel"];
+                    panel.Refresh();
+                    downloaded = Directory.GetFiles(temp);
+                    ToolBar bar = Find<ToolBar>(f);
+                    typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[4]) });
+                    panel.Refresh();
+                    f.Close();
+                });
+                frm.DataID = 40;
+                frm.ImageIDList = ids;
+                frm.EnableDelete = true;
+                frm.Show(caller);
+                Assert.True(caller.Refreshed);
+            }
+            // 显示时下载了第一张; 删除后只剩第二张 (关闭时删去的 UserDataPath + "\\Temp" 要 MONO_IOMAP 才是这个目录)
+            Assert.Equal(new string[] { "red.png" }, Array.ConvertAll(downloaded, Path.GetFileName));
+            DataTable left = DataGet.Load(40);
+            Assert.Equal(1, left.Rows.Count);
+            Assert.Equal(second, left.Rows[0]["id"]);
+        }
+
+        [Fact]
+        public void EditFrmShowsAndClearsThePictureAndUploadsTheFileOnSave()
+        {
+            NewData();
+            DataGet.UploadFile(2, Picture("photo.png", Color.Green), "E0001");
+            bool shown = false;
+            When(f => f is EditFrm, f =>
+            {
+                BottomBorderPictureBox box = Find<BottomBorderPictureBox>(f);
+                shown = box.Picture != null && box.Picture.Width == 60;
+                box.BoxMenus.MenuItems[1].PerformClick();
+                f.Close();
+            });
+            EditFrm.ModifyData(null, 2, "职员", DataGet.Load(2, "id='E0001'").Rows[0]);
+            Assert.True(shown);
+            Assert.Null(DataGet.ReadFile(2, "E0001"));
+
+            string doc = TextFile("rule.txt", "规章");
+            StringBuilder said = null;
+            When(f => f is EditFrm, f =>
+            {
+                // 在文件上传框中输入文件路径, 保存
+                BottomBorderFileUploadBox box = Find<BottomBorderFileUploadBox>(f);
+                Find<TextBox>(box).Text = doc;
+                said = Answer("提示！", DialogResult.OK);
+                Find<CpToolBar>(f, t => t.IndexOf("SAVE") >= 0).SelectButton("SAVE");
+                f.Close();
+            });
+            EditFrm.ModifyData(null, 41, "文档", DataGet.Load(41).Rows[0]);
+            Assert.Contains("保存成功", said.ToString());
+            Assert.Equal("规章", Encoding.UTF8.GetString((byte[])DataGet.ReadFile(41, "W0001")));
+        }
+
+        [Fact]
+        public void PrintDesignerSavesATemplateThatOpensAgain()
+        {
+            NewData();
+            string file = Path.Combine(PrintPath.UserDefineDirectory, "名单.pmf");
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form);
+                When(f => f is DataGridPrintOptionsDialog, f =>
+                {
+                    // 不打印“工资”, 改标题, 另存模板, 打印
+                    CheckedListBox columns = Find<CheckedListBox>(f);
+                    columns.SetItemChecked(columns.Items.Count - 1, false);
+                    Find<TextBox>(f, t => t.Text == "职员").Text = "职员名单";
+                    When(d => d != f && Find<Button>(d, btn => btn.Text.Replace("&", "") == "Save") != null, d =>
+                    {
+                        Find<ComboBox>(d, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                        Find<Button>(d, btn => btn.Text.Replace("&", "") == "Save").PerformClick();
+                    });
+                    CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);
+                    bar.SelectButton("SAVE");
+                    bar.SelectButton("PRINT");
+                });
+                using (DataGridPrintOptionsDialog dialog = new DataGridPrintOptionsDialog(grid))
+                {
+                    Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+                    Assert.Equal(new ArrayList { "工号", "姓名" }, HeaderTexts(dialog.Options.PrintColumns));
+                }
+            }
+            DataGridPrintOption opened = new DataGridPrintOption();
+            opened.PrintName = "职员";
+            opened.Load(file);
+            Assert.Equal("职员名单", opened.Title);
+            Assert.Equal(new ArrayList { "工号", "姓名" }, HeaderTexts(opened.PrintColumns));
+        }
+
+        static ArrayList HeaderTexts(GridColumnStylesCollection columns)
+        {
+            ArrayList list = new ArrayList();
+            foreach (DataGridColumnStyle c in columns) list.Add(c.HeaderText);
+            return list;
+        }
+
+        [Fact]
+        public void ColumnStyleColoursAndFormatAreKeptBySaveAndLoadDataGridStyles()
+        {
+            NewData();
+            ProjectInfo.LoadDataGridStyles();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form);
+                When(f => f.Name == "DataGridStyleForm", f =>
+                {
+                    ListView lv = (ListView)f.Controls["lvStyles"];
+                    lv.Items[2].SubItems[1].Text = "#FFFF00";
+                    lv.Items[2].SubItems[2].Text = "#0000FF";
+                    lv.Items[2].SubItems[3].Text = "#,##0.00";
+                    ((Button)f.Controls["btnOK"]).PerformClick();
+                });
+                grid.ContextMenu.MenuItems[3].PerformClick();
+                ProjectInfo.SaveDataGridStyles();
+            }
+            ProjectInfo.LoadDataGridStyles();
+            using (Form form = new Form())
+            {
+                CpDataGrid grid = ShowGrid(form);
+                IUserStyle salary = (IUserStyle)grid.TableStyles[0].GridColumnStyles["salary"];
+                Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), salary.BackColor.ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), salary.ForeColor.ToArgb());
+                Assert.Equal("#,##0.00", ((DataGridTextBoxColumn)salary).Format);
+                Assert.Equal("工资", salary.Text);
+            }
+        }
+
+        [Fact]
+        public void SettingsAreWrittenAndReadAndDecideTheDeleteQuestion()
+        {
+            NewData();
+            try
+            {
+                ProjectInfo.AlertBeforeDelete = true;
+                ProjectInfo.FereshAction = FereshAction.OneByOne;
+                ProjectInfo.AllowDataGridMultiDelete = false;
+                ProjectInfo.RegistAlertBeforeDelete();
+                ProjectInfo.RegistFereshAction();
+                ProjectInfo.RegistAllowDataGridMultiDelete();
+                ProjectInfo.AlertBeforeDelete = false;
+                ProjectInfo.FereshAction = FereshAction.Togather;
+                ProjectInfo.ReadSettings();
+                Assert.True(ProjectInfo.AlertBeforeDelete);
+                Assert.Equal(FereshAction.OneByOne, ProjectInfo.FereshAction);
+
+                using (SimpleDataFrm frm = new SimpleDataFrm())
+                {
+                    frm.CurrTable = 2;
+                    frm.Text = "职员";
+                    frm.ShowSheet();
+                    frm.Show();
+                    BarQueryDetail qe = (BarQueryDetail)frm.Controls[0];
+                    qe.QueryData(true);
+                    qe.DataGrid.CurrentRowIndex = 2;
+                    // 删除前提示: 答“否”则不删
+                    StringBuilder asked = Answer("提示！", DialogResult.No);
+                    qe.DeleteSeletedQueryData();
+                    Assert.Contains("你要删除选中的数据吗？", asked.ToString());
+                    Assert.Equal(3, DataGet.Load(2).Rows.Count);
+
+                    // 设置改为不提示: 直接删除
+                    ProjectInfo.AlertBeforeDelete = false;
+                    ProjectInfo.RegistAlertBeforeDelete();
+                    ProjectInfo.AlertBeforeDelete = true;
+                    ProjectInfo.ReadSettings();
+                    qe.DeleteSeletedQueryData();
+                    Assert.Equal(2, DataGet.Load(2).Rows.Count);
+                }
+            }
+            finally
+            {
+                ProjectInfo.AlertBeforeDelete = true;
+                ProjectInfo.FereshAction = FereshAction.Togather;
+            }
+        }
+    }
+}
