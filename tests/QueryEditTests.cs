@@ -1,0 +1,351 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using EVDEFEN.BaseControl;
+using EVDEFEN.Data;
+using EVDEFEN.Project;
+using EVDEFEN.Project.BaseControl;
+using EVDEFEN.Project.Forms;
+using Xunit;
+
+namespace EVDEFEN.Tests
+{
+    /// <summary>
+    /// 006 的查询窗口、添加、修改、删除、参照与多选窗口：每个作业走 006 自己的类，结果落在存储或调用者中
+    /// </summary>
+    [Collection("Data")]
+    public class QueryEditTests
+    {
+        const string Schema = @"<schema userTable='users' userIdColumn='id' userNameColumn='name'>
+  <table id='2' name='emp' caption='职员' key='id'>
+    <column code='id' caption='工号' type='varchar' len='10' null='NO' keyKind='1' editKind='4' series='4,E' row='1'/>
+    <column code='name' caption='姓名' type='varchar' len='20' null='NO' keyKind='4' row='1' pos='2'/>
+    <column code='salary' caption='工资' type='money' row='2'/>
+    <row id='E0001' name='张三' salary='8000'/>
+    <row id='E0002' name='李四' salary='7500'/>
+    <row id='E0003' name='王五' salary='6800'/>
+  </table>
+  <table id='5' name='item' caption='物品' key='code'>
+    <column code='code' caption='编码' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='name' caption='名称' type='varchar' len='20' null='NO' keyKind='4' row='1' pos='2'/>
+    <row code='A1' name='螺丝'/>
+  </table>
+  <table id='60' name='task' caption='任务' key='id'>
+    <column code='id' caption='任务号' type='varchar' len='10' null='NO' keyKind='1' editKind='4' series='4,T' row='1'/>
+    <column code='title' caption='任务' type='varchar' len='40' null='NO' keyKind='4' row='1' pos='2'/>
+    <column code='owner' caption='负责人' type='varchar' len='10' editKind='100' nameTable='emp' nameID='id' nameCode='name' row='2'/>
+  </table>
+  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/></table>
+</schema>";
+
+        /// <summary>
+        /// 每个测试自己的数据目录，替代后台以它初始化、读入当前用户；删除前不确认，按关闭时一起刷新调用者
+        /// </summary>
+        static void NewData()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "evdefen-qe-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
+            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
+            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
+            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
+            Current.Init(new TSchema.AppBusObjectClass());
+            Current.GetUserInfo();
+            ProjectInfo.AlertBeforeDelete = false;
+            ProjectInfo.AllowDataGridMultiDelete = false;
+            ProjectInfo.FereshAction = FereshAction.Togather;
+        }
+
+        /// <summary>
+        /// 类型名为 typeName 的窗体（Mono 的消息框是 MessageBoxForm）可见后，在模态消息循环中执行 action
+        /// </summary>
+        static void WhenOpen(string typeName, Action<Form> action)
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if ((f.GetType().Name == typeName || f.Name == typeName) && f.Visible)
+                    {
+                        timer.Dispose();
+                        action(f);
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// 消息框打开时记下它的文字并以 result 作答
+        /// </summary>
+        static void Answer(DialogResult result, Action<string> text)
+        {
+            WhenOpen("MessageBoxForm", f =>
+            {
+                text((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                f.DialogResult = result;
+            });
+        }
+
+        /// <summary>
+        /// 按下表单工具条上标记为 tag 的按钮（如同用户点击）；异常以其消息返回（宿主会显示它）
+        /// </summary>
+        static string Click(EditSheet sheet, string tag)
+        {
+            try
+            {
+                ToolBarButton button = sheet.ToolBar.OfButton(tag);
+                typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(sheet.ToolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
+                return null;
+            }
+            catch (TargetInvocationException e)
+            {
+                return e.InnerException.Message;
+            }
+        }
+
+        /// <summary>
+        /// 调用控件受保护的 On 方法（如同用户双击列表、按下 "…" 按钮）
+        /// </summary>
+        static void Raise(Control c, string method, params object[] args)
+        {
+            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (m.Name == method && m.GetParameters().Length == args.Length)
+                {
+                    m.Invoke(c, args);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 调用者：收到刷新时记下刷新的数据
+        /// </summary>
+        class Caller : Form, IFereshData
+        {
+            public DataTable Changed;
+            public string[] Deleted;
+
+            public void Feresh(object sender, IFereshArgs e)
+            {
+                Changed = e.LoadChangedData(2) as DataTable;
+                Deleted = e.Deleted;
+            }
+        }
+
+        [Fact]
+        public void QueryFrmFiltersByTheBarAndReturnsTheDoubleClickedRow()
+        {
+            NewData();
+            using (QueryFrm frm = new QueryFrm())
+            {
+                object returned = null;
+                frm.DataID = 2;
+                frm.QueryCaption = "职员";
+                frm.ReturnData += (id, row) => returned = row;
+                frm.ShowSheet();
+                frm.Show();
+                Assert.Equal("查询职员", frm.Text);
+                BarQueryDetail detail = (BarQueryDetail)frm.Controls[0];
+                Assert.Equal(3, detail.DataGrid.Table.Rows.Count);
+
+                // 显示填写栏，清空后按姓名查询（文本框的运算符为“包含”）
+                Click(detail.Sheet, "SHOW");
+                detail.Sheet.Clear();
+                detail.Sheet["name"].Value = "李";
+                detail.QueryData(true);
+                Assert.Equal(1, detail.DataGrid.Table.Rows.Count);
+                detail.Sheet.Clear();
+                detail.QueryData(true);
+                Assert.Equal(3, detail.DataGrid.Table.Rows.Count);
+
+                // 双击行把它交回调用者并关闭窗口
+                detail.DataGrid.CurrentRowIndex = 2;
+                Raise(detail.DataGrid, "OnDoubleClick", EventArgs.Empty);
+                Assert.Equal("王五", ((DataRow)returned)["name"]);
+                Assert.False(frm.Visible);
+            }
+        }
+
+        [Fact]
+        public void NewDataInsertsTheRowAndRefreshesTheCaller()
+        {
+            NewData();
+            using (Caller caller = new Caller())
+            {
+                DataChangedArgs changed = null;
+                string message = "";
+                WhenOpen("EditFrm", f =>
+                {
+                    EditSheet sheet = ((EditFrm)f).Sheet;
+                    Assert.Equal("E0004", sheet["id"].Value);
+                    sheet["name"].Value = "赵六";
+                    sheet["salary"].Value = "5000";
+                    Answer(DialogResult.OK, t => message += t);
+                    Assert.Null(Click(sheet, "SAVE"));
+                    f.Close();
+                });
+                EditFrm.NewData(caller, 2, "职员", (s, e) => changed = e);
+
+                Assert.Contains("保存成功", message);
+                Assert.Equal(DataChangedType.INSERT, changed.ChangedType);
+                Assert.Equal("赵六", DataGet.Load(2, "id='E0004'").Rows[0]["name"]);
+                Assert.Equal("赵六", caller.Changed.Rows[0]["name"]);
+            }
+        }
+
+        [Fact]
+        public void SavingChecksRequiredFieldsAndAsksBeforeOverwritingAKey()
+        {
+            NewData();
+            string empty = null, asked = "";
+            WhenOpen("EditFrm", f =>
+            {
+                EditSheet sheet = ((EditFrm)f).Sheet;
+                // 必填的名称为空：给出代码自己的消息，不插入
+                sheet["code"].Value = "B1";
+                empty = Click(sheet, "SAVE");
+                // 已有的编码：问是否覆盖，确定后改写那一行
+                sheet["code"].Value = "A1";
+                sheet["name"].Value = "垫片";
+                Answer(DialogResult.OK, t => { asked += t; Answer(DialogResult.OK, u => { }); });
+                Click(sheet, "SAVE");
+                f.Close();
+            });
+            EditFrm.NewData(null, 5, "物品");
+
+            Assert.Equal("名称不能为空！", empty);
+            Assert.Equal(0, DataGet.Load(5, "code='B1'").Rows.Count);
+            Assert.Contains("覆盖已有数据", asked);
+            DataTable rows = DataGet.Load(5);
+            Assert.Equal(1, rows.Rows.Count);
+            Assert.Equal("垫片", rows.Rows[0]["name"]);
+        }
+
+        [Fact]
+        public void ModifyDataStepsThroughTheCallersRowsAndUpdates()
+        {
+            NewData();
+            using (Caller caller = new Caller())
+            {
+                DataTable table = DataGet.Load(2);
+                CurrencyManager cm = (CurrencyManager)caller.BindingContext[table];
+                string first = null, next = null;
+                WhenOpen("EditFrm", f =>
+                {
+                    EditSheet sheet = ((EditFrm)f).Sheet;
+                    first = sheet["id"].Value;
+                    Click(sheet, "NEXTROW");
+                    next = sheet["id"].Value;
+                    sheet["name"].Value = "李四改";
+                    Answer(DialogResult.OK, t => { });
+                    Click(sheet, "SAVE");
+                    f.Close();
+                });
+                EditFrm.ModifyData(caller, 2, "职员", cm);
+
+                Assert.Equal("E0001", first);
+                Assert.Equal("E0002", next);
+                Assert.Equal("李四改", DataGet.Load(2, "id='E0002'").Rows[0]["name"]);
+                Assert.Equal("李四改", caller.Changed.Rows[0]["name"]);
+            }
+        }
+
+        [Fact]
+        public void DeleteRemovesSelectedRowsAfterConfirmation()
+        {
+            NewData();
+            ProjectInfo.AllowDataGridMultiDelete = true;
+            ProjectInfo.AlertBeforeDelete = true;
+            using (QueryFrm frm = new QueryFrm())
+            {
+                frm.DataID = 2;
+                frm.ShowSheet();
+                frm.Show();
+                BarQueryDetail detail = (BarQueryDetail)frm.Controls[0];
+                CpDataGrid grid = detail.DataGrid;
+                grid.CurrentRowIndex = 0;
+                grid.Select(2);
+                string asked = "";
+                Answer(DialogResult.Yes, t => asked += t);
+                detail.DeleteSeletedQueryData();
+
+                Assert.Contains("你要删除选中的数据吗", asked);
+                Assert.Equal(1, grid.Table.Rows.Count);
+                DataTable rows = DataGet.Load(2);
+                Assert.Equal(1, rows.Rows.Count);
+                Assert.Equal("E0002", rows.Rows[0]["id"]);
+            }
+        }
+
+        [Fact]
+        public void LookupButtonFillsTheFieldFromTheQueryWindow()
+        {
+            NewData();
+            WhenOpen("EditFrm", f =>
+            {
+                EditSheet sheet = ((EditFrm)f).Sheet;
+                BottomInputDataBox owner = (BottomInputDataBox)sheet["owner"];
+                WhenOpen("QueryFrm", q =>
+                {
+                    CpDataGrid grid = ((BarQueryDetail)q.Controls[0]).DataGrid;
+                    grid.CurrentRowIndex = 1;
+                    Raise(grid, "OnDoubleClick", EventArgs.Empty);
+                });
+                Raise(owner, "OnButtonClick");
+                Assert.Equal("E0002", owner.Value);
+                Assert.Equal("李四", owner.Text);
+                sheet["title"].Value = "盘点";
+                Answer(DialogResult.OK, t => { });
+                Click(sheet, "SAVE");
+                f.Close();
+            });
+            EditFrm.NewData(null, 60, "任务");
+
+            Assert.Equal("E0002", DataGet.Load(60).Rows[0]["owner"]);
+        }
+
+        /// <summary>
+        /// 多选窗口的调用者：值列 id，当前值 E0001,E0002
+        /// </summary>
+        class ValuesCaller : IInputCaller
+        {
+            public DataRow[] Accepted;
+
+            public string GetInputName(object dataID) { return "id"; }
+
+            public object GetCurrentValue(object dataID) { return "E0001,E0002"; }
+
+            public void AcceptData(object dataID, object obj) { Accepted = (DataRow[])obj; }
+        }
+
+        [Fact]
+        public void ChooseValuesFrmPreChecksCurrentValuesAndReturnsTheCheckedRows()
+        {
+            NewData();
+            ValuesCaller caller = new ValuesCaller();
+            int preChecked = 0;
+            WhenOpen("ChooseValuesFrm", f =>
+            {
+                CpDataGrid grid = (CpDataGrid)f.Controls["dgData"];
+                preChecked = grid.CheckedRows.Length;
+                grid.Check("id", "E0003");
+                QuerySheet sheet = (QuerySheet)f.Controls["qeSheet"];
+                Click(sheet, "OK");
+            });
+            ChooseValuesFrm frm = new ChooseValuesFrm();
+            frm.DataID = 2;
+            frm.Show(caller);
+
+            Assert.Equal(2, preChecked);
+            Assert.Equal(3, caller.Accepted.Length);
+        }
+    }
+}
