@@ -80,6 +80,9 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 					// manager.
 					SetColumnDataValue();
 				}
+				// 不是点击就放弃基类的编辑: Mono 的基类未编辑过时以第 0 行为编辑行, 离开列表时把未定的状态写进第一行
+				else
+					Abort(rowNum);
 			}
 		}
 
@@ -105,6 +108,8 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 					base.Edit(source, rowNum, bounds, readOnly, instantText);
 					SetColumnDataValue();
 				}
+				else
+					Abort(rowNum);
 			}
 		}
 
@@ -131,6 +136,8 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 					base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
 					SetColumnDataValue();
 				}
+				else
+					Abort(rowNum);
 			}
 		}
 
