@@ -335,9 +335,12 @@ namespace EVDEFEN.Tests
             WhenOpen("ChooseValuesFrm", f =>
             {
                 CpDataGrid grid = (CpDataGrid)f.Controls["dgData"];
+                QuerySheet sheet = (QuerySheet)f.Controls["qeSheet"];
+                // 列表得到焦点再离开（如同点工具条）不改动选中
+                grid.Focus();
+                sheet.ToolBar.Select();
                 preChecked = grid.CheckedRows.Length;
                 grid.Check("id", "E0003");
-                QuerySheet sheet = (QuerySheet)f.Controls["qeSheet"];
                 Click(sheet, "OK");
             });
             ChooseValuesFrm frm = new ChooseValuesFrm();
