@@ -65,7 +65,7 @@ namespace Example
 				case "settings": form = FilesPrintJobs.Settings(); break;
 				default:
 					Console.Error.WriteLine("用法: Example.exe <job>");
-					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid upload images filefields gridprint gridstyle settings query newdata modify delete lookup choose printform");
+					Console.Error.WriteLine("jobs: mdi borderboxes groupbar tree toolbar designer undo panels devfile listbar notelist floatpanel toolbox simpledata grid editgroup editgroupmodify editgroupsimple simpleedit querymore querylist treequery querymemo gridquery queryindex barquery queryeditor richquery editgrid upload images filefields gridprint gridstyle settings query newdata modify delete lookup choose printform");
 					return 2;
 			}
 			if (form != null) Application.Run(form);
