@@ -46,15 +46,7 @@ namespace EVDEFEN.Tests
 
         static string NewData()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "evdefen-files-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
-            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
-            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
-            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
-            Current.Init(new TSchema.AppBusObjectClass());
-            Current.GetUserInfo();
-            return dir;
+            return ProjectControlTests.NewData(Schema);
         }
 
         static string TextFile(string name, string text)

@@ -70,14 +70,7 @@ namespace EVDEFEN.Tests
         /// </summary>
         static string NewData()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "evdefen-md-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
-            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
-            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
-            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
-            Current.Init(new TSchema.AppBusObjectClass());
-            Current.GetUserInfo();
+            string dir = ProjectControlTests.NewData(Schema);
             ProjectInfo.AlertBeforeDelete = false;
             return dir;
         }

@@ -47,11 +47,11 @@ namespace EVDEFEN.Tests
         /// <summary>
         /// 每个测试自己的数据目录与数据定义，并以替代后台的业务对象初始化、读入当前用户
         /// </summary>
-        static string NewData()
+        internal static string NewData(string schema = Schema)
         {
             string dir = Path.Combine(Path.GetTempPath(), "evdefen-006-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
+            File.WriteAllText(Path.Combine(dir, "schema.xml"), schema);
             Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
             Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
             Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");

@@ -45,14 +45,7 @@ namespace EVDEFEN.Tests
         /// </summary>
         static void NewData()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "evdefen-qe-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
-            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
-            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
-            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
-            Current.Init(new TSchema.AppBusObjectClass());
-            Current.GetUserInfo();
+            ProjectControlTests.NewData(Schema);
             ProjectInfo.AlertBeforeDelete = false;
             ProjectInfo.AllowDataGridMultiDelete = false;
             ProjectInfo.FereshAction = FereshAction.Togather;
