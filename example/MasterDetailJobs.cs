@@ -18,20 +18,6 @@ namespace Example
 	public static class MasterDetailJobs
 	{
 		/// <summary>
-		/// 宿主的部分: 数据目录 (缺省为程序旁的 data), 登录用户 (缺省 admin), 业务对象初始化与控件库设置
-		/// </summary>
-		static void Start()
-		{
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("EVDEFEN_APPDATA")))
-				Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"));
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("EVDEFEN_USER")))
-				Environment.SetEnvironmentVariable("EVDEFEN_USER", "admin");
-			Current.Init(new TSchema.AppBusObjectClass());
-			Current.GetUserInfo();
-			ProjectInfo.ReadSettings();
-		}
-
-		/// <summary>
 		/// 放置嵌入式视图的宿主窗体 (提供参照输入窗)
 		/// </summary>
 		class Host : Form, IInputProviderCreator
@@ -55,7 +41,7 @@ namespace Example
 		/// </summary>
 		public static Form EditGroupNew()
 		{
-			Start();
+			ProjectJobs.Start();
 			EditGroup.Sheet.NewData(null, 3, 4, 4, "订单", "订单明细", "订单明细", "orderid", null);
 			return null;
 		}
@@ -65,7 +51,7 @@ namespace Example
 		/// </summary>
 		public static Form EditGroupModify()
 		{
-			Start();
+			ProjectJobs.Start();
 			DataRow row = DataGet.Load(3).Rows[0];
 			EditGroup.RichSheet.ModifyData(null, 3, 4, 4, "订单", "订单明细", "订单明细", "orderid", row, null);
 			return null;
@@ -76,7 +62,7 @@ namespace Example
 		/// </summary>
 		public static Form SimpleEdit()
 		{
-			Start();
+			ProjectJobs.Start();
 			SimpleDataEditFrm frm = new SimpleDataEditFrm();
 			frm.CurrTable = 2;
 			frm.Text = "职员";
@@ -89,7 +75,7 @@ namespace Example
 		/// </summary>
 		public static Form QueryMore()
 		{
-			Start();
+			ProjectJobs.Start();
 			QueryMoreDetail view = new QueryMoreDetail();
 			Host host = new Host("订单与明细", view);
 			view.QueryTable = 3;
@@ -106,7 +92,7 @@ namespace Example
 		/// </summary>
 		public static Form EditGroupSimple()
 		{
-			Start();
+			ProjectJobs.Start();
 			EditGroupSimpleDetail view = new EditGroupSimpleDetail();
 			Host host = new Host("订单 (嵌入式主从编辑)", view);
 			view.Init(3, 4, 4, "订单", "订单明细", "orderid");
@@ -119,7 +105,7 @@ namespace Example
 		/// </summary>
 		public static Form QueryList()
 		{
-			Start();
+			ProjectJobs.Start();
 			QueryListDetail view = new QueryListDetail();
 			Host host = new Host("订单卡片与明细", view);
 			view.QueryTable = 3;
@@ -136,7 +122,7 @@ namespace Example
 		/// </summary>
 		public static Form TreeQuery(bool parentLinked)
 		{
-			Start();
+			ProjectJobs.Start();
 			TreeQueryDetail view = new TreeQueryDetail();
 			Host host = new Host(parentLinked ? "按地区查询客户" : "按部门查询职员", view);
 			view.QueryTable = parentLinked ? 51 : 2;
@@ -154,7 +140,7 @@ namespace Example
 		/// </summary>
 		public static Form QueryMemo()
 		{
-			Start();
+			ProjectJobs.Start();
 			QueryMemoDetail view = new QueryMemoDetail();
 			Host host = new Host("客户便笺", view);
 			view.QueryTable = 51;
@@ -168,7 +154,7 @@ namespace Example
 		/// </summary>
 		public static Form GridQuery()
 		{
-			Start();
+			ProjectJobs.Start();
 			GridQueryDetail view = new GridQueryDetail();
 			Host host = new Host("订单明细选择", view);
 			view.QueryTable = 3;
@@ -184,7 +170,7 @@ namespace Example
 		/// </summary>
 		public static Form QueryIndex()
 		{
-			Start();
+			ProjectJobs.Start();
 			QueryIndexDetail view = new QueryIndexDetail();
 			Host host = new Host("项目成员", view);
 			view.QueryTable = 2;
@@ -200,7 +186,7 @@ namespace Example
 		/// </summary>
 		public static Form BarQuery()
 		{
-			Start();
+			ProjectJobs.Start();
 			BarQueryDetail view = new BarQueryDetail();
 			Host host = new Host("职员查询", view);
 			view.QueryTable = 2;
@@ -214,7 +200,7 @@ namespace Example
 		/// </summary>
 		public static Form QueryEditorJob(bool rich)
 		{
-			Start();
+			ProjectJobs.Start();
 			int table = rich ? 2 : 51;
 			Form host = new Form();
 			host.Text = rich ? "RichQueryEdit" : "QueryEditor";
@@ -268,7 +254,7 @@ namespace Example
 		/// </summary>
 		public static Form EditGrid()
 		{
-			Start();
+			ProjectJobs.Start();
 			return new EditGridHost();
 		}
 

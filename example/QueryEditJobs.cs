@@ -23,13 +23,7 @@ namespace Example
 		/// </summary>
 		static void Start()
 		{
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("EVDEFEN_APPDATA")))
-				Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"));
-			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("EVDEFEN_USER")))
-				Environment.SetEnvironmentVariable("EVDEFEN_USER", "admin");
-			Current.Init(new TSchema.AppBusObjectClass());
-			Current.GetUserInfo();
-			ProjectInfo.ReadSettings();
+			ProjectJobs.Start();
 			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e)
 			{
 				MessageBox.Show(CErr.Message(e.Exception), "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
