@@ -81,7 +81,7 @@ namespace EVDEFEN.Tests
             DataPost.Insert(31, "menukey,name,parentmenukey,libname,formname,userid", "'m2','别人','','EVDEFEN','DataTests','u2'");
 
             CDataTable all = (CDataTable)DataGet.Load(2);
-            Assert.Equal(new object[] { 2, "id", "工号,姓名,部门,工资,入职,照片名", 3 }, new object[] { all.ID, all.RowIDKey, all.Captions, Count(all) });
+            Assert.Equal(new object[] { 2, "id", "工号,姓名,部门,工资,入职,照片,照片名", 3 }, new object[] { all.ID, all.RowIDKey, all.Captions, Count(all) });
             Assert.Equal(new DateTime(2024, 1, 2), all.Rows.Find("E0001")["hired"]);
             Assert.Equal(200.5m, all.Rows.Find("E0002")["salary"]);
             Assert.Equal(0, Count(DataGet.Load(2, true)));

@@ -210,9 +210,9 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
-        public void EditFrmShowsAndClearsThePictureAndUploadsTheFileOnSave()
+        public void EditFrmShowsAndClearsThePictureUploadsTheFileOnSaveAndDownloadsItAgain()
         {
-            NewData();
+            string dir = NewData();
             DataGet.UploadFile(2, Picture("photo.png", Color.Green), "E0001");
             bool shown = false;
             When(f => f is EditFrm, f =>
@@ -240,37 +240,60 @@ namespace EVDEFEN.Tests
             EditFrm.ModifyData(null, 41, "文档", DataGet.Load(41).Rows[0]);
             Assert.Contains("保存成功", said.ToString());
             Assert.Equal("规章", Encoding.UTF8.GetString((byte[])DataGet.ReadFile(41, "W0001")));
+
+            // 再打开: 文件框显示存下的文件, 查看把它下载到用户目录的 Temp (再用 explorer.exe 打开, 只在 Windows 上有)
+            string value = null;
+            When(f => f is EditFrm, f =>
+            {
+                BottomBorderFileUploadBox box = Find<BottomBorderFileUploadBox>(f);
+                value = box.Value;
+                try { Find<Button>(box, b => b.Name == "btnView").PerformClick(); }
+                catch (System.ComponentModel.Win32Exception) { }
+                f.Close();
+            });
+            EditFrm.ModifyData(null, 41, "文档", DataGet.Load(41).Rows[0]);
+            Assert.Equal("W0001", value);
+            Assert.Equal("规章", File.ReadAllText(Path.Combine(Path.Combine(Path.Combine(Path.Combine(dir, "users"), "u1"), "Temp"), "W0001")));
         }
 
         [Fact]
-        public void PrintDesignerSavesATemplateThatOpensAgain()
+        public void PrintDesignerSavesATemplateThatOpensAgainAndPreviewsTheGrid()
         {
             NewData();
             string file = Path.Combine(PrintPath.UserDefineDirectory, "名单.pmf");
+            ArrayList printed = null;
+            int pages = 0, inked = 0;
             using (Form form = new Form())
             {
                 CpDataGrid grid = ShowGrid(form);
                 When(f => f is DataGridPrintOptionsDialog, f =>
                 {
-                    // 不打印“工资”, 改标题, 另存模板, 打印
+                    // 不打印“工资”与“照片”, 改标题, 另存模板, 打印 (预览要装有打印机, 见 README)
                     CheckedListBox columns = Find<CheckedListBox>(f);
-                    columns.SetItemChecked(columns.Items.Count - 1, false);
+                    columns.SetItemChecked(2, false);
+                    columns.SetItemChecked(3, false);
                     Find<TextBox>(f, t => t.Text == "职员").Text = "职员名单";
                     When(d => d != f && Find<Button>(d, btn => btn.Text.Replace("&", "") == "Save") != null, d =>
                     {
                         Find<ComboBox>(d, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                         Find<Button>(d, btn => btn.Text.Replace("&", "") == "Save").PerformClick();
                     });
+                    // 打印失败时菜单以“提示”框报告, 关掉它
+                    When(p => p is PrintPreviewDialog || p.Text == "提示", p =>
+                    {
+                        if (p is PrintPreviewDialog) inked = QueryEditTests.Preview((PrintPreviewDialog)p, out pages);
+                        p.Close();
+                    });
                     CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);
                     bar.SelectButton("SAVE");
                     bar.SelectButton("PRINT");
+                    printed = HeaderTexts(((DataGridPrintOptionsDialog)f).Options.PrintColumns);
                 });
-                using (DataGridPrintOptionsDialog dialog = new DataGridPrintOptionsDialog(grid))
-                {
-                    Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-                    Assert.Equal(new ArrayList { "工号", "姓名" }, HeaderTexts(dialog.Options.PrintColumns));
-                }
+                grid.ContextMenu.MenuItems[1].PerformClick();
             }
+            Assert.Equal(new ArrayList { "工号", "姓名" }, printed);
+            Assert.Equal(1, pages);
+            Assert.True(inked > 100);
             DataGridPrintOption opened = new DataGridPrintOption();
             opened.PrintName = "职员";
             opened.Load(file);
@@ -317,7 +340,7 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
-        public void SettingsAreWrittenAndReadAndDecideTheDeleteQuestion()
+        public void SettingsAreWrittenAndReadAndDecideTheDeleteQuestionAndTheRefresh()
         {
             NewData();
             try
@@ -357,6 +380,24 @@ namespace EVDEFEN.Tests
                     qe.DeleteSeletedQueryData();
                     Assert.Equal(2, DataGet.Load(2).Rows.Count);
                 }
+
+                // 读回的刷新方式为逐条刷新: 保存后窗体未关就已刷新调用者
+                bool refreshedBeforeClose = false;
+                using (Caller caller = new Caller())
+                {
+                    When(f => f is EditFrm, f =>
+                    {
+                        EditSheet sheet = ((EditFrm)f).Sheet;
+                        sheet["id"].Value = "E0009";
+                        sheet["name"].Value = "赵六";
+                        Answer("提示！", DialogResult.OK);
+                        Find<CpToolBar>(f, t => t.IndexOf("SAVE") >= 0).SelectButton("SAVE");
+                        refreshedBeforeClose = caller.Refreshed;
+                        f.Close();
+                    });
+                    EditFrm.NewData(caller, 2, "职员");
+                }
+                Assert.True(refreshedBeforeClose);
             }
             finally
             {

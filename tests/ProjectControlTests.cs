@@ -121,7 +121,7 @@ namespace EVDEFEN.Tests
                 qe.QueryData(true);
                 CpDataGrid grid = qe.DataGrid;
                 Assert.Equal(3, grid.Table.Rows.Count);
-                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资" }, Headers(grid));
+                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资", "照片" }, Headers(grid));
 
                 // 双击打开当前行的修改窗体
                 grid.CurrentRowIndex = 1;
@@ -154,9 +154,9 @@ namespace EVDEFEN.Tests
             {
                 CpDataGrid grid = ShowGrid(form, false);
                 // 长数据（照片）不显示；数字列右对齐
-                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资" }, Headers(grid));
+                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资", "照片" }, Headers(grid));
                 Assert.Equal(HorizontalAlignment.Right, grid.TableStyles[0].GridColumnStyles["salary"].Alignment);
-                Assert.Equal(4, grid.UserStyleColumns.Count);
+                Assert.Equal(5, grid.UserStyleColumns.Count);
                 Assert.True(grid.UserStyleColumns[0] is IUserStyle);
             }
         }
@@ -259,7 +259,7 @@ namespace EVDEFEN.Tests
                 });
                 MenuItem styleItem = grid.ContextMenu.MenuItems[grid.ContextMenu.MenuItems.Count - 1];
                 styleItem.PerformClick();
-                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门" }, Headers(grid));
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门", "照片" }, Headers(grid));
                 CpDataGrid.SaveStyles();
             }
             Assert.True(File.Exists(Path.Combine(dir, "DataGridStyles.xml")));
@@ -269,8 +269,8 @@ namespace EVDEFEN.Tests
             using (Form form = new Form())
             {
                 CpDataGrid grid = ShowGrid(form, false);
-                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门" }, Headers(grid));
-                Assert.Equal(4, grid.UserStyleColumns.Count);
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门", "照片" }, Headers(grid));
+                Assert.Equal(5, grid.UserStyleColumns.Count);
                 Assert.Equal("normal.hide", ((IUserStyle)grid.UserStyleColumns[3]).Visual);
             }
         }

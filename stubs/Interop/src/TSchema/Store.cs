@@ -259,14 +259,22 @@ namespace TSchema
 			List<string> names = new List<string>();
 			List<Type> types = new List<Type>();
 			List<ColumnDef> cols = new List<ColumnDef>();
+			Dictionary<string, string> named = new Dictionary<string, string>();
 			if (def.Columns.Count > 0)
 			{
 				foreach (ColumnDef c in def.Columns)
 				{
-					if (c.IsLong) continue;
+					if (c.IsLong)
+					{
+						// 文件列不读内容 (由 DownLoadFile 读出), 有内容时读作下载的文件名: 文件名列的值, 缺省关键字段值
+						if (def.Key == "") continue;
+						string name = "t." + Quote(def.Key);
+						if (c.Code == def.Attr("fileColumn") && def.Attr("fileNameColumn") != "") name = "COALESCE(t." + Quote(def.NeedColumn(def.Attr("fileNameColumn")).Code) + ", " + name + ")";
+						named[c.Code] = "CASE WHEN t." + Quote(c.Code) + " IS NULL THEN NULL ELSE " + name + " END";
+					}
 					cols.Add(c);
 					names.Add(c.Code);
-					types.Add(c.ClrType);
+					types.Add(c.IsLong ? typeof(string) : c.ClrType);
 				}
 			}
 			else
@@ -277,7 +285,7 @@ namespace TSchema
 			}
 			StringBuilder sb = new StringBuilder("SELECT ");
 			for (int i = 0; i < names.Count; i++)
-				sb.Append(i > 0 ? ", " : "").Append("+t.").Append(Quote(names[i])).Append(" AS ").Append(Quote(names[i]));
+				sb.Append(i > 0 ? ", " : "").Append(named.ContainsKey(names[i]) ? named[names[i]] : "+t." + Quote(names[i])).Append(" AS ").Append(Quote(names[i]));
 			sb.Append(" FROM ").Append(def.Source).Append(" AS t");
 			if (!string.IsNullOrEmpty(where)) sb.Append(" WHERE ").Append(where);
 			if (def.Order != "") sb.Append(" ORDER BY ").Append(def.Order);
