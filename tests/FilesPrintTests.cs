@@ -12,6 +12,7 @@ using EVDEFEN.Project;
 using EVDEFEN.Project.BaseControl;
 using EVDEFEN.Project.Forms;
 using Xunit;
+using static EVDEFEN.Tests.Ui;
 
 namespace EVDEFEN.Tests
 {
@@ -68,28 +69,6 @@ namespace EVDEFEN.Tests
         }
 
         /// <summary>
-        /// 第一个符合 match 的可见窗体打开后执行 action (在模态窗体的消息循环中)
-        /// </summary>
-        static void When(Func<Form, bool> match, Action<Form> action)
-        {
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                {
-                    if (f.Visible && match(f))
-                    {
-                        timer.Dispose();
-                        action(f);
-                        return;
-                    }
-                }
-            };
-            timer.Start();
-        }
-
-        /// <summary>
         /// 标题为 caption 的消息框以 result 作答, 返回记下的提示文字
         /// </summary>
         static StringBuilder Answer(string caption, DialogResult result)
@@ -103,17 +82,6 @@ namespace EVDEFEN.Tests
                 m.DialogResult = result;
             });
             return asked;
-        }
-
-        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T && (match == null || match((T)c))) return (T)c;
-                T found = Find<T>(c, match);
-                if (found != null) return found;
-            }
-            return null;
         }
 
         static CpDataGrid ShowGrid(Form form)
@@ -281,7 +249,7 @@ namespace EVDEFEN.Tests
                     // 打印失败时菜单以“提示”框报告, 关掉它
                     When(p => p is PrintPreviewDialog || p.Text == "提示", p =>
                     {
-                        if (p is PrintPreviewDialog) inked = QueryEditTests.Preview((PrintPreviewDialog)p, out pages);
+                        if (p is PrintPreviewDialog) inked = Preview((PrintPreviewDialog)p, out pages);
                         p.Close();
                     });
                     CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);

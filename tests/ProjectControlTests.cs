@@ -89,21 +89,7 @@ namespace EVDEFEN.Tests
         /// </summary>
         static void WhenOpen(string name, Action<Form> action)
         {
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                {
-                    if (f.Name == name && f.Visible)
-                    {
-                        timer.Dispose();
-                        action(f);
-                        return;
-                    }
-                }
-            };
-            timer.Start();
+            Ui.When(f => f.Name == name, action);
         }
 
         [Fact]

@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using System.Drawing;
-using System.Drawing.Printing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -58,21 +56,7 @@ namespace EVDEFEN.Tests
         /// </summary>
         static void WhenOpen(string typeName, Action<Form> action)
         {
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form f in Application.OpenForms)
-                {
-                    if ((f.GetType().Name == typeName || f.Name == typeName) && f.Visible)
-                    {
-                        timer.Dispose();
-                        action(f);
-                        return;
-                    }
-                }
-            };
-            timer.Start();
+            Ui.When(f => f.GetType().Name == typeName || f.Name == typeName, action);
         }
 
         /// <summary>
@@ -345,7 +329,7 @@ namespace EVDEFEN.Tests
             Assert.Equal(2, preChecked);
             Assert.Equal(3, caller.Accepted.Length);
         }
-    
+
         [Fact]
         public void PrintButtonPreviewsTheFieldsAndValues()
         {
@@ -354,10 +338,10 @@ namespace EVDEFEN.Tests
             WhenOpen("EditFrm", f =>
             {
                 // 打印对话框 (要装有打印机, 见 README) 按确定, 然后在预览中再画一遍各页, 数出墨迹
-                WhenOpen("DialogForm", d => FindButton(d, "OK").PerformClick());
+                WhenOpen("DialogForm", d => Ui.Find<Button>(d, b => b.Text == "OK").PerformClick());
                 WhenOpen("PrintPreviewDialog", p =>
                 {
-                    inked = Preview((PrintPreviewDialog)p, out pages);
+                    inked = Ui.Preview((PrintPreviewDialog)p, out pages);
                     p.Close();
                 });
                 Assert.Null(Click(((EditFrm)f).Sheet, "PRINT"));
@@ -366,34 +350,6 @@ namespace EVDEFEN.Tests
             EditFrm.ModifyData(null, 2, "职员", DataGet.Load(2, "id='E0001'").Rows[0]);
             Assert.Equal(1, pages);
             Assert.True(inked > 100);
-        }
-
-        /// <summary>
-        /// 把预览窗口的文档再画到预览页上: 返回页数与第一页上的墨迹点数
-        /// </summary>
-        internal static int Preview(PrintPreviewDialog dialog, out int pages)
-        {
-            PreviewPrintController preview = new PreviewPrintController();
-            dialog.Document.PrintController = preview;
-            dialog.Document.Print();
-            PreviewPageInfo[] info = preview.GetPreviewPageInfo();
-            pages = info.Length;
-            Bitmap page = (Bitmap)info[0].Image;
-            int inked = 0;
-            for (int x = 0; x < page.Width; x += 2)
-                for (int y = 0; y < page.Height; y += 2)
-                    if (page.GetPixel(x, y).GetBrightness() < 0.5f) inked++;
-            return inked;
-        }
-
-        static Button FindButton(Control root, string text)
-        {
-            foreach (Control c in root.Controls)
-            {
-                Button found = c as Button != null && c.Text == text ? (Button)c : FindButton(c, text);
-                if (found != null) return found;
-            }
-            return null;
         }
     }
 }
