@@ -276,7 +276,7 @@ namespace TComponentBase
 		#region 文件
 		private static ColumnDef FileColumn(DataDef def)
 		{
-			ColumnDef col = def.Attr("fileColumn") != "" ? def.NeedColumn(def.Attr("fileColumn")) : def.Columns.Find(c => c.IsLong);
+			ColumnDef col = def.FileColumn;
 			if (col == null || !def.IsTable) throw new Exception("数据对象" + def.Name + "没有文件列");
 			return col;
 		}

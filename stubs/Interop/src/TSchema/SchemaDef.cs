@@ -86,6 +86,14 @@ namespace TSchema
 		public bool IsTable { get { return Kind == "table"; } }
 
 		/// <summary>
+		/// 文件列：fileColumn 属性所指的列，缺省为第一个长数据列；没有时为 null
+		/// </summary>
+		public ColumnDef FileColumn
+		{
+			get { return Attr("fileColumn") != "" ? NeedColumn(Attr("fileColumn")) : Columns.Find(c => c.IsLong); }
+		}
+
+		/// <summary>
 		/// FROM 子句的数据源
 		/// </summary>
 		public string Source
