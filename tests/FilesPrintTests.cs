@@ -148,7 +148,7 @@ namespace EVDEFEN.Tests
             ArrayList ids = new ArrayList();
             foreach (DataRow r in DataGet.Load(40).Rows) ids.Add(r["id"]);
             object second = ids[1];
-            string temp = Path.Combine(Path.Combine(Path.Combine(dir, "users"), "u1"), "Temp");
+            string temp = Path.Combine(dir, "users", "u1", "Temp");
             string[] downloaded = null;
             using (Caller caller = new Caller())
             using (ImageViewForm frm = new ImageViewForm())
@@ -221,7 +221,7 @@ namespace EVDEFEN.Tests
             });
             EditFrm.ModifyData(null, 41, "文档", DataGet.Load(41).Rows[0]);
             Assert.Equal("W0001", value);
-            Assert.Equal("规章", File.ReadAllText(Path.Combine(Path.Combine(Path.Combine(Path.Combine(dir, "users"), "u1"), "Temp"), "W0001")));
+            Assert.Equal("规章", File.ReadAllText(Path.Combine(dir, "users", "u1", "Temp", "W0001")));
         }
 
         [Fact]
