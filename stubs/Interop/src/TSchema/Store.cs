@@ -98,14 +98,13 @@ namespace TSchema
 			s_conn.Open();
 		}
 
-		public static void Close()
+		private static void Close()
 		{
 			if (s_conn != null)
 			{
 				s_conn.Dispose();
 				s_conn = null;
 			}
-			s_trans.Clear();
 		}
 
 		/// <summary>
@@ -113,11 +112,7 @@ namespace TSchema
 		/// </summary>
 		public static void Release()
 		{
-			if (!KeepConnection && s_trans.Count == 0 && s_conn != null)
-			{
-				s_conn.Dispose();
-				s_conn = null;
-			}
+			if (!KeepConnection && s_trans.Count == 0) Close();
 		}
 
 		private static void CreateTables(SchemaDef schema)
@@ -177,9 +172,11 @@ namespace TSchema
 		}
 
 		#region 事务
+		/// <summary>
+		/// 在 Run 中调用（连接已打开）
+		/// </summary>
 		public static void Begin(object owner)
 		{
-			Open();
 			string sp = null;
 			if (s_trans.Count == 0)
 				Execute("BEGIN");
@@ -209,8 +206,6 @@ namespace TSchema
 			}
 			Release();
 		}
-
-		public static bool InTrans { get { return s_trans.Count > 0; } }
 		#endregion
 
 		#region 执行
