@@ -12,7 +12,19 @@ namespace TSchema
 	internal class SqlText
 	{
 		private readonly List<string> m_parts = new List<string>();
-		public readonly List<SqliteParameter> Params = new List<SqliteParameter>();
+		public readonly List<SqliteParameter> Params;
+
+		public SqlText() : this(new List<SqliteParameter>())
+		{
+		}
+
+		/// <summary>
+		/// 子条件：与外层共用参数表，参数编号接续
+		/// </summary>
+		private SqlText(List<SqliteParameter> ps)
+		{
+			Params = ps;
+		}
 
 		/// <summary>
 		/// 新参数名（@cN），值已绑定
@@ -140,11 +152,8 @@ namespace TSchema
 				{
 					ColumnDef col = main.NeedColumn(Convert.ToString(c[0]));
 					DataDef o = schema.Resolve(c[2]);
-					SqlText sub = new SqlText();
-					sub.Params.AddRange(Params);
+					SqlText sub = new SqlText(Params);
 					sub.AndConditions(o, c[3]);
-					Params.Clear();
-					Params.AddRange(sub.Params);
 					string key = o.Key != "" ? o.Key : col.Code;
 					And("t." + Store.Quote(col.Code) + " " + SubOp(c[1]) + " (SELECT t." + Store.Quote(key) + " FROM " + o.Source + " AS t" + (sub.Where != "" ? " WHERE " + sub.Where : "") + ")");
 				}
@@ -152,14 +161,13 @@ namespace TSchema
 				{
 					string op1 = SubOp(c[0]);
 					string op2 = Convert.ToString(c[2]).Trim().ToLowerInvariant();
-					DataDef link = null;
-					try { link = schema.Resolve(c[1]); } catch (Exception) { }
+					DataDef link = ResolveOrNull(schema, c[1]);
 					if (link != null && link != main)
 					{
 						// 连接表 L：main.key op1 (SELECT L.c1 FROM L WHERE L.c2 op2 值)
 						FkDef toMain = link.Fks.Find(k => ResolveOrNull(schema, k.Parent) == main);
 						if (toMain == null) throw new Exception("连接表" + link.Name + "没有指向" + main.Name + "的外键");
-						string c2 = link.Column(Convert.ToString(c[3])) != null ? link.Column(Convert.ToString(c[3])).Code : null;
+						string c2 = link.Column(Convert.ToString(c[3]))?.Code;
 						if (c2 == null)
 						{
 							DataDef next = schema.Resolve(c[3]);
@@ -182,9 +190,9 @@ namespace TSchema
 			}
 		}
 
-		private static DataDef ResolveOrNull(SchemaDef schema, string name)
+		private static DataDef ResolveOrNull(SchemaDef schema, object dataID)
 		{
-			try { return schema.Resolve(name); } catch (Exception) { return null; }
+			try { return schema.Resolve(dataID); } catch (Exception) { return null; }
 		}
 
 		private static string SubOp(object op)
