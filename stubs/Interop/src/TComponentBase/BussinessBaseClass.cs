@@ -28,8 +28,7 @@ namespace TComponentBase
 		#region 列表
 		public object LoadList(object dataID, ref TBASE.IList list)
 		{
-			TBASE.IList l = list;
-			return Store.Run(s => { DataDef def = s.Resolve(dataID); return FillList(l, def, Store.Select(def, "", null, true), null, null); });
+			return LoadListByCase(dataID, "", ref list);
 		}
 
 		public object LoadListByValue(object dataID, ref TBASE.IList list, object keyValue)

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -192,16 +193,8 @@ namespace TSchema
 				int same = items.FindAll(o => o.HPos == info.HPos && o.PageIndex == info.PageIndex).Count;
 				info.m_wpercent = 100 / Math.Max(1, same);
 			}
-			List<ColumnInfoClass> sorted = new List<ColumnInfoClass>(items);
-			sorted.Sort((a, b) =>
-			{
-				int pa = a.PageIndex < 0 ? int.MaxValue : a.PageIndex, pb = b.PageIndex < 0 ? int.MaxValue : b.PageIndex;
-				if (pa != pb) return pa.CompareTo(pb);
-				if (a.HPos != b.HPos) return a.HPos.CompareTo(b.HPos);
-				if (a.VPos != b.VPos) return a.VPos.CompareTo(b.VPos);
-				return items.IndexOf(a).CompareTo(items.IndexOf(b));
-			});
-			return new ColumnListClass(sorted);
+			// OrderBy 是稳定排序：位置相同的列保持定义中的次序
+			return new ColumnListClass(items.OrderBy(o => o.PageIndex < 0 ? int.MaxValue : o.PageIndex).ThenBy(o => o.HPos).ThenBy(o => o.VPos).ToList());
 		}
 	}
 
@@ -226,15 +219,9 @@ namespace TSchema
 			m_hpos = Int("row", 0);
 			m_vpos = Int("pos", 1);
 			m_wpercent = Int("wpercent", 0);
+			m_nameName = col.Attr("nameName");
 			string nameTable = col.Attr("nameTable");
-			if (nameTable != "")
-			{
-				DataDef parent = schema.Resolve(nameTable);
-				m_parentTable = parent.ID;
-				m_nameName = col.Attr("nameName");
-			}
-			else
-				m_nameName = col.Attr("nameName");
+			if (nameTable != "") m_parentTable = schema.Resolve(nameTable).ID;
 			string token = "{" + col.Code.ToLowerInvariant() + "}";
 			foreach (ColumnDef c in def.Columns)
 				if (c.Attr("listen").ToLowerInvariant().Contains(token)) m_isSender = true;
