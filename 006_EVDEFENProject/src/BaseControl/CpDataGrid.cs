@@ -440,7 +440,8 @@ namespace EVDEFEN.Project.BaseControl
 			string[] captions = null;
 			if (dt is TBASE.ITable && ((TBASE.ITable)dt).Captions != null)
 				captions = ((TBASE.ITable)dt).Captions.Split(',');
-			Hashtable saved = StyleKey == null ? null : s_styles[StyleKey] as Hashtable;
+			string key = StyleKey;
+			Hashtable saved = key == null ? null : s_styles[key] as Hashtable;
 
 			for (int i = 0; i < dt.Columns.Count; i++)
 			{
@@ -489,32 +490,44 @@ namespace EVDEFEN.Project.BaseControl
 		/// </summary>
 		public virtual void ModifyDataGridStyle()
 		{
+			SpreadColumns(false);
+		}
+
+		/// <summary>
+		/// 按比例调整各列（固定宽度的选择列除外）的宽度，使列正好占满列表，最后一列取余下的宽度；
+		/// shrink 为假时只放宽，为真时也收窄，列宽总和为 0 时平分
+		/// </summary>
+		protected void SpreadColumns(bool shrink)
+		{
 			if (this.TableStyles.Count == 0)
 				return;
-			GridColumnStylesCollection cols = this.TableStyles[0].GridColumnStyles;
+			ArrayList cols = new ArrayList();
 			int fixedWidth = 0, width = 0;
-			foreach (DataGridColumnStyle c in cols)
+			foreach (DataGridColumnStyle c in this.TableStyles[0].GridColumnStyles)
 			{
 				if (c is CpDataGridBoolColumn && ((CpDataGridBoolColumn)c).FixWidth)
+				{
 					fixedWidth += c.Width;
+				}
 				else
+				{
+					cols.Add(c);
 					width += c.Width;
+				}
 			}
 			int space = AvailableWidth - fixedWidth;
-			if (width <= 0 || width >= space)
+			if (cols.Count == 0 || space <= 0 || !shrink && (width <= 0 || width >= space))
 				return;
 			int used = 0;
-			DataGridColumnStyle last = null;
-			foreach (DataGridColumnStyle c in cols)
+			for (int i = 0; i < cols.Count; i++)
 			{
-				if (c is CpDataGridBoolColumn && ((CpDataGridBoolColumn)c).FixWidth)
-					continue;
-				c.Width = c.Width * space / width;
-				used += c.Width;
-				last = c;
+				DataGridColumnStyle c = (DataGridColumnStyle)cols[i];
+				int w = width > 0 ? c.Width * space / width : space / cols.Count;
+				if (i == cols.Count - 1)
+					w = space - used;
+				c.Width = w;
+				used += w;
 			}
-			if (last != null)
-				last.Width += space - used;
 		}
 
 		/// <summary>
@@ -531,6 +544,14 @@ namespace EVDEFEN.Project.BaseControl
 					w -= this.VertScrollBar.Width;
 				return w;
 			}
+		}
+
+		/// <summary>
+		/// 标题栏的高度（标题栏可见时）
+		/// </summary>
+		protected int CaptionBarHeight
+		{
+			get { return this.CaptionFont.Height + 6; }
 		}
 
 		private static int ColumnWidth(string caption)
@@ -839,7 +860,7 @@ namespace EVDEFEN.Project.BaseControl
 
 		private void LayoutCaptionControls()
 		{
-			int height = this.CaptionFont.Height + 6;
+			int height = this.CaptionBarHeight;
 			int right = this.ClientSize.Width - 4;
 			if (m_checkAll != null && m_checkBox)
 			{
@@ -915,7 +936,8 @@ namespace EVDEFEN.Project.BaseControl
 			protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source, int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
 			{
 				CpDataGrid grid = this.DataGridTableStyle == null ? null : this.DataGridTableStyle.DataGrid as CpDataGrid;
-				DataRowView v = (rowNum >= 0 && rowNum < source.Count) ? source.List[rowNum] as DataRowView : null;
+				// 通常没有追加进来的行，不必取行
+				DataRowView v = (grid != null && grid.m_appendedRows.Count > 0 && rowNum >= 0 && rowNum < source.Count) ? source.List[rowNum] as DataRowView : null;
 				if (grid != null && v != null && grid.IsAppendedRow(v.Row) && !grid.IsSelected(rowNum) && !grid.AppendRowBackColor.IsEmpty)
 				{
 					using (SolidBrush b = new SolidBrush(grid.AppendRowBackColor))
@@ -966,10 +988,7 @@ namespace EVDEFEN.Project.BaseControl
 				s.Format = Format;
 				s.Alignment = Alignment;
 				if (Width > 0)
-				{
-					s.Width = Width;
 					col.Width = Width;
-				}
 				if (!BackColor.IsEmpty && BackColor != s.BackColor)
 					s.BackColor = BackColor;
 				if (!ForeColor.IsEmpty && ForeColor != s.ForeColor)

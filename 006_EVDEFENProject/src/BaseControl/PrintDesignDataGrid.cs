@@ -116,25 +116,7 @@ namespace EVDEFEN.Project.BaseControl
 		/// </summary>
 		public override void ModifyDataGridStyle()
 		{
-			if (this.TableStyles.Count == 0)
-				return;
-			GridColumnStylesCollection cols = this.TableStyles[0].GridColumnStyles;
-			int width = 0;
-			foreach (DataGridColumnStyle c in cols)
-				width += c.Width;
-			int space = AvailableWidth;
-			if (cols.Count == 0 || space <= 0)
-				return;
-			int used = 0;
-			for (int i = 0; i < cols.Count; i++)
-			{
-				DataGridColumnStyle c = cols[i];
-				int w = width > 0 ? c.Width * space / width : space / cols.Count;
-				if (i == cols.Count - 1)
-					w = space - used;
-				c.Width = w;
-				used += w;
-			}
+			SpreadColumns(true);
 			this.Invalidate();
 		}
 
@@ -154,7 +136,7 @@ namespace EVDEFEN.Project.BaseControl
 				x += ts.GridColumnStyles[i].Width;
 			if (this.HorizScrollBar != null)
 				x -= this.HorizScrollBar.Value;
-			int top = this.CaptionVisible ? this.CaptionFont.Height + 6 : 0;
+			int top = this.CaptionVisible ? this.CaptionBarHeight : 0;
 			return new Rectangle(x, top, column.Width, this.ClientSize.Height - top);
 		}
 
