@@ -329,7 +329,7 @@ namespace EVDEFEN.BaseControl
 		{
 			this.OnMouseDown(e);
 			// Mono 改变 Label 的边框时重建窗口, 随后的 MouseUp 和 Click 都会丢失
-			if (Type.GetType("Mono.Runtime") == null) this.TSLB.BorderStyle = BorderStyle.Fixed3D;
+			if (!Win32.IsMono) this.TSLB.BorderStyle = BorderStyle.Fixed3D;
 		}
 
 		private void TSLB_MouseUp(object sender, MouseEventArgs e)

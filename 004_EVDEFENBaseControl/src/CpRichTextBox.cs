@@ -21,7 +21,7 @@ namespace EVDEFEN.BaseControl
 				// The library is loaded once per process, and the handle is shared by all
 				// instances. If loading fails, the standard class is used.
 				// Mono 上没有 msftedit.dll (LoadLibrary 会抛出异常), 用标准的编辑框
-				if ( System.Type.GetType( "Mono.Runtime" ) != null ) return base.CreateParams;
+				if ( Win32.IsMono ) return base.CreateParams;
 				if ( moduleHandle == IntPtr.Zero )
 				{
 					// RichEdit ver 4.1

@@ -10,16 +10,11 @@ namespace EVDEFEN.BaseControl
 	public class CpTextBox : TextBox
 	{
 		private bool m_multiLine;
-		private const int VK_CONTROL = 17;
-		private const short KS_KEYDOWN = 128;
 
 		static IntPtr moduleHandle = IntPtr.Zero;
 
 		[DllImport( "kernel32.dll", CharSet = CharSet.Auto )]
 		private static extern IntPtr LoadLibrary( string lpFileName );
-
-		[DllImport( "user32" )]
-		private static extern short GetKeyState( int nVirtKey );
 
 		public override bool Multiline
 		{
@@ -83,7 +78,7 @@ namespace EVDEFEN.BaseControl
 			get
 			{
 				// Mono 上没有 msftedit.dll (LoadLibrary 会抛出异常), 用标准的编辑框
-				if ( Type.GetType( "Mono.Runtime" ) != null ) return base.CreateParams;
+				if ( Win32.IsMono ) return base.CreateParams;
 				if ( moduleHandle == IntPtr.Zero )
 				{
 					// RichEdit ver 4.1

@@ -50,7 +50,7 @@ namespace EVDEFEN.BaseControl
         {
             // With Opaque set, the control does not erase its background before painting.
             // Mono 的平面工具栏不画背景 (靠擦除背景), 不擦除时按钮处为黑色, 故 Mono 上不设
-            SetStyle(ControlStyles.Opaque, Type.GetType("Mono.Runtime") == null);
+            SetStyle(ControlStyles.Opaque, !Win32.IsMono);
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace EVDEFEN.BaseControl
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
-            if (Type.GetType("Mono.Runtime") != null) base.OnResize(EventArgs.Empty);
+            if (Win32.IsMono) base.OnResize(EventArgs.Empty);
         }
 
         /// <summary>

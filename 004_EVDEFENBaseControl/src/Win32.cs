@@ -13,6 +13,11 @@ namespace EVDEFEN.BaseControl
 		}
 
 		/// <summary>
+		/// 是否运行在 Mono 上
+		/// </summary>
+		internal static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+		/// <summary>
 		/// 取得窗体(含非客户区)的设备上下文
 		/// </summary>
 		[DllImport("user32.dll")]
