@@ -53,7 +53,6 @@ namespace EVDEFEN.BaseControl
 				return;
 			list.Remove(bar);
 			bar.SetOwner(null);
-			owner.InternalOnBarRemoved(bar);
 		}
 
 		/// <summary>
