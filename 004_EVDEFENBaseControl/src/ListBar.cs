@@ -217,7 +217,7 @@ namespace EVDEFEN.BaseControl
 
 			titleHeight = System.Math.Max(24, textHeight + 10);
 			ImageList titleImages = measureItemParams.TitleImageList;
-			if (titleImages != null && ImageIndex > -1 && ImageIndex < titleImages.Images.Count)
+			if (HasTitleImage(titleImages))
 				titleHeight = System.Math.Max(titleHeight, titleImages.ImageSize.Height + 4);
 
 			itemsHeightWithScroll = ItemsPadding * 2;
@@ -235,6 +235,14 @@ namespace EVDEFEN.BaseControl
 			if (Font != null)
 				font = Font;
 			return new Font(font, font.Style | FontStyle.Bold);
+		}
+
+		/// <summary>
+		/// 标题图片列表中有本组的图片
+		/// </summary>
+		private bool HasTitleImage(ImageList titleImages)
+		{
+			return titleImages != null && ImageIndex > -1 && ImageIndex < titleImages.Images.Count;
 		}
 		#endregion
 
@@ -412,12 +420,8 @@ namespace EVDEFEN.BaseControl
 			ListBarViewStyle style = drawItemParams.Style;
 			BarImages images = Owner.Bitmaps;
 
-			Color start = titleBackColorStart;
-			Color end = titleBackColorEnd;
-			if (start == Color.Empty)
-				start = isSpecial ? images.SpecialTitleColorLight : images.NormalTitleColorLight;
-			if (end == Color.Empty)
-				end = isSpecial ? images.SpecialTitleColorDark : images.NormalTitleColorDark;
+			Color start = titleBackColorStart == Color.Empty ? images.TitleColorLight(isSpecial) : titleBackColorStart;
+			Color end = titleBackColorEnd == Color.Empty ? images.TitleColorDark(isSpecial) : titleBackColorEnd;
 
 			if (style == ListBarViewStyle.Plaintext)
 			{
@@ -442,7 +446,7 @@ namespace EVDEFEN.BaseControl
 
 			// 标题图片
 			ImageList titleImages = drawItemParams.TitleImageList;
-			if (titleImages != null && ImageIndex > -1 && ImageIndex < titleImages.Images.Count)
+			if (HasTitleImage(titleImages))
 			{
 				int imageTop = titleRect.Top + (titleRect.Height - titleImages.ImageSize.Height) / 2;
 				if (drawItemParams.RightToLeft)
@@ -535,15 +539,11 @@ namespace EVDEFEN.BaseControl
 
 			if (drawItemParams.Style != ListBarViewStyle.Plaintext)
 			{
-				Color end = titleBackColorEnd;
-				if (end == Color.Empty)
-					end = isSpecial ? Owner.Bitmaps.SpecialTitleColorDark : Owner.Bitmaps.NormalTitleColorDark;
+				Color end = titleBackColorEnd == Color.Empty ? Owner.Bitmaps.TitleColorDark(isSpecial) : titleBackColorEnd;
 				using (Pen pen = new Pen(end))
 					g.DrawRectangle(pen, itemsRect.Left, itemsRect.Top, itemsRect.Width - 1, itemsRect.Height - 1);
 			}
 
-			ImageList titleImages = drawItemParams.ImageList;
-			drawItemParams.ImageList = drawItemParams.ItemImageList;
 			drawItemParams.Top = itemsRect.Top + ItemsPadding;
 			foreach (ListBarItem item in Items)
 			{
@@ -551,7 +551,6 @@ namespace EVDEFEN.BaseControl
 				item.InternalDrawItem(drawItemParams);
 				drawItemParams.Top += drawItemParams.ScrollShowing ? item.HeightWithScroll : item.HeightWithoutScroll;
 			}
-			drawItemParams.ImageList = titleImages;
 		}
 		#endregion
 	}

@@ -160,14 +160,6 @@ namespace EVDEFEN.BaseControl
 		}
 
 		/// <summary>
-		/// 项目的图片列表
-		/// </summary>
-		internal ImageList ItemImageList
-		{
-			get { return itemImageList; }
-		}
-
-		/// <summary>
 		/// 默认字体
 		/// </summary>
 		public Font DefaultFont

@@ -63,8 +63,7 @@ namespace EVDEFEN.BaseControl
 				return back;
 			if (style == ListBarViewStyle.Classic)
 				return SystemColors.Control;
-			Color dark = special ? images.SpecialTitleColorDark : images.NormalTitleColorDark;
-			return Blend(dark, SystemColors.Window, 0.2f);
+			return Blend(images.TitleColorDark(special), SystemColors.Window, 0.2f);
 		}
 
 		/// <summary>
@@ -169,6 +168,22 @@ namespace EVDEFEN.BaseControl
 		internal Bitmap this[BarImageType type]
 		{
 			get { return images[(int)type]; }
+		}
+
+		/// <summary>
+		/// 特殊组或一般组标题的浅色 (渐变的开始颜色)
+		/// </summary>
+		internal Color TitleColorLight(bool special)
+		{
+			return special ? specialTitleColorLight : normalTitleColorLight;
+		}
+
+		/// <summary>
+		/// 特殊组或一般组标题的深色 (渐变的结束颜色)
+		/// </summary>
+		internal Color TitleColorDark(bool special)
+		{
+			return special ? specialTitleColorDark : normalTitleColorDark;
 		}
 
 		/// <summary>
