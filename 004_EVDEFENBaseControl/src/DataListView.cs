@@ -25,7 +25,6 @@ namespace EVDEFEN.BaseControl
 		private Color m_newItemBackColor = SystemColors.Control;
 		private Color m_newItemAfterEditBackColor = Color.Empty;
 		private ImageList m_heightList = null;
-		private bool m_checking = false;
 
 		/// <summary>
 		/// 正在编辑的行与编辑控件
@@ -222,20 +221,25 @@ namespace EVDEFEN.BaseControl
 				return;
 			int percent = 0;
 			for (int i = 0; i < this.Columns.Count; i++)
-			{
-				DataListViewColumnStyle s = m_columnStyles[i];
-				percent += s == null ? 0 : s.WidthPercent;
-			}
+				percent += WidthPercent(i);
 			if (percent <= 0)
 				return;
 			int used = 0;
 			for (int i = 0; i < this.Columns.Count; i++)
 			{
-				DataListViewColumnStyle s = m_columnStyles[i];
-				int w = (i == this.Columns.Count - 1) ? width - used : width * (s == null ? 0 : s.WidthPercent) / percent;
+				int w = (i == this.Columns.Count - 1) ? width - used : width * WidthPercent(i) / percent;
 				this.Columns[i].Width = w;
 				used += w;
 			}
+		}
+
+		/// <summary>
+		/// 第 i 列的宽度百分比，没有编辑样式时为 0
+		/// </summary>
+		private int WidthPercent(int i)
+		{
+			DataListViewColumnStyle s = m_columnStyles[i];
+			return s == null ? 0 : s.WidthPercent;
 		}
 
 		protected override void OnResize(EventArgs e)
@@ -248,20 +252,12 @@ namespace EVDEFEN.BaseControl
 		protected override void OnItemCheck(ItemCheckEventArgs e)
 		{
 			base.OnItemCheck(e);
-			if (!m_multiCheck && !m_checking && e.NewValue == CheckState.Checked)
+			if (!m_multiCheck && e.NewValue == CheckState.Checked)
 			{
-				m_checking = true;
-				try
+				foreach (ListViewItem item in this.Items)
 				{
-					foreach (ListViewItem item in this.Items)
-					{
-						if (item.Index != e.Index && item.Checked)
-							item.Checked = false;
-					}
-				}
-				finally
-				{
-					m_checking = false;
+					if (item.Index != e.Index && item.Checked)
+						item.Checked = false;
 				}
 			}
 		}
