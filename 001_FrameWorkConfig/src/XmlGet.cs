@@ -13,8 +13,7 @@ namespace FrameWorkConfig
         /// </summary>
         public static string GetAttributeValue(XmlNode node, string name)
         {
-            XmlAttribute att = node.Attributes[name];
-            return att == null ? "" : att.Value;
+            return ((XmlElement)node).GetAttribute(name);
         }
 
         /// <summary>
@@ -22,13 +21,7 @@ namespace FrameWorkConfig
         /// </summary>
         public static void SetAttributeValue(XmlNode node, string name, string value)
         {
-            XmlAttribute att = node.Attributes[name];
-            if (att == null)
-            {
-                att = node.OwnerDocument.CreateAttribute(name);
-                node.Attributes.Append(att);
-            }
-            att.Value = value;
+            ((XmlElement)node).SetAttribute(name, value);
         }
 
         /// <summary>

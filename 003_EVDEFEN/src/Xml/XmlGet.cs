@@ -9,10 +9,7 @@ namespace EVDEFEN.Xml
     {
         public static XmlDocument Document(string rootName)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
-            doc.AppendChild(doc.CreateElement(rootName));
-            return doc;
+            return TextXmlDocument.Create(rootName);
         }
 
         public static void CreateAttribute(XmlNode node, string name, string value)
