@@ -106,10 +106,7 @@ namespace TEnvironment
 			m_userName = TSchema.Store.Run(s =>
 			{
 				if (s.Attr("userTable") == "") return id;
-				TSchema.DataDef def = s.Resolve(s.Attr("userTable"));
-				string idCol = s.Attr("userIdColumn") != "" ? s.Attr("userIdColumn") : def.Key;
-				string nameCol = s.Attr("userNameColumn") != "" ? s.Attr("userNameColumn") : "name";
-				object name = TSchema.Store.Scalar("SELECT " + TSchema.Store.Quote(def.NeedColumn(nameCol).Code) + " FROM " + def.Source + " WHERE " + TSchema.Store.Quote(def.NeedColumn(idCol).Code) + " = @u", TSchema.Store.Param("@u", id));
+				object name = s.UserName(id);
 				if (name == null) throw new Exception("用户" + id + "不存在");
 				return Convert.ToString(name);
 			});

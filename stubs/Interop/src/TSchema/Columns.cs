@@ -298,12 +298,7 @@ namespace TSchema
 
 		private string Part(string key)
 		{
-			foreach (string part in m_text.Split(';'))
-			{
-				int eq = part.IndexOf('=');
-				if (eq > 0 && part.Substring(0, eq).Trim().ToLowerInvariant() == key) return part.Substring(eq + 1).Trim();
-			}
-			return "";
+			return DataString.Part(m_text, key) ?? "";
 		}
 
 		/// <summary>

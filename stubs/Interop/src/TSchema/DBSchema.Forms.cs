@@ -55,9 +55,7 @@ namespace TSchema
 				DataString ds = DataString.Parse(text);
 				DataDef def = s.Resolve(ds.DataID);
 				DataTable all = Store.Select(def, Regex.Replace(ds.Condition, @"\{\w+\}", "''"), null, true);
-				string dl = "";
-				foreach (string part in text.Split(';'))
-					if (part.Trim().StartsWith("dl=", StringComparison.OrdinalIgnoreCase)) dl = part.Trim().Substring(3).Trim();
+				string dl = ds.Columns ?? "";
 				if (dl == "" || dl == "*") return BussinessBaseClass.FillTable(t, def, all);
 				DataTable dt = new DataTable(all.TableName);
 				foreach (string name in dl.Split(','))
@@ -98,10 +96,7 @@ namespace TSchema
 			return Store.Run(s =>
 			{
 				if (s.Attr("userTable") == "") return userID;
-				DataDef def = s.Resolve(s.Attr("userTable"));
-				string idCol = s.Attr("userIdColumn") != "" ? s.Attr("userIdColumn") : def.Key;
-				string nameCol = s.Attr("userNameColumn") != "" ? s.Attr("userNameColumn") : "name";
-				object name = Store.Scalar("SELECT " + Store.Quote(def.NeedColumn(nameCol).Code) + " FROM " + def.Source + " WHERE " + Store.Quote(def.NeedColumn(idCol).Code) + " = @u", Store.Param("@u", userID));
+				object name = s.UserName(userID);
 				return name == null || name is DBNull ? "" : Convert.ToString(name);
 			});
 		}
@@ -117,8 +112,7 @@ namespace TSchema
 				SqlText sql = new SqlText();
 				sql.And(uniqueCondition);
 				if (!string.IsNullOrEmpty(keyCondition) && keyCondition.Trim() != "") sql.And("NOT (" + keyCondition + ")");
-				string where = sql.Where == "" ? "" : " WHERE " + sql.Where;
-				return Convert.ToInt64(Store.Scalar("SELECT EXISTS (SELECT 1 FROM " + def.Source + " AS t" + where + ")")) != 0;
+				return Exists(def, sql.Where);
 			});
 		}
 
@@ -152,6 +146,9 @@ namespace TSchema
 			return result;
 		}
 
+		/// <summary>
+		/// 是否有行满足条件；条件为空（或只有空白）时为是否有行
+		/// </summary>
 		private static bool Exists(DataDef def, string condition)
 		{
 			string where = string.IsNullOrEmpty(condition) || condition.Trim() == "" ? "" : " WHERE " + condition;

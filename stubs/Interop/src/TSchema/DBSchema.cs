@@ -57,12 +57,7 @@ namespace TSchema
 
 		public bool Exist(object dataID, string condition)
 		{
-			return Store.Run(s =>
-			{
-				DataDef def = s.Resolve(dataID);
-				string where = string.IsNullOrEmpty(condition) ? "" : " WHERE " + condition;
-				return Convert.ToInt64(Store.Scalar("SELECT EXISTS (SELECT 1 FROM " + def.Source + " AS t" + where + ")")) != 0;
-			});
+			return Store.Run(s => Exists(s.Resolve(dataID), condition));
 		}
 
 		/// <summary>
@@ -105,33 +100,42 @@ namespace TSchema
 	/// </summary>
 	internal class DataString
 	{
-		public string DataID = "";
+		public string DataID;
 		public string ValueColumn;
 		public string TextColumn;
-		public string Condition = "";
+		public string Condition;
+		/// <summary>
+		/// dl 的值（"*" 或列清单），没有 dl 时为 null
+		/// </summary>
+		public string Columns;
 
 		public static DataString Parse(string text)
 		{
-			DataString ds = new DataString();
-			foreach (string part in (text ?? "").Split(';'))
+			DataString ds = new DataString { DataID = Part(text, "de") ?? "", Columns = Part(text, "dl"), Condition = Part(text, "po") ?? "" };
+			if (ds.Columns != null)
 			{
-				int eq = part.IndexOf('=');
-				if (eq < 0) continue;
-				string key = part.Substring(0, eq).Trim().ToLowerInvariant(), value = part.Substring(eq + 1).Trim();
-				if (key == "de") ds.DataID = value;
-				else if (key == "po") ds.Condition = value;
-				else if (key == "dl")
+				string[] cols = ds.Columns.Split(',');
+				if (cols[0].Trim() != "*")
 				{
-					string[] cols = value.Split(',');
-					if (cols[0].Trim() != "*")
-					{
-						ds.ValueColumn = cols[0].Trim();
-						ds.TextColumn = cols.Length > 1 ? cols[1].Trim() : ds.ValueColumn;
-					}
+					ds.ValueColumn = cols[0].Trim();
+					ds.TextColumn = cols.Length > 1 ? cols[1].Trim() : ds.ValueColumn;
 				}
 			}
 			if (ds.DataID == "") throw new Exception("数据串“" + text + "”没有数据对象(de)");
 			return ds;
+		}
+
+		/// <summary>
+		/// 数据串中第一个 key 项（key 小写）的值，去掉两端空白；没有时为 null
+		/// </summary>
+		public static string Part(string text, string key)
+		{
+			foreach (string part in (text ?? "").Split(';'))
+			{
+				int eq = part.IndexOf('=');
+				if (eq > 0 && part.Substring(0, eq).Trim().ToLowerInvariant() == key) return part.Substring(eq + 1).Trim();
+			}
+			return null;
 		}
 	}
 }

@@ -256,6 +256,18 @@ namespace TSchema
 		}
 
 		/// <summary>
+		/// 用户表（userTable，调用方先确认有）中用户号为 userID 的行的名称：Scalar 的原值，没有此用户时为 null。
+		/// 用户号列为 userIdColumn（缺省用户表的关键字段），名称列为 userNameColumn（缺省 name）
+		/// </summary>
+		public object UserName(string userID)
+		{
+			DataDef def = Resolve(Attr("userTable"));
+			string idCol = Attr("userIdColumn") != "" ? Attr("userIdColumn") : def.Key;
+			string nameCol = Attr("userNameColumn") != "" ? Attr("userNameColumn") : "name";
+			return Store.Scalar("SELECT " + Store.Quote(def.NeedColumn(nameCol).Code) + " FROM " + def.Source + " WHERE " + Store.Quote(def.NeedColumn(idCol).Code) + " = @u", Store.Param("@u", userID));
+		}
+
+		/// <summary>
 		/// 数据类型对应的 DataColumn 类型
 		/// </summary>
 		public static Type ClrTypeOf(string type)
