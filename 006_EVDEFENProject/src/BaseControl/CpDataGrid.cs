@@ -212,16 +212,8 @@ namespace EVDEFEN.Project.BaseControl
 				{
 					m_settingChecked = false;
 				}
-				DataTable dt = this.Table;
-				if (m_checkBox && dt != null && dt.Columns.Contains(CHECK_COLUMN))
-				{
-					foreach (DataRow r in dt.Rows)
-					{
-						if (r.RowState != DataRowState.Deleted)
-							r[CHECK_COLUMN] = value;
-					}
+				if (m_checkBox && SetCheck(r => true, value))
 					this.Invalidate();
-				}
 			}
 		}
 
@@ -784,17 +776,13 @@ namespace EVDEFEN.Project.BaseControl
 		public void Check(string column, string value)
 		{
 			DataTable dt = this.Table;
-			if (dt == null || value == null || !dt.Columns.Contains(column) || !dt.Columns.Contains(CHECK_COLUMN))
+			if (dt == null || value == null || !dt.Columns.Contains(column))
 				return;
 			ArrayList values = new ArrayList();
 			foreach (string v in value.Split(','))
 				values.Add(v.Trim());
-			foreach (DataRow r in dt.Rows)
-			{
-				if (r.RowState != DataRowState.Deleted && values.Contains(Convert.ToString(r[column]).Trim()))
-					r[CHECK_COLUMN] = true;
-			}
-			this.Invalidate();
+			if (SetCheck(r => values.Contains(Convert.ToString(r[column]).Trim()), true))
+				this.Invalidate();
 		}
 
 		/// <summary>
@@ -830,13 +818,24 @@ namespace EVDEFEN.Project.BaseControl
 		private void SetCheckState(string column, string value, bool state)
 		{
 			DataTable dt = this.Table;
-			if (dt == null || !dt.Columns.Contains(column) || !dt.Columns.Contains(CHECK_COLUMN))
-				return;
+			if (dt != null && dt.Columns.Contains(column))
+				SetCheck(r => Convert.ToString(r[column]) == value, state);
+		}
+
+		/// <summary>
+		/// 把满足 match 的行（已删除的除外）的选择列设为 state；无数据表或无选择列时返回假
+		/// </summary>
+		private bool SetCheck(Predicate<DataRow> match, bool state)
+		{
+			DataTable dt = this.Table;
+			if (dt == null || !dt.Columns.Contains(CHECK_COLUMN))
+				return false;
 			foreach (DataRow r in dt.Rows)
 			{
-				if (r.RowState != DataRowState.Deleted && Convert.ToString(r[column]) == value)
+				if (r.RowState != DataRowState.Deleted && match(r))
 					r[CHECK_COLUMN] = state;
 			}
+			return true;
 		}
 
 		private void CheckAll_CheckedChanged(object sender, EventArgs e)
