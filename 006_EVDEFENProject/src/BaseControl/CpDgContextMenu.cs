@@ -36,33 +36,27 @@ namespace EVDEFEN.Project.BaseControl
 
 		private void Print_Click(object sender, EventArgs e)
 		{
-			try
-			{
-				DataGridPrinter.Print(m_grid, true);
-			}
-			catch (Exception ex)
-			{
-				MessageBox.Show(CErr.Message(ex), "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-			}
+			Run(() => DataGridPrinter.Print(m_grid, true));
 		}
 
 		private void Design_Click(object sender, EventArgs e)
 		{
-			try
-			{
-				DataGridPrinter.Design(m_grid);
-			}
-			catch (Exception ex)
-			{
-				MessageBox.Show(CErr.Message(ex), "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-			}
+			Run(() => DataGridPrinter.Design(m_grid));
 		}
 
 		private void Style_Click(object sender, EventArgs e)
 		{
+			Run(() => m_grid.EditUserStyles());
+		}
+
+		/// <summary>
+		/// 执行菜单命令，出错时提示错误信息
+		/// </summary>
+		private static void Run(Action action)
+		{
 			try
 			{
-				m_grid.EditUserStyles();
+				action();
 			}
 			catch (Exception ex)
 			{
