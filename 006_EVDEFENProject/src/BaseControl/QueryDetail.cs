@@ -265,7 +265,6 @@ namespace EVDEFEN.Project.BaseControl
             this.sheetQuery.HorEntityControlSpace = 0;
             this.sheetQuery.InputVarable = "";
             this.sheetQuery.IsEditMode = false;
-            this.sheetQuery.IsNewData = true;
             this.sheetQuery.ItemBodyBorderStyle = EVDEFEN.BaseControl.BodyBorderStyle.Bottom;
             this.sheetQuery.Lab = null;
             this.sheetQuery.LeftMargin = -2;

@@ -392,8 +392,6 @@ namespace EVDEFEN.Project.BaseControl
             DBSchema obDBSchema = new DBSchema() ;
             ColumnList colList= obDBSchema.GetColumnsInfo(this.m_sheetTable, false) ;
             obDBSchema.Dispose() ;
-            // 查询表单不生成新编码 (QueryDetail 的设计器设 IsNewData = true, 键框中的下一个编号成了查询条件)
-            isNewData = false;
             this.body.ShadowVisible = false;
             return colList;
         }
