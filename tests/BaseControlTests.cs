@@ -3,11 +3,11 @@ using System.Collections;
 using System.Data;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using EVDEFEN.BaseControl;
 using EVDEFEN.Collection;
 using Xunit;
+using static EVDEFEN.Tests.Ui;
 
 // WinForms under Mono is not safe from several threads: test classes running side by side hang the
 // run, so the whole test assembly runs one test at a time.
@@ -23,39 +23,6 @@ namespace EVDEFEN.Tests
     /// </summary>
     public class BaseControlTests
     {
-        static Form Shown(params Control[] controls)
-        {
-            Form f = new Form() { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), Size = new Size(600, 400) };
-            f.Controls.AddRange(controls);
-            f.Show();
-            for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
-            return f;
-        }
-
-        // Runs action and answers every message box it opens; returns "caption|text" of each.
-        static string Answer(Action action)
-        {
-            string seen = "";
-            Timer timer = new Timer() { Interval = 50 };
-            timer.Tick += delegate
-            {
-                foreach (Form open in Application.OpenForms)
-                {
-                    FieldInfo text = open.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
-                    if (text != null && open.Visible)
-                    {
-                        seen += open.Text + "|" + text.GetValue(open) + ";";
-                        open.Close();
-                        break;
-                    }
-                }
-            };
-            timer.Start();
-            try { action(); }
-            finally { timer.Stop(); timer.Dispose(); }
-            return seen;
-        }
-
         // A user's click on a button of a button group.
         class ClickButton : PopButton
         {
@@ -101,7 +68,7 @@ namespace EVDEFEN.Tests
         public void Mdi_AddsSwitchesAndClosesTabs()
         {
             AppMdiManager mdi = new AppMdiManager();
-            using (Form host = Shown(mdi))
+            using (Form host = Shown(600, 400, mdi))
             {
                 int changes = 0;
                 mdi.SelectedIndexChanged += delegate { changes++; };
@@ -138,7 +105,7 @@ namespace EVDEFEN.Tests
             sexes.Add(new ArrayItem("男", "M"));
             sexes.Add(new ArrayItem("女", "F"));
             radios.ListNames = sexes;
-            using (Shown(text, combo, date, tree, radios, check))
+            using (Shown(600, 400, text, combo, date, tree, radios, check))
             {
                 string changed = "";
                 text.ValueChanged += delegate(BottomBorderRoot s) { changed += s.FieldName + "=" + s.Value + ";"; };
@@ -172,15 +139,15 @@ namespace EVDEFEN.Tests
             BottomBorderTextBox number = new BottomBorderTextBox() { DataType = "int" };
             BottomBorderTextBox money = new BottomBorderTextBox() { DataType = "money", Top = 30 };
             BottomBorderTextBox name = new BottomBorderTextBox() { DataType = "varchar", MaxTextLen = 3, Top = 60 };
-            using (Shown(number, money, name))
+            using (Shown(600, 400, number, money, name))
             {
-                Assert.Equal("提示|请输入数字;", Answer(() => number.TextBox.Text = "12a"));
+                Assert.Equal("提示|请输入数字;", CloseMessages(() => number.TextBox.Text = "12a"));
                 Assert.Equal("12", number.TextBox.Text);
-                Assert.Equal("提示|请输入数字;", Answer(() => money.TextBox.Text = "1.5x"));
+                Assert.Equal("提示|请输入数字;", CloseMessages(() => money.TextBox.Text = "1.5x"));
                 Assert.Equal("1.5", money.TextBox.Text);
-                Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", Answer(() => name.TextBox.Text = "abcd"));
+                Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", CloseMessages(() => name.TextBox.Text = "abcd"));
                 Assert.Equal("abc", name.TextBox.Text);
-                Assert.Equal("", Answer(() => number.TextBox.Text = "345"));
+                Assert.Equal("", CloseMessages(() => number.TextBox.Text = "345"));
             }
 
             // a picture box handed a file that is no image says so and keeps no picture
@@ -189,9 +156,9 @@ namespace EVDEFEN.Tests
             try
             {
                 File.WriteAllText(notImage, "not an image");
-                using (Shown(picture))
+                using (Shown(600, 400, picture))
                 {
-                    Assert.StartsWith("错误|", Answer(() => picture.LoadLongData(notImage)));
+                    Assert.StartsWith("错误|", CloseMessages(() => picture.LoadLongData(notImage)));
                     Assert.Null(picture.Picture);
                     Assert.Equal(LongDataBoxDataState.None, picture.DataState);
                 }
@@ -210,7 +177,7 @@ namespace EVDEFEN.Tests
             ContextGroupBox box = new ContextGroupBox() { Size = new Size(200, 80), Visible = false };
             box.GroupOwner = filter;
             bar.Groups.Add(box);
-            using (Shown(panel))
+            using (Shown(600, 400, panel))
             {
                 string events = "";
                 bar.ButtonClick += delegate(object s, GroupButtonArgs e) { events += "click " + e.Button.Text + ";"; };
@@ -233,7 +200,7 @@ namespace EVDEFEN.Tests
         {
             UserTree byParent = new UserTree() { CheckBoxes = true };
             CpTree byGrade = new CpTree() { Left = 200 };
-            using (Shown(byParent, byGrade))
+            using (Shown(600, 400, byParent, byGrade))
             {
                 byParent.BindTreeCatalog(Table("3", "ID", "NAME", "PID", "1", "华北", "", "11", "北京", "1", "12", "天津", "1", "2", "华东", ""), "ID", "NAME", "PID");
                 Assert.Equal(2, byParent.Nodes.Count);
@@ -273,7 +240,7 @@ namespace EVDEFEN.Tests
             ImageList icons = new ImageList();
             icons.Images.Add(new Bitmap(16, 16));
             icons.Images.Add(new Bitmap(16, 16));
-            using (Shown(bar))
+            using (Shown(600, 400, bar))
             {
                 Assert.Equal("添加,,保存,导出", string.Join(",", new string[] { bar.Buttons[0].Text, bar.Buttons[1].Text, bar.Buttons[2].Text, bar.Buttons[3].Text }));
                 Assert.Equal(2, bar.IndexOf("SAVE"));
@@ -295,7 +262,7 @@ namespace EVDEFEN.Tests
         public void Designer_MovesAndResizesTheControlByItsFrameAndHandles()
         {
             Button button = new Button() { Location = new Point(60, 60), Size = new Size(100, 30) };
-            using (Shown(button))
+            using (Shown(600, 400, button))
             {
                 UserDesigner designer = new UserDesigner();
                 designer.Design(button);
@@ -328,7 +295,7 @@ namespace EVDEFEN.Tests
         {
             TextBox box = new TextBox();
             Label source = new Label() { Text = "源标签", BorderStyle = BorderStyle.FixedSingle, Top = 40 };
-            using (Shown(box, source))
+            using (Shown(600, 400, box, source))
             {
                 UndoManager undo = new UndoManager();
                 foreach (string s in new[] { "", "A", "B" }) { box.Text = s; undo.AddUndoCommand(new TextCommand(box, s)); }
@@ -362,7 +329,7 @@ namespace EVDEFEN.Tests
                 new GradientLabel() { Gradient = true, StartColor = Color.White, EndColor = Color.Red, Text = "标签" },
                 new GradientTabControl(), new CpPanel(), new PopButton() { Text = "按钮" }, new Separator(), domain
             };
-            using (Shown(widgets))
+            using (Shown(600, 400, widgets))
             {
                 foreach (Control c in widgets) Assert.True(c.IsHandleCreated && c.Visible, c.GetType().Name);
                 Assert.NotNull(widgets[0].BackgroundImage);

@@ -37,10 +37,7 @@ namespace EVDEFEN.Tests
                     bar.State = ListState.Expanded;
                 view.Bars.Add(bar);
             }
-            form = new Form() { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), ClientSize = new Size(220, 300) };
-            form.Controls.Add(view);
-            form.Show();
-            for (int i = 0; i < 10; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+            form = Ui.Shown(220, 300, view);
             view.Refresh();
             return view;
         }
@@ -50,7 +47,7 @@ namespace EVDEFEN.Tests
         {
             Form form;
             ClickView view = Open(out form, 3, 6);
-            try
+            using (form)
             {
                 ListBar clickedBar = null;
                 ListBarItem clickedItem = null;
@@ -99,7 +96,6 @@ namespace EVDEFEN.Tests
                         view.DrawToBitmap(shot, new Rectangle(0, 0, view.Width, view.Height));
                 }
             }
-            finally { form.Close(); form.Dispose(); }
         }
 
         [Fact]
@@ -107,7 +103,7 @@ namespace EVDEFEN.Tests
         {
             Form form;
             ClickView view = Open(out form, 3, 12);
-            try
+            using (form)
             {
                 ListBarItem clicked = null;
                 view.ItemClick += (s, e) => clicked = e.Item;
@@ -125,7 +121,6 @@ namespace EVDEFEN.Tests
                 Assert.NotSame(first, clicked);
                 Assert.Same(view.Bars[1], clicked.Bar);
             }
-            finally { form.Close(); form.Dispose(); }
         }
 
         [Fact]
@@ -133,13 +128,12 @@ namespace EVDEFEN.Tests
         {
             Form form;
             ClickView view = Open(out form, 3, 3);
-            try
+            using (form)
             {
                 view.SelectItem("2.1");
                 Assert.Equal(ListState.Expanded, view.Bars[2].State);
                 Assert.Equal("2.1", view.SelectedItem.ID);
             }
-            finally { form.Close(); form.Dispose(); }
         }
     }
 }

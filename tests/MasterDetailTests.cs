@@ -75,44 +75,9 @@ namespace EVDEFEN.Tests
             return dir;
         }
 
-        /// <summary>
-        /// 模态窗体 (提示框、设置窗) 打开后由 answer 处理；返回时停止
-        /// </summary>
-        static Timer Answer(Func<Form, bool> answer)
-        {
-            Timer timer = new Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
-                {
-                    if (f.Visible && f.Modal && answer(f))
-                        return;
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        /// <summary>
-        /// 关掉所有提示框 (如 "保存成功")
-        /// </summary>
-        static Timer CloseMessages()
-        {
-            return Answer(f => { f.Close(); return true; });
-        }
-
-        static BottomBorderRoot Field(Editor sheet, string name)
-        {
-            foreach (BottomBorderRoot c in sheet.DataControls)
-                if (c.FieldName == name)
-                    return c;
-            return null;
-        }
-
         static void Enter(Editor sheet, string name, string value)
         {
-            BottomBorderRoot c = Field(sheet, name);
+            BottomBorderRoot c = sheet[name];
             c.Value = value;
             c.Text = value;
         }
@@ -140,37 +105,39 @@ namespace EVDEFEN.Tests
         public void EditGroupSavesTheMasterAndItsDetailWithTheLockedKey()
         {
             NewData();
-            using (Timer t = CloseMessages())
-            using (EditGroupForm form = new EditGroupForm())
+            Ui.CloseMessages(() =>
             {
-                form.EditGroup.Init(3, "订单", DetailPage(PageType.Sheet));
-                form.ShowSheet();
-                form.Show();
-                Application.DoEvents();
-                EditSheet master = form.EditGroup.ItemSheet;
-                Assert.Equal("D0003", Field(master, "id").Value);
-                Enter(master, "customer", "南方公司");
-                master.ToolBar.SelectButton("SAVE");
+                using (EditGroupForm form = new EditGroupForm())
+                {
+                    form.EditGroup.Init(3, "订单", DetailPage(PageType.Sheet));
+                    form.ShowSheet();
+                    form.Show();
+                    Application.DoEvents();
+                    EditSheet master = form.EditGroup.ItemSheet;
+                    Assert.Equal("D0003", master["id"].Value);
+                    Enter(master, "customer", "南方公司");
+                    master.ToolBar.SelectButton("SAVE");
 
-                // 明细页在选中时才建立，其订单号取主表的键并锁定
-                SubSheetPage page = (SubSheetPage)form.EditGroup.GroupTab.TabPages[1];
-                Assert.Null(page.PageSheet);
-                form.EditGroup.GroupTab.SelectedIndex = 1;
-                Assert.Equal(0, page.DataGrid.Table.Rows.Count);
-                page.PageSheet.ToolBar.SelectButton("NEW");
-                BottomBorderRoot key = Field(page.PageSheet, "orderid");
-                Assert.Equal("D0003", key.Value);
-                Assert.False(key.Enabled);
-                Enter(page.PageSheet, "product", "鼠标");
-                Enter(page.PageSheet, "qty", "4");
-                page.PageSheet.ToolBar.SelectButton("SAVE");
+                    // 明细页在选中时才建立，其订单号取主表的键并锁定
+                    SubSheetPage page = (SubSheetPage)form.EditGroup.GroupTab.TabPages[1];
+                    Assert.Null(page.PageSheet);
+                    form.EditGroup.GroupTab.SelectedIndex = 1;
+                    Assert.Equal(0, page.DataGrid.Table.Rows.Count);
+                    page.PageSheet.ToolBar.SelectButton("NEW");
+                    BottomBorderRoot key = page.PageSheet["orderid"];
+                    Assert.Equal("D0003", key.Value);
+                    Assert.False(key.Enabled);
+                    Enter(page.PageSheet, "product", "鼠标");
+                    Enter(page.PageSheet, "qty", "4");
+                    page.PageSheet.ToolBar.SelectButton("SAVE");
 
-                Assert.Equal("南方公司", DataGet.Load(3, "id='D0003'").Rows[0]["customer"]);
-                DataRow item = DataGet.Load(4, "orderid='D0003'").Rows[0];
-                Assert.Equal("鼠标", item["product"]);
-                Assert.Equal(4, Convert.ToInt32(item["qty"]));
-                Assert.Equal(1, page.DataGrid.Table.Rows.Count);
-            }
+                    Assert.Equal("南方公司", DataGet.Load(3, "id='D0003'").Rows[0]["customer"]);
+                    DataRow item = DataGet.Load(4, "orderid='D0003'").Rows[0];
+                    Assert.Equal("鼠标", item["product"]);
+                    Assert.Equal(4, Convert.ToInt32(item["qty"]));
+                    Assert.Equal(1, page.DataGrid.Table.Rows.Count);
+                }
+            });
         }
 
         [Fact]
@@ -182,7 +149,7 @@ namespace EVDEFEN.Tests
                 form.EditGroup.Init(3, "订单", DetailPage(PageType.RichSheet));
                 form.ShowSheet(DataGet.Load(3, "id='D0001'").Rows[0]);
                 form.Show();
-                Assert.Equal("东方公司", Field(form.EditGroup.ItemSheet, "customer").Value);
+                Assert.Equal("东方公司", form.EditGroup.ItemSheet["customer"].Value);
                 form.EditGroup.GroupTab.SelectedIndex = 1;
                 SubSheetPage page = (SubSheetPage)form.EditGroup.GroupTab.TabPages[1];
                 Assert.Equal(2, page.DataGrid.Table.Rows.Count);
@@ -202,7 +169,7 @@ namespace EVDEFEN.Tests
                 view.Init(3, 4, 4, "订单", "订单明细", "orderid");
                 view.ShowSheet(DataGet.Load(3, "id='D0001'").Rows[0]);
                 Application.DoEvents();
-                Assert.Equal("东方公司", Field(view.ItemSheet, "customer").Value);
+                Assert.Equal("东方公司", view.ItemSheet["customer"].Value);
                 Assert.Equal(2, view.SubItemSheet.DataGrid.Table.Rows.Count);
             }
         }
@@ -211,50 +178,52 @@ namespace EVDEFEN.Tests
         public void SimpleDataEditFrmAddsSavesAndDeletesInOneWindow()
         {
             NewData();
-            using (Timer t = CloseMessages())
-            using (SimpleDataEditFrm form = new SimpleDataEditFrm())
+            Ui.CloseMessages(() =>
             {
-                form.CurrTable = 2;
-                form.Text = "职员";
-                form.ShowSheet();
-                form.Show();
-                Application.DoEvents();
-                EditDetail detail = (EditDetail)form.Controls[0];
-                RichQueryEdit sheet = detail.Sheet;
-                Assert.Equal(3, detail.DataGrid.Table.Rows.Count);
+                using (SimpleDataEditFrm form = new SimpleDataEditFrm())
+                {
+                    form.CurrTable = 2;
+                    form.Text = "职员";
+                    form.ShowSheet();
+                    form.Show();
+                    Application.DoEvents();
+                    EditDetail detail = (EditDetail)form.Controls[0];
+                    RichQueryEdit sheet = detail.Sheet;
+                    Assert.Equal(3, detail.DataGrid.Table.Rows.Count);
 
-                // 查询模式：按条件查询
-                sheet.ToolBar.SelectButton("SHOW");
-                Assert.False(sheet.IsEditMode);
-                Enter(sheet, "name", "李");
-                sheet.ToolBar.SelectButton("QUERY");
-                Assert.Equal("E0002", detail.DataGrid.Table.Rows[0]["id"]);
+                    // 查询模式：按条件查询
+                    sheet.ToolBar.SelectButton("SHOW");
+                    Assert.False(sheet.IsEditMode);
+                    Enter(sheet, "name", "李");
+                    sheet.ToolBar.SelectButton("QUERY");
+                    Assert.Equal("E0002", detail.DataGrid.Table.Rows[0]["id"]);
 
-                // 编辑模式：添加并保存，列表随之刷新
-                sheet.ToolBar.SelectButton("NEW");
-                Assert.True(sheet.IsEditMode);
-                Assert.Equal("E0004", Field(sheet, "id").Value);
-                Enter(sheet, "name", "赵六");
-                sheet.ToolBar.SelectButton("SAVE");
-                Assert.Equal("赵六", DataGet.Load(2, "id='E0004'").Rows[0]["name"]);
-                Assert.Contains(detail.DataGrid.Table.Select("id='E0004'"), r => true);
+                    // 编辑模式：添加并保存，列表随之刷新
+                    sheet.ToolBar.SelectButton("NEW");
+                    Assert.True(sheet.IsEditMode);
+                    Assert.Equal("E0004", sheet["id"].Value);
+                    Enter(sheet, "name", "赵六");
+                    sheet.ToolBar.SelectButton("SAVE");
+                    Assert.Equal("赵六", DataGet.Load(2, "id='E0004'").Rows[0]["name"]);
+                    Assert.Contains(detail.DataGrid.Table.Select("id='E0004'"), r => true);
 
-                // 行改变时填入表单，修改后保存
-                detail.DataGrid.CurrentRowIndex = 1;
-                detail.DataGrid.CurrentRowIndex = 0;
-                Application.DoEvents();
-                Assert.Equal(detail.DataGrid.RowID, Field(sheet, "id").Value);
-                string id = (string)detail.DataGrid.RowID;
-                Enter(sheet, "salary", "9999");
-                sheet.ToolBar.SelectButton("SAVE");
-                Assert.Equal(9999m, Convert.ToDecimal(DataGet.Load(2, "id='" + id + "'").Rows[0]["salary"]));
+                    // 行改变时填入表单，修改后保存
+                    detail.DataGrid.CurrentRowIndex = 1;
+                    detail.DataGrid.CurrentRowIndex = 0;
+                    Application.DoEvents();
+                    Assert.Equal(detail.DataGrid.RowID, sheet["id"].Value);
+                    string id = (string)detail.DataGrid.RowID;
+                    Enter(sheet, "salary", "9999");
+                    sheet.ToolBar.SelectButton("SAVE");
+                    Assert.Equal(9999m, Convert.ToDecimal(DataGet.Load(2, "id='" + id + "'").Rows[0]["salary"]));
 
-                // 删除选中的行
-                detail.DataGrid.Select(detail.DataGrid.CurrentRowIndex);
-                sheet.ToolBar.SelectButton("DELETE");
-                Assert.Equal(0, DataGet.Load(2, "id='" + id + "'").Rows.Count);
-                Assert.Empty(detail.DataGrid.Table.Select("id='" + id + "'"));
-            }
+                    // 删除选中的行
+                    detail.DataGrid.Select(detail.DataGrid.CurrentRowIndex);
+                    sheet.ToolBar.SelectButton("DELETE");
+                    Assert.Equal(0, DataGet.Load(2, "id='" + id + "'").Rows.Count);
+                    Assert.Empty(detail.DataGrid.Table.Select("id='" + id + "'"));
+                }
+            });
         }
 
         [Fact]
@@ -279,7 +248,7 @@ namespace EVDEFEN.Tests
                 Assert.Equal(2, view.AssociateDataGrid.Table.Rows.Count);
 
                 // 查询表单的键框不预填下一个编号：空条件查询列出全部
-                Assert.Equal("", Field(view.Sheet, "id").Value);
+                Assert.Equal("", view.Sheet["id"].Value);
                 view.QueryData(true);
                 Assert.Equal(2, view.DataGrid.Table.Rows.Count);
             }
@@ -344,18 +313,14 @@ namespace EVDEFEN.Tests
                 {
                     QueryMemoDetail view = NewMemoView(form);
                     // 设置窗：标题取名称列，内容取全部列
-                    using (Answer(f =>
+                    Ui.When(f => f.Name == "MemoMapForm", f =>
                     {
-                        if (f.Name != "MemoMapForm") return false;
                         BottomBorderRoot title = (BottomBorderRoot)f.GetType().GetField("cbTitle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
                         title.Value = "name";
                         Call(f, f.GetType(), "btnAllSelect_Click");
                         Call(f, f.GetType(), "btnOK_Click");
-                        return true;
-                    }))
-                    {
-                        typeof(QueryMemoDetail).GetMethod("SetDetailMap", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
-                    }
+                    });
+                    typeof(QueryMemoDetail).GetMethod("SetDetailMap", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null);
                     Assert.Equal("东方公司", ((NoteItem)view.ListBox.Items[0]).Title);
                 }
                 if (map != Path.Combine(dir, "memo.map"))

@@ -26,14 +26,6 @@ namespace EVDEFEN.Tests
             public void ClickAt(int x, int y) { OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
         }
 
-        static Form Host(Control c, int height = 300)
-        {
-            Form f = new Form() { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), Size = new Size(300, height) };
-            c.Dock = DockStyle.Fill;
-            f.Controls.Add(c);
-            return f;
-        }
-
         static DataTable Notes(int n)
         {
             DataTable dt = new DataTable();
@@ -58,11 +50,10 @@ namespace EVDEFEN.Tests
         [Fact]
         public void NoteList_DrawsCards_ReportsTheClickedOne_AndScrolls()
         {
-            ClickNoteList list = new ClickNoteList() { AutoScroll = true, BackColor = Color.White, Image = NoteImageEnum.UnCheck,
+            ClickNoteList list = new ClickNoteList() { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.White, Image = NoteImageEnum.UnCheck,
                 TitleForeColor = Color.Black, BodyForeColor = Color.Gray };
-            using (Form f = Host(list))
+            using (Ui.Shown(300, 300, list))
             {
-                f.Show();
                 list.DataSource = Notes(20);
                 Assert.Equal(20, list.Items.Count);
                 list.Refresh();
@@ -133,20 +124,15 @@ namespace EVDEFEN.Tests
         [Fact]
         public void FloatPanel_Floats_Pins_AndAutoHides()
         {
-            Form f = new Form() { StartPosition = FormStartPosition.Manual, Location = new Point(0, 0), Size = new Size(500, 300) };
             Panel fix = new Panel() { Dock = DockStyle.Right, Visible = false };
             Splitter split = new Splitter() { Dock = DockStyle.Right };
             FloatPanelManager manager = new FloatPanelManager() { Dock = DockStyle.Right, FixPanel = fix, FloatSplit = split };
-            f.Controls.Add(split);
-            f.Controls.Add(fix);
-            f.Controls.Add(manager);
             FloatHostPanel page = new FloatHostPanel() { Text = "tools", NomalSize = new Size(150, 250) };
             page.HostedControl = new TreeView();
             page.PageSizeState = SizeState.Min;
             manager.Controls.Add(page);
-            using (f)
+            using (Ui.Shown(500, 300, split, fix, manager))
             {
-                f.Show();
                 Assert.Same(manager, page.HostManager);
                 int shown = 0;
                 manager.FloatSelectChanged += (s, e) => shown++;
@@ -184,10 +170,9 @@ namespace EVDEFEN.Tests
         [Fact]
         public void Toolbox_ListsEachControlTypeWithItsIcon_AndReportsTheChosen()
         {
-            ClickControlList list = new ClickControlList() { AutoScroll = true, BackColor = Color.White, TitleForeColor = Color.Black };
-            using (Form f = Host(list, 480))
+            ClickControlList list = new ClickControlList() { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.White, TitleForeColor = Color.Black };
+            using (Ui.Shown(300, 480, list))
             {
-                f.Show();
                 foreach (ControlType type in Enum.GetValues(typeof(ControlType)))
                     list.Items.Add(new ListControlItem(type));
                 Assert.Equal("Cursor", list.Items[0].Title);

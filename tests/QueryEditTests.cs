@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using EVDEFEN.BaseControl;
 using EVDEFEN.Data;
@@ -9,6 +8,7 @@ using EVDEFEN.Project;
 using EVDEFEN.Project.BaseControl;
 using EVDEFEN.Project.Forms;
 using Xunit;
+using static EVDEFEN.Tests.Ui;
 
 namespace EVDEFEN.Tests
 {
@@ -60,47 +60,18 @@ namespace EVDEFEN.Tests
         }
 
         /// <summary>
-        /// 消息框打开时记下它的文字并以 result 作答
-        /// </summary>
-        static void Answer(DialogResult result, Action<string> text)
-        {
-            WhenOpen("MessageBoxForm", f =>
-            {
-                text((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
-                f.DialogResult = result;
-            });
-        }
-
-        /// <summary>
         /// 按下表单工具条上标记为 tag 的按钮（如同用户点击）；异常以其消息返回（宿主会显示它）
         /// </summary>
         static string Click(EditSheet sheet, string tag)
         {
             try
             {
-                ToolBarButton button = sheet.ToolBar.OfButton(tag);
-                typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(sheet.ToolBar, new object[] { new ToolBarButtonClickEventArgs(button) });
+                sheet.ToolBar.SelectButton(tag);
                 return null;
             }
-            catch (TargetInvocationException e)
+            catch (Exception e)
             {
-                return e.InnerException.Message;
-            }
-        }
-
-        /// <summary>
-        /// 调用控件受保护的 On 方法（如同用户双击列表、按下 "…" 按钮）
-        /// </summary>
-        static void Raise(Control c, string method, params object[] args)
-        {
-            foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                if (m.Name == method && m.GetParameters().Length == args.Length)
-                {
-                    m.Invoke(c, args);
-                    return;
-                }
+                return e.Message;
             }
         }
 
