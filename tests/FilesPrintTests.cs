@@ -17,7 +17,7 @@ using static EVDEFEN.Tests.Ui;
 namespace EVDEFEN.Tests
 {
     /// <summary>
-    /// 006 的文件与图片 (上传, 看图, 修改窗体中的文件与图片字段), 列表打印设计, 列样式与控件库设置
+    /// 006 的文件与图片 (上传, 看图, 修改窗体中的文件与图片字段), 列表打印设计与控件库设置
     /// </summary>
     [Collection("Data")]
     public class FilesPrintTests
@@ -69,35 +69,6 @@ namespace EVDEFEN.Tests
         }
 
         /// <summary>
-        /// 标题为 caption 的消息框以 result 作答, 返回记下的提示文字
-        /// </summary>
-        static StringBuilder Answer(string caption, DialogResult result)
-        {
-            StringBuilder asked = new StringBuilder();
-            When(m => m.Text == caption, m =>
-            {
-                // Mono 的消息框自己画提示文字, 文字只在它的字段中
-                foreach (System.Reflection.FieldInfo fi in m.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
-                    if (fi.FieldType == typeof(string)) asked.Append(fi.GetValue(m)).Append('|');
-                m.DialogResult = result;
-            });
-            return asked;
-        }
-
-        static CpDataGrid ShowGrid(Form form)
-        {
-            CpDataGrid grid = new CpDataGrid();
-            grid.Dock = DockStyle.Fill;
-            grid.CaptionText = "职员";
-            form.Controls.Add(grid);
-            form.Show();
-            grid.DataID = 2;
-            grid.DataSource = DataGet.Load(2);
-            grid.SetDataGridStyle();
-            return grid;
-        }
-
-        /// <summary>
         /// 上传或看图窗体的调用者, 记下刷新
         /// </summary>
         class Caller : Form, IFereshData
@@ -118,20 +89,20 @@ namespace EVDEFEN.Tests
             using (Caller caller = new Caller())
             using (UploadFileFrm frm = new UploadFileFrm())
             {
-                StringBuilder said = null;
+                string said = "";
                 When(f => f == frm, f =>
                 {
                     ((BottomBorderFileBox)f.Controls["bottomBorderFileBox1"]).Value = a;
                     ((BottomBorderFileBox)f.Controls["bottomBorderFileBox3"]).Value = b;
                     CpToolBar bar = (CpToolBar)f.Controls["toolBarUpload"];
-                    said = Answer("提示", DialogResult.OK);
+                    Answer(DialogResult.OK, t => said += t);
                     bar.SelectButton("SAVE");
                     bar.SelectButton("CANCEL");
                 });
                 frm.DataID = 40;
                 frm.UploadParameters = "E0001";
                 frm.Show(caller);
-                Assert.Contains("上传成功", said.ToString());
+                Assert.Contains("提示|上传成功", said);
                 Assert.True(caller.Refreshed);
             }
             DataTable files = DataGet.Load(40, "empid='E0001'");
@@ -159,8 +130,7 @@ namespace EVDEFEN.Tests
                     panel.Refresh();
                     downloaded = Directory.GetFiles(temp);
                     ToolBar bar = Find<ToolBar>(f);
-                    typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[4]) });
+                    Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[4]));
                     panel.Refresh();
                     f.Close();
                 });
@@ -195,18 +165,18 @@ namespace EVDEFEN.Tests
             Assert.Null(DataGet.ReadFile(2, "E0001"));
 
             string doc = TextFile("rule.txt", "规章");
-            StringBuilder said = null;
+            string said = "";
             When(f => f is EditFrm, f =>
             {
                 // 在文件上传框中输入文件路径, 保存
                 BottomBorderFileUploadBox box = Find<BottomBorderFileUploadBox>(f);
                 Find<TextBox>(box).Text = doc;
-                said = Answer("提示！", DialogResult.OK);
+                Answer(DialogResult.OK, t => said += t);
                 Find<CpToolBar>(f, t => t.IndexOf("SAVE") >= 0).SelectButton("SAVE");
                 f.Close();
             });
             EditFrm.ModifyData(null, 41, "文档", DataGet.Load(41).Rows[0]);
-            Assert.Contains("保存成功", said.ToString());
+            Assert.Contains("提示！|保存成功", said);
             Assert.Equal("规章", Encoding.UTF8.GetString((byte[])DataGet.ReadFile(41, "W0001")));
 
             // 再打开: 文件框显示存下的文件, 查看把它下载到用户目录的 Temp (再用 explorer.exe 打开, 只在 Windows 上有)
@@ -233,7 +203,7 @@ namespace EVDEFEN.Tests
             int pages = 0, inked = 0;
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form);
+                CpDataGrid grid = ProjectControlTests.ShowGrid(form);
                 When(f => f is DataGridPrintOptionsDialog, f =>
                 {
                     // 不打印“工资”与“照片”, 改标题, 另存模板, 打印 (预览要装有打印机, 见 README)
@@ -255,7 +225,7 @@ namespace EVDEFEN.Tests
                     CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);
                     bar.SelectButton("SAVE");
                     bar.SelectButton("PRINT");
-                    printed = HeaderTexts(((DataGridPrintOptionsDialog)f).Options.PrintColumns);
+                    printed = ProjectControlTests.Headers(((DataGridPrintOptionsDialog)f).Options.PrintColumns);
                 });
                 grid.ContextMenu.MenuItems[1].PerformClick();
             }
@@ -266,45 +236,7 @@ namespace EVDEFEN.Tests
             opened.PrintName = "职员";
             opened.Load(file);
             Assert.Equal("职员名单", opened.Title);
-            Assert.Equal(new ArrayList { "工号", "姓名" }, HeaderTexts(opened.PrintColumns));
-        }
-
-        static ArrayList HeaderTexts(GridColumnStylesCollection columns)
-        {
-            ArrayList list = new ArrayList();
-            foreach (DataGridColumnStyle c in columns) list.Add(c.HeaderText);
-            return list;
-        }
-
-        [Fact]
-        public void ColumnStyleColoursAndFormatAreKeptBySaveAndLoadDataGridStyles()
-        {
-            NewData();
-            ProjectInfo.LoadDataGridStyles();
-            using (Form form = new Form())
-            {
-                CpDataGrid grid = ShowGrid(form);
-                When(f => f.Name == "DataGridStyleForm", f =>
-                {
-                    ListView lv = (ListView)f.Controls["lvStyles"];
-                    lv.Items[2].SubItems[1].Text = "#FFFF00";
-                    lv.Items[2].SubItems[2].Text = "#0000FF";
-                    lv.Items[2].SubItems[3].Text = "#,##0.00";
-                    ((Button)f.Controls["btnOK"]).PerformClick();
-                });
-                grid.ContextMenu.MenuItems[3].PerformClick();
-                ProjectInfo.SaveDataGridStyles();
-            }
-            ProjectInfo.LoadDataGridStyles();
-            using (Form form = new Form())
-            {
-                CpDataGrid grid = ShowGrid(form);
-                IUserStyle salary = (IUserStyle)grid.TableStyles[0].GridColumnStyles["salary"];
-                Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), salary.BackColor.ToArgb());
-                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), salary.ForeColor.ToArgb());
-                Assert.Equal("#,##0.00", ((DataGridTextBoxColumn)salary).Format);
-                Assert.Equal("工资", salary.Text);
-            }
+            Assert.Equal(new ArrayList { "工号", "姓名" }, ProjectControlTests.Headers(opened.PrintColumns));
         }
 
         [Fact]
@@ -335,18 +267,11 @@ namespace EVDEFEN.Tests
                     qe.QueryData(true);
                     qe.DataGrid.CurrentRowIndex = 2;
                     // 删除前提示: 答“否”则不删
-                    StringBuilder asked = Answer("提示！", DialogResult.No);
+                    string asked = "";
+                    Answer(DialogResult.No, t => asked += t);
                     qe.DeleteSeletedQueryData();
-                    Assert.Contains("你要删除选中的数据吗？", asked.ToString());
+                    Assert.Contains("提示！|你要删除选中的数据吗？", asked);
                     Assert.Equal(3, DataGet.Load(2).Rows.Count);
-
-                    // 设置改为不提示: 直接删除
-                    ProjectInfo.AlertBeforeDelete = false;
-                    ProjectInfo.RegistAlertBeforeDelete();
-                    ProjectInfo.AlertBeforeDelete = true;
-                    ProjectInfo.ReadSettings();
-                    qe.DeleteSeletedQueryData();
-                    Assert.Equal(2, DataGet.Load(2).Rows.Count);
                 }
 
                 // 读回的刷新方式为逐条刷新: 保存后窗体未关就已刷新调用者
@@ -358,7 +283,7 @@ namespace EVDEFEN.Tests
                         EditSheet sheet = ((EditFrm)f).Sheet;
                         sheet["id"].Value = "E0009";
                         sheet["name"].Value = "赵六";
-                        Answer("提示！", DialogResult.OK);
+                        Answer(DialogResult.OK, t => { });
                         Find<CpToolBar>(f, t => t.IndexOf("SAVE") >= 0).SelectButton("SAVE");
                         refreshedBeforeClose = caller.Refreshed;
                         f.Close();

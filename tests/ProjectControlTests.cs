@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using EVDEFEN.Data;
@@ -45,7 +46,8 @@ namespace EVDEFEN.Tests
 </schema>";
 
         /// <summary>
-        /// 每个测试自己的数据目录与数据定义，并以替代后台的业务对象初始化、读入当前用户
+        /// 每个测试自己的数据目录与数据定义，并以替代后台的业务对象初始化、读入当前用户与（新目录中没有的）列样式，
+        /// 不带上别的测试保存的列样式
         /// </summary>
         internal static string NewData(string schema = Schema)
         {
@@ -57,16 +59,18 @@ namespace EVDEFEN.Tests
             Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
             Current.Init(new TSchema.AppBusObjectClass());
             Current.GetUserInfo();
+            ProjectInfo.LoadDataGridStyles();
             return dir;
         }
 
         /// <summary>
-        /// 放在窗体上的列表，绑定职员表
+        /// 放在窗体上的列表，绑定职员表（标题“职员”）
         /// </summary>
-        static CpDataGrid ShowGrid(Form form, bool checkBox)
+        internal static CpDataGrid ShowGrid(Form form, bool checkBox = false)
         {
             CpDataGrid grid = new CpDataGrid();
             grid.Dock = DockStyle.Fill;
+            grid.CaptionText = "职员";
             grid.CheckBox = checkBox;
             form.Controls.Add(grid);
             form.Show();
@@ -76,20 +80,11 @@ namespace EVDEFEN.Tests
             return grid;
         }
 
-        static ArrayList Headers(CpDataGrid grid)
+        internal static ArrayList Headers(GridColumnStylesCollection columns)
         {
             ArrayList list = new ArrayList();
-            foreach (DataGridColumnStyle c in grid.TableStyles[0].GridColumnStyles)
-                list.Add(c.HeaderText);
+            foreach (DataGridColumnStyle c in columns) list.Add(c.HeaderText);
             return list;
-        }
-
-        /// <summary>
-        /// 名为 name 的窗体打开后执行 action（在模态窗体的消息循环中）
-        /// </summary>
-        static void WhenOpen(string name, Action<Form> action)
-        {
-            Ui.When(f => f.Name == name, action);
         }
 
         [Fact]
@@ -107,19 +102,17 @@ namespace EVDEFEN.Tests
                 qe.QueryData(true);
                 CpDataGrid grid = qe.DataGrid;
                 Assert.Equal(3, grid.Table.Rows.Count);
-                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资", "照片" }, Headers(grid));
 
                 // 双击打开当前行的修改窗体
                 grid.CurrentRowIndex = 1;
                 string title = null, id = null;
-                WhenOpen("EditFrm", f =>
+                Ui.When(f => f.Name == "EditFrm", f =>
                 {
                     title = f.Text;
                     id = ((EVDEFEN.Project.Forms.EditFrm)f).Sheet.DataControls[0].Value;
                     f.Close();
                 });
-                typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(grid, new object[] { EventArgs.Empty });
+                Ui.Raise(grid, "OnDoubleClick", EventArgs.Empty);
                 Assert.Equal("修改职员", title);
                 Assert.Equal("E0002", id);
 
@@ -138,9 +131,9 @@ namespace EVDEFEN.Tests
             NewData();
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form, false);
-                // 长数据（照片）不显示；数字列右对齐
-                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资", "照片" }, Headers(grid));
+                CpDataGrid grid = ShowGrid(form);
+                // 文件列（照片）也显示（替代后台把文件列读作它的下载名）；数字列右对齐
+                Assert.Equal(new ArrayList { "工号", "姓名", "部门", "工资", "照片" }, Headers(grid.TableStyles[0].GridColumnStyles));
                 Assert.Equal(HorizontalAlignment.Right, grid.TableStyles[0].GridColumnStyles["salary"].Alignment);
                 Assert.Equal(5, grid.UserStyleColumns.Count);
                 Assert.True(grid.UserStyleColumns[0] is IUserStyle);
@@ -185,7 +178,7 @@ namespace EVDEFEN.Tests
             NewData();
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form, false);
+                CpDataGrid grid = ShowGrid(form);
                 int changes = 0;
                 grid.CurrentRowChanged += delegate { changes++; };
                 grid.CurrentRowIndex = 2;
@@ -205,7 +198,7 @@ namespace EVDEFEN.Tests
             NewData();
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form, false);
+                CpDataGrid grid = ShowGrid(form);
                 DataTable changed = DataGet.Load(2, "id='E0002'");
                 changed.Rows[0]["name"] = "李四改";
                 DataRow added = changed.NewRow();
@@ -231,33 +224,40 @@ namespace EVDEFEN.Tests
         public void UserColumnStylesAreSavedAndReadBack()
         {
             string dir = NewData();
-            CpDataGrid.LoadStyles();
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form, false);
-                // 右键菜单的“列样式...”：改“姓名”的标题、隐藏“工资”，确定
-                WhenOpen("DataGridStyleForm", f =>
+                CpDataGrid grid = ShowGrid(form);
+                // 右键菜单的“列样式...”：改“姓名”的标题、隐藏“部门”，“工资”改颜色与格式，确定
+                Ui.When(f => f.Name == "DataGridStyleForm", f =>
                 {
                     ListView lv = (ListView)f.Controls["lvStyles"];
                     lv.Items[1].SubItems[0].Text = "员工姓名";
-                    lv.Items[3].Checked = false;
+                    lv.Items[2].Checked = false;
+                    lv.Items[3].SubItems[1].Text = "#FFFF00";
+                    lv.Items[3].SubItems[2].Text = "#0000FF";
+                    lv.Items[3].SubItems[3].Text = "#,##0.00";
                     ((Button)f.Controls["btnOK"]).PerformClick();
                 });
                 MenuItem styleItem = grid.ContextMenu.MenuItems[grid.ContextMenu.MenuItems.Count - 1];
                 styleItem.PerformClick();
-                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门", "照片" }, Headers(grid));
-                CpDataGrid.SaveStyles();
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "工资", "照片" }, Headers(grid.TableStyles[0].GridColumnStyles));
+                ProjectInfo.SaveDataGridStyles();
             }
             Assert.True(File.Exists(Path.Combine(dir, "DataGridStyles.xml")));
 
             // 重新读入后，新的列表按保存的样式显示
-            CpDataGrid.LoadStyles();
+            ProjectInfo.LoadDataGridStyles();
             using (Form form = new Form())
             {
-                CpDataGrid grid = ShowGrid(form, false);
-                Assert.Equal(new ArrayList { "工号", "员工姓名", "部门", "照片" }, Headers(grid));
+                CpDataGrid grid = ShowGrid(form);
+                Assert.Equal(new ArrayList { "工号", "员工姓名", "工资", "照片" }, Headers(grid.TableStyles[0].GridColumnStyles));
                 Assert.Equal(5, grid.UserStyleColumns.Count);
-                Assert.Equal("normal.hide", ((IUserStyle)grid.UserStyleColumns[3]).Visual);
+                Assert.Equal("normal.hide", ((IUserStyle)grid.UserStyleColumns[2]).Visual);
+                IUserStyle salary = (IUserStyle)grid.TableStyles[0].GridColumnStyles["salary"];
+                Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), salary.BackColor.ToArgb());
+                Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), salary.ForeColor.ToArgb());
+                Assert.Equal("#,##0.00", ((DataGridTextBoxColumn)salary).Format);
+                Assert.Equal("工资", salary.Text);
             }
         }
     }
