@@ -38,7 +38,7 @@ namespace EVDEFEN.Tests
   <case id='10' sql='select id, name, salary from emp where salary &gt;= @min'/>
   <command id='20' sql='update emp set salary = salary + 100'/>
   <command id='21' sql='update emp set dept = @dept'/>
-  <table id='30' name='users' key='id'><column code='id'/><column code='name'/></table>
+  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/></table>
   <table id='31' name='menus' key='menukey'>
     <column code='menukey'/><column code='name'/><column code='parentmenukey'/><column code='libname'/><column code='formname'/><column code='userid'/>
   </table>
@@ -48,23 +48,16 @@ namespace EVDEFEN.Tests
 </schema>";
 
         /// <summary>
-        /// 每个测试自己的数据目录、数据定义与示例行，并以替代后台的业务对象初始化
+        /// 每个测试自己的数据目录 (见 ProjectControlTests.NewData) 与示例行
         /// </summary>
         static string NewData()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "evdefen-data-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "schema.xml"), Schema);
-            Environment.SetEnvironmentVariable("EVDEFEN_APPDATA", dir);
-            Environment.SetEnvironmentVariable("EVDEFEN_USERDATA", null);
-            Environment.SetEnvironmentVariable("EVDEFEN_USER", "u1");
-            Current.Init(new TSchema.AppBusObjectClass());
+            string dir = ProjectControlTests.NewData(Schema);
             DataPost.Insert(1, "code,name", "'01','研发'");
             DataPost.Insert(1, "code,name", "'02','销售'");
             DataPost.Insert(2, new[] { "id", "name", "dept", "salary", "hired" }, new[] { "E0001", "张三", "01", "100", "2024-01-02" });
             DataPost.Insert(2, "id,name,dept,salary", "'E0002','O''Neil','01',200.5");
             DataPost.Insert(2, "id,name,dept,salary", "'E0003','李四','02',300");
-            DataPost.Insert(30, "id,name", "'u1','用户一'");
             return dir;
         }
 
