@@ -59,7 +59,7 @@ namespace TComponentBase
 			if (valueColumn == null) valueColumn = dl.Length > 0 ? dl[0].Trim() : def.Key != "" ? def.Key : dt.Columns[0].ColumnName;
 			if (textColumn == null)
 			{
-				ColumnDef name = def.Columns.Find(c => c.KeyKind == 4);
+				ColumnDef name = def.NameColumn;
 				textColumn = dl.Length > 1 ? dl[1].Trim() : name != null ? name.Code : dt.Columns[Math.Min(1, dt.Columns.Count - 1)].ColumnName;
 			}
 			if (!dt.Columns.Contains(valueColumn)) throw new Exception("未知字段{" + valueColumn + "}");
@@ -287,14 +287,13 @@ namespace TComponentBase
 
 		private static byte[] ReadContent(DataDef def, string fileID, string[] name)
 		{
-			ColumnDef col = FileColumn(def);
-			string nameCol = def.Attr("fileNameColumn");
-			string sql = "SELECT +" + Store.Quote(col.Code) + (nameCol != "" ? ", " + Store.Quote(def.NeedColumn(nameCol).Code) : "") + " FROM " + def.Source + " WHERE " + Store.Quote(Key(def)) + " = @k";
+			ColumnDef col = FileColumn(def), nameCol = def.FileNameColumn;
+			string sql = "SELECT +" + Store.Quote(col.Code) + (nameCol != null ? ", " + Store.Quote(nameCol.Code) : "") + " FROM " + def.Source + " WHERE " + Store.Quote(Key(def)) + " = @k";
 			using (SqliteCommand cmd = Store.Command(sql, new[] { Store.Param("@k", fileID) }))
 			using (IDataReader r = cmd.ExecuteReader())
 			{
 				if (!r.Read() || r.IsDBNull(0)) return null;
-				if (name != null && nameCol != "" && !r.IsDBNull(1)) name[0] = Convert.ToString(r[1]);
+				if (name != null && nameCol != null && !r.IsDBNull(1)) name[0] = Convert.ToString(r[1]);
 				object v = r.GetValue(0);
 				return v as byte[] ?? Encoding.UTF8.GetBytes(Convert.ToString(v));
 			}
@@ -361,10 +360,9 @@ namespace TComponentBase
 		private static void StoreContent(DataDef def, object param, byte[] content, string name)
 		{
 			ColumnDef col = FileColumn(def);
-			string nameCol = def.Attr("fileNameColumn");
 			List<SqliteParameter> ps = new List<SqliteParameter> { Store.Param("@b", content), Store.Param("@n", name), Store.Param("@k", param) };
 			string key = Store.Quote(Key(def)), file = Store.Quote(col.Code);
-			string nameSet = nameCol != "" && name != null ? Store.Quote(def.NeedColumn(nameCol).Code) : null;
+			string nameSet = name != null && def.FileNameColumn != null ? Store.Quote(def.FileNameColumn.Code) : null;
 			if (def.Attr("owner") != "")
 			{
 				ps.Add(Store.Param("@id", Rules.NewID(def, def.Key, "", "")));

@@ -203,7 +203,7 @@ namespace TSchema
 					string refercode = fk.Element.GetAttribute("refercode");
 					if (refercode == "")
 					{
-						ColumnDef name = parent.Columns.Find(c => c.KeyKind == 4);
+						ColumnDef name = parent.NameColumn;
 						if (name != null) refercode = name.Code;
 					}
 					dt.Rows.Add(fk.Column, parent.Name, caption != "" ? caption : parent.Caption,

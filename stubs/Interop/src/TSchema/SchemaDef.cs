@@ -94,6 +94,22 @@ namespace TSchema
 		}
 
 		/// <summary>
+		/// 文件名列：fileNameColumn 属性所指的列；没有该属性时为 null
+		/// </summary>
+		public ColumnDef FileNameColumn
+		{
+			get { return Attr("fileNameColumn") != "" ? NeedColumn(Attr("fileNameColumn")) : null; }
+		}
+
+		/// <summary>
+		/// 名称列：第一个键类型 4（KeyKind.KK_NAME）的列；没有时为 null
+		/// </summary>
+		public ColumnDef NameColumn
+		{
+			get { return Columns.Find(c => c.KeyKind == KeyKind.KK_NAME); }
+		}
+
+		/// <summary>
 		/// FROM 子句的数据源
 		/// </summary>
 		public string Source

@@ -264,7 +264,8 @@ namespace TSchema
 						// 文件列不读内容 (由 DownLoadFile 读出), 有内容时读作下载的文件名: 文件名列的值, 缺省关键字段值
 						if (def.Key == "") continue;
 						string name = "t." + Quote(def.Key);
-						if (def.Attr("fileNameColumn") != "" && c == def.FileColumn) name = "COALESCE(t." + Quote(def.NeedColumn(def.Attr("fileNameColumn")).Code) + ", " + name + ")";
+						ColumnDef fileName = def.FileNameColumn;
+						if (fileName != null && c == def.FileColumn) name = "COALESCE(t." + Quote(fileName.Code) + ", " + name + ")";
 						named[c.Code] = "CASE WHEN t." + Quote(c.Code) + " IS NULL THEN NULL ELSE " + name + " END";
 					}
 					cols.Add(c);
