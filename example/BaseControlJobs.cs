@@ -18,9 +18,9 @@ namespace Example
 		/// <summary>
 		/// 主窗体和底部的状态栏 (显示事件)
 		/// </summary>
-		static Form NewHost(string text, int width, int height, out Label status)
+		static T NewHost<T>(string text, int width, int height, out Label status) where T : Form, new()
 		{
-			Form host = new Form();
+			T host = new T();
 			host.Text = text;
 			host.ClientSize = new Size(width, height);
 			host.StartPosition = FormStartPosition.Manual;
@@ -40,7 +40,7 @@ namespace Example
 		public static Form Mdi()
 		{
 			Label status;
-			Form host = NewHost("AppMdiManager", 640, 420, out status);
+			Form host = NewHost<Form>("AppMdiManager", 640, 420, out status);
 			AppMdiManager mdi = new AppMdiManager();
 			host.Controls.Add(mdi);
 			mdi.BringToFront();
@@ -114,13 +114,7 @@ namespace Example
 		public static Form BorderBoxes()
 		{
 			Label status;
-			InputHostForm host = new InputHostForm();
-			host.Text = "底部边框输入框";
-			host.ClientSize = new Size(660, 420);
-			host.StartPosition = FormStartPosition.Manual;
-			host.Location = new Point(0, 0);
-			status = new Label() { Dock = DockStyle.Bottom, Height = 20, BorderStyle = BorderStyle.Fixed3D };
-			host.Controls.Add(status);
+			InputHostForm host = NewHost<InputHostForm>("底部边框输入框", 660, 420, out status);
 
 			BottomBorderTextBox text = new BottomBorderTextBox() { FieldName = "name", DataType = "varchar", MaxTextLen = 10 };
 			BottomBorderTextBox number = new BottomBorderTextBox() { FieldName = "qty", DataType = "int" };
@@ -236,7 +230,7 @@ namespace Example
 		public static Form GroupBar()
 		{
 			Label status;
-			Form host = NewHost("按钮组和弹出组", 560, 360, out status);
+			Form host = NewHost<Form>("按钮组和弹出组", 560, 360, out status);
 			Panel panel = new Panel() { Dock = DockStyle.Fill };
 			host.Controls.Add(panel);
 			panel.BringToFront();
@@ -280,7 +274,7 @@ namespace Example
 		public static Form Tree()
 		{
 			Label status;
-			Form host = NewHost("CpTree", 520, 360, out status);
+			Form host = NewHost<Form>("CpTree", 520, 360, out status);
 			CpTree byParent = new CpTree() { Dock = DockStyle.Left, Width = 250, CheckBoxes = true };
 			byParent.BindTreeCatalog(ParentTable(), "ID", "NAME", "PID");
 			byParent.ContextMenuVisible = true;
@@ -305,28 +299,12 @@ namespace Example
 		}
 
 		/// <summary>
-		/// 空白的 16x16 图片列表, 用作菜单的图标
-		/// </summary>
-		static ImageList Icons(int count)
-		{
-			ImageList images = new ImageList() { ImageSize = new Size(16, 16) };
-			Color[] colors = { Color.Red, Color.Green, Color.Blue, Color.Orange };
-			for (int i = 0; i < count; i++)
-			{
-				Bitmap bmp = new Bitmap(16, 16);
-				using (Graphics g = Graphics.FromImage(bmp)) g.FillEllipse(new SolidBrush(colors[i % colors.Length]), 2, 2, 12, 12);
-				images.Images.Add(bmp);
-			}
-			return images;
-		}
-
-		/// <summary>
 		/// toolbar: 由 ButtonList 生成的工具条, 以及带图标的主菜单和右键菜单
 		/// </summary>
 		public static Form ToolBar()
 		{
 			Label status;
-			Form host = NewHost("CpToolBar 和图标菜单", 560, 300, out status);
+			Form host = NewHost<Form>("CpToolBar 和图标菜单", 560, 300, out status);
 			ButtonList list = new ButtonList();
 			list.AddRegisted(RegistedButton.NEW_DATA);
 			list.AddRegisted(RegistedButton.SAVE_DATA);
@@ -344,7 +322,7 @@ namespace Example
 			bar.ButtonClick += delegate(object s, ToolBarButtonClickEventArgs e) { status.Text = "工具条: " + e.Button.Text + " (" + e.Button.Tag + ") 序号 " + bar.IndexOf((string)e.Button.Tag); };
 			host.Controls.Add(bar);
 
-			ImgMainMenu menu = new ImgMainMenu() { ImageList = Icons(4) };
+			ImgMainMenu menu = new ImgMainMenu() { ImageList = ListBarJob.Icons(16, Color.Red, Color.Green, Color.Blue, Color.Orange) };
 			ImgSymMenutItem file = new ImgSymMenutItem("文件(&F)");
 			EventHandler click = delegate(object s, EventArgs e) { status.Text = "菜单: " + ((MenuItem)s).Text + " ID=" + ((SymMenutItem)s).ID; };
 			string[] names = { "新建", "打开", "保存" };
@@ -363,7 +341,7 @@ namespace Example
 			context.MenuItems.Add(new SymMenutItem("{1}复制") { ID = "COPY" });
 			context.MenuItems.Add(new SymMenutItem("-"));
 			context.MenuItems.Add(new SymMenutItem("属性") { ID = "PROP" });
-			ImgMenuContainer.Update(context, Icons(2), new ImgSymMenutItemClickEvent(click));
+			ImgMenuContainer.Update(context, ListBarJob.Icons(16, Color.Red, Color.Green), new ImgSymMenutItemClickEvent(click));
 			Label area = new Label() { Text = "在这里按右键", Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleCenter, ContextMenu = context };
 			host.Controls.Add(area);
 			area.BringToFront();
@@ -376,7 +354,7 @@ namespace Example
 		public static Form Designer()
 		{
 			Label status;
-			Form host = NewHost("DragDesigner", 520, 360, out status);
+			Form host = NewHost<Form>("DragDesigner", 520, 360, out status);
 			Panel surface = new Panel() { Dock = DockStyle.Fill, BackColor = Color.White };
 			host.Controls.Add(surface);
 			surface.BringToFront();
@@ -413,7 +391,7 @@ namespace Example
 		public static Form Undo()
 		{
 			Label status;
-			Form host = NewHost("UndoManager 和 ObjectClipboard", 480, 260, out status);
+			Form host = NewHost<Form>("UndoManager 和 ObjectClipboard", 480, 260, out status);
 			UndoManager undo = new UndoManager();
 			TextBox box = new TextBox() { Location = new Point(8, 8), Width = 200, Text = "初始" };
 			undo.AddUndoCommand(new TextCommand(box, box.Text));
@@ -449,7 +427,7 @@ namespace Example
 		public static Form Panels()
 		{
 			Label status;
-			Form host = NewHost("渐变面板和小控件", 640, 420, out status);
+			Form host = NewHost<Form>("渐变面板和小控件", 640, 420, out status);
 			GradientPanel gradient = new GradientPanel() { Location = new Point(8, 8), Size = new Size(150, 80), StartColor = Color.White, EndColor = Color.SteelBlue, Angle = 90, Gradient = true };
 			gradient.Controls.Add(new GradientLabel() { Text = "渐变标签", Location = new Point(8, 8), Size = new Size(120, 24), StartColor = Color.Orange, EndColor = Color.Yellow, Gradient = true });
 			BorderableGradientPanel bordered = new BorderableGradientPanel() { Location = new Point(170, 8), Size = new Size(150, 80), BorderColor = Color.Red, StartColor = Color.White, EndColor = Color.LightGreen, Gradient = true,

@@ -60,9 +60,9 @@ namespace Example
 		}
 
 		/// <summary>
-		/// 示例用的图标: 每种颜色一个圆角方块
+		/// 示例用的图标 (列表栏与 toolbar 作业的菜单): 每种颜色一个方块
 		/// </summary>
-		private static ImageList Icons(int size, params Color[] colors)
+		internal static ImageList Icons(int size, params Color[] colors)
 		{
 			ImageList list = new ImageList() { ImageSize = new Size(size, size), ColorDepth = ColorDepth.Depth32Bit };
 			foreach (Color color in colors)

@@ -278,11 +278,6 @@ namespace Example
 				Controls.Add(grid);
 			}
 
-			public EditDataGrid Grid
-			{
-				get { return grid; }
-			}
-
 			public object ColumnStyle(object sender, IColumnStyleArgs e)
 			{
 				if (e.ColumnMappingName != "qty" || grid.CurrentRow == null)
