@@ -16,7 +16,8 @@ namespace Example
 	{
 		/// <summary>
 		/// 宿主的部分: 数据目录 (缺省为程序旁的 data) 与登录用户 (缺省 admin), 以替代后台的业务对象初始化,
-		/// 读入当前用户, 控件库设置与列表样式
+		/// 读入当前用户, 控件库设置与列表样式; 窗口里未处理的异常 (控件库交给宿主显示的, 如保存时的
+		/// "姓名不能为空！") 以其消息显示
 		/// </summary>
 		internal static void Start()
 		{
@@ -29,6 +30,10 @@ namespace Example
 			ProjectInfo.ReadSettings();
 			ProjectInfo.LoadDataGridStyles();
 			Application.ApplicationExit += delegate { ProjectInfo.SaveDataGridStyles(); };
+			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e)
+			{
+				MessageBox.Show(CErr.Message(e.Exception), "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+			};
 		}
 
 		/// <summary>

@@ -18,24 +18,11 @@ namespace Example
 	public static class QueryEditJobs
 	{
 		/// <summary>
-		/// 宿主的部分: 数据目录 (缺省为程序旁的 data), 登录用户 (缺省 admin), 控件库设置;
-		/// 窗口里未处理的异常以其消息显示 (如保存时的 "姓名不能为空！")
-		/// </summary>
-		static void Start()
-		{
-			ProjectJobs.Start();
-			Application.ThreadException += delegate(object sender, System.Threading.ThreadExceptionEventArgs e)
-			{
-				MessageBox.Show(CErr.Message(e.Exception), "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
-			};
-		}
-
-		/// <summary>
 		/// query: 职员的查询窗口; 双击或回车把行交回 (写到标准输出)
 		/// </summary>
 		public static Form Query()
 		{
-			Start();
+			ProjectJobs.Start();
 			QueryFrm frm = new QueryFrm();
 			frm.DataID = 2;
 			frm.QueryCaption = "职员";
@@ -53,7 +40,7 @@ namespace Example
 		/// </summary>
 		public static Form NewData()
 		{
-			Start();
+			ProjectJobs.Start();
 			EmpList list = new EmpList();
 			list.Shown += delegate
 			{
@@ -70,7 +57,7 @@ namespace Example
 		/// </summary>
 		public static Form Modify()
 		{
-			Start();
+			ProjectJobs.Start();
 			EmpList list = new EmpList();
 			list.Shown += delegate
 			{
@@ -97,7 +84,7 @@ namespace Example
 		/// </summary>
 		public static Form Lookup()
 		{
-			Start();
+			ProjectJobs.Start();
 			EditFrm.NewData(null, 60, "任务");
 			foreach (DataRow r in DataGet.Load(60).Rows)
 				Console.WriteLine(r["id"] + " " + r["title"] + " 负责人=" + r["owner"] + " 参与人=" + r["members"]);
@@ -109,7 +96,7 @@ namespace Example
 		/// </summary>
 		public static Form Choose()
 		{
-			Start();
+			ProjectJobs.Start();
 			ChooseValuesFrm frm = new ChooseValuesFrm();
 			frm.DataID = 2;
 			((IInputProvider)frm).Text = "职员";
@@ -122,7 +109,7 @@ namespace Example
 		/// </summary>
 		public static Form PrintForm()
 		{
-			Start();
+			ProjectJobs.Start();
 			EditFrm ef = new EditFrm();
 			ef.CurrTable = 2;
 			ef.Text = "修改职员";

@@ -241,6 +241,8 @@ namespace EVDEFEN.Tests
                 view.ShowSheet();
                 form.Show();
                 Application.DoEvents();
+                // 显示时明细已随第一张订单
+                Assert.Equal(2, view.AssociateDataGrid.Table.Rows.Count);
                 view.DataGrid.CurrentRowIndex = 1;
                 Assert.Equal(1, view.AssociateDataGrid.Table.Rows.Count);
                 Assert.Equal("键盘", view.AssociateDataGrid.Table.Rows[0]["product"]);
@@ -380,6 +382,16 @@ namespace EVDEFEN.Tests
                 Assert.Equal(3, view.SelectionGrid.Table.Rows.Count);
                 view.SelectionToolBar.SelectButton("CLEAR");
                 Assert.Equal(0, view.SelectionGrid.Table.Rows.Count);
+
+                // 双击订单加入它的明细; 选中订单的行, 明细中它的行随之选中; 全选装入选中订单的全部明细
+                view.DataGrid.CurrentRowIndex = 0;
+                Ui.Raise(view.DataGrid, "OnDoubleClick", EventArgs.Empty);
+                Assert.Equal(2, view.SelectionGrid.Table.Rows.Count);
+                view.DataGrid.Focus();
+                ProjectControlTests.ClickCheck(view.DataGrid, 0);
+                Assert.Equal(2, view.SelectionGrid.CheckedRows.Length);
+                view.DataGrid.Checked = true;
+                Assert.Equal(3, view.SelectionGrid.Table.Rows.Count);
             }
         }
 

@@ -80,6 +80,19 @@ namespace EVDEFEN.Tests
             return grid;
         }
 
+        /// <summary>
+        /// 鼠标在第 row 行的选择列上按下并松开 (Edit 比较屏幕上的鼠标位置与格子)
+        /// </summary>
+        internal static void ClickCheck(CpDataGrid grid, int row)
+        {
+            Rectangle cell = grid.GetCellBounds(row, 0);
+            Point at = new Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2);
+            Cursor.Position = grid.PointToScreen(at);
+            Application.DoEvents();
+            Ui.Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+            Ui.Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+        }
+
         internal static ArrayList Headers(GridColumnStylesCollection columns)
         {
             ArrayList list = new ArrayList();
@@ -160,10 +173,23 @@ namespace EVDEFEN.Tests
                 grid.ChangeCheckState("id", "id", picked, true);
                 Assert.Equal(2, grid.CheckedRows.Length);
 
+                int allChanged = 0;
+                grid.CheckedChanged += delegate { allChanged++; };
                 grid.Checked = true;
                 Assert.Equal(3, grid.CheckedRows.Length);
                 grid.Checked = false;
                 Assert.Null(grid.CheckedRows);
+                Assert.Equal(2, allChanged);
+
+                // 点第 0 行 (开始时的当前格) 的选择框选中它, 再点同一格清除, 每次点击报告一次
+                string clicks = "";
+                grid.RowCheckedChanged += delegate(object sender, RowCheckedChangedArgs e) { clicks += e.RowID + "=" + e.Checked + ";"; };
+                grid.Focus();
+                ClickCheck(grid, 0);
+                Assert.Equal("E0001", grid.CheckedRows[0]["id"]);
+                ClickCheck(grid, 0);
+                Assert.Null(grid.CheckedRows);
+                Assert.Equal("E0001=True;E0001=False;", clicks);
                 // 数据重新载入后选择列随之重建
                 grid.DataSource = DataGet.Load(2);
                 grid.SetDataGridStyle();

@@ -221,17 +221,25 @@ namespace EVDEFEN.Tests
                 frm.Show();
                 BarQueryDetail detail = (BarQueryDetail)frm.Controls[0];
                 CpDataGrid grid = detail.DataGrid;
-                grid.CurrentRowIndex = 0;
-                grid.Select(2);
+                grid.CurrentRowIndex = 2;
+                grid.Select(1);
+                // 否: 什么也不删, Delete 键仍然有效 (列表得回焦点)
                 string asked = "";
+                Answer(DialogResult.No, t => asked += t);
+                grid.Focus();
+                System.Windows.Forms.Message key = System.Windows.Forms.Message.Create(grid.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+                grid.PreProcessMessage(ref key);
+                Assert.Equal(3, grid.Table.Rows.Count);
                 Answer(DialogResult.Yes, t => asked += t);
-                detail.DeleteSeletedQueryData();
+                grid.PreProcessMessage(ref key);
 
                 Assert.Contains("你要删除选中的数据吗", asked);
                 Assert.Equal(1, grid.Table.Rows.Count);
+                // 删去最后两行后当前行仍在表中
+                Assert.Equal(0, grid.CurrentRowIndex);
                 DataTable rows = DataGet.Load(2);
                 Assert.Equal(1, rows.Rows.Count);
-                Assert.Equal("E0002", rows.Rows[0]["id"]);
+                Assert.Equal("E0001", rows.Rows[0]["id"]);
             }
         }
 

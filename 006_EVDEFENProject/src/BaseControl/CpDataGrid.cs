@@ -53,6 +53,16 @@ namespace EVDEFEN.Project.BaseControl
 			remove { m_currentRowChanged -= value; }
 		}
 
+		/// <summary>
+		/// 全选状态改变
+		/// </summary>
+		public event EventHandler CheckedChanged;
+
+		/// <summary>
+		/// 用户在选择列中选中或清除了一行
+		/// </summary>
+		public event RowCheckedChangedHandler RowCheckedChanged;
+
 		public CpDataGrid()
 		{
 			this.ContextMenu = new CpDgContextMenu(this);
@@ -201,6 +211,7 @@ namespace EVDEFEN.Project.BaseControl
 			get { return m_checked; }
 			set
 			{
+				bool changed = m_checked != value;
 				m_checked = value;
 				m_settingChecked = true;
 				try
@@ -214,6 +225,8 @@ namespace EVDEFEN.Project.BaseControl
 				}
 				if (m_checkBox && SetCheck(r => true, value))
 					this.Invalidate();
+				if (changed && CheckedChanged != null)
+					CheckedChanged(this, EventArgs.Empty);
 			}
 		}
 
@@ -426,6 +439,11 @@ namespace EVDEFEN.Project.BaseControl
 				check.HeaderText = "";
 				check.FixWidth = true;
 				check.Width = CpDataGridBoolColumn.FIX_WIDTH;
+				check.CheckedChanged += delegate(object sender, RowCheckedChangedArgs e)
+				{
+					if (RowCheckedChanged != null)
+						RowCheckedChanged(this, e);
+				};
 				ts.GridColumnStyles.Add(check);
 			}
 
@@ -713,6 +731,10 @@ namespace EVDEFEN.Project.BaseControl
 			DataRow r = FindRow(dt, keyColumn, key);
 			if (r != null)
 			{
+				// 当前行不得留在表尾之后 (Mono 的 DataGrid 移除行后不调整当前行, 下次点击时出错): 移除前先上移
+				CurrencyManager cm = this.CurrencyManager;
+				if (cm != null && cm.Count > 1 && this.CurrentRowIndex >= cm.Count - 1)
+					this.CurrentRowIndex = cm.Count - 2;
 				m_appendedRows.Remove(r);
 				dt.Rows.Remove(r);
 			}
@@ -919,7 +941,22 @@ namespace EVDEFEN.Project.BaseControl
 			base.OnDataSourceChanged(e);
 			m_lastRow = -1;
 			m_appendedRows.Clear();
-			if (this.CurrentRow != null)
+			RaiseFirstRowChanged();
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			RaiseFirstRowChanged();
+		}
+
+		/// <summary>
+		/// 为数据源的第一个当前行引发 CurrentRowChanged; 显示前 (尚无句柄) 不引发, 因为宿主设完数据源后
+		/// 还在初始化 (如主从窗口随后清空从表)
+		/// </summary>
+		private void RaiseFirstRowChanged()
+		{
+			if (m_lastRow == -1 && this.IsHandleCreated && this.CurrentRow != null)
 			{
 				m_lastRow = this.CurrentRowIndex;
 				OnCurrentRowChanged(EventArgs.Empty);

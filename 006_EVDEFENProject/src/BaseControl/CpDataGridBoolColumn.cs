@@ -31,6 +31,9 @@ public class CpDataGridBoolColumn : DataGridBoolColumn, ICurrentRowColumn
 		private   CurrencyManager m_source = null;
 		private   Rectangle m_rect    = Rectangle.Empty;
 		private   DataGrid m_grid     = null;
+		// 本次按下已切换过 (一次点击只切换一次: Mono 的列表一次点击调用 Edit 两到三次), 松开时清除
+		private   bool m_clicked      = false;
+		private   bool m_painted      = false;
 
 		public CpDataGridBoolColumn()
 		{
@@ -60,6 +63,7 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				if(m_grid == null)
 				{
 					m_grid = this.DataGridTableStyle.DataGrid;
+					m_grid.MouseUp += delegate { m_clicked = false; };
 				}
 
 				m_rowNum  = rowNum;
@@ -73,16 +77,17 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos))
+				if(r.Contains(pos) && !m_clicked)
 				{
 					base.Edit(source, rowNum, bounds, readOnly);
 					// Runs after the base edit, acting on the edited row of the stored currency
 					// manager.
 					SetColumnDataValue();
+					m_clicked = true;
 				}
-				// 不是点击就放弃基类的编辑: Mono 的基类未编辑过时以第 0 行为编辑行, 离开列表时把未定的状态写进第一行
-				else
-					Abort(rowNum);
+				// 点击已写进行; 放弃基类的编辑并结束列表的编辑: Mono 的基类未编辑过时以第 0 行为编辑行, 离开列表时
+				// 把未定的状态写进第一行, 而列表仍在编辑时再点当前格不再调用 Edit
+				m_grid.EndEdit(this, rowNum, true);
 			}
 		}
 
@@ -94,6 +99,7 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				if(m_grid == null)
 				{
 					m_grid = this.DataGridTableStyle.DataGrid;
+					m_grid.MouseUp += delegate { m_clicked = false; };
 				}
 				m_rowNum  = rowNum;
 				m_rect    = bounds;
@@ -103,13 +109,13 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos))
+				if(r.Contains(pos) && !m_clicked)
 				{
 					base.Edit(source, rowNum, bounds, readOnly, instantText);
 					SetColumnDataValue();
+					m_clicked = true;
 				}
-				else
-					Abort(rowNum);
+				m_grid.EndEdit(this, rowNum, true);
 			}
 		}
 
@@ -121,6 +127,7 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				if(m_grid == null)
 				{
 					m_grid = this.DataGridTableStyle.DataGrid;
+					m_grid.MouseUp += delegate { m_clicked = false; };
 				}
 
 				m_rowNum  = rowNum;
@@ -131,19 +138,25 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos))
+				if(r.Contains(pos) && !m_clicked)
 				{
 					base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
 					SetColumnDataValue();
+					m_clicked = true;
 				}
-				else
-					Abort(rowNum);
+				m_grid.EndEdit(this, rowNum, true);
 			}
 		}
 
 protected override void Paint(Graphics g, Rectangle bounds, CurrencyManager source,
 			int rowNum, Brush backBrush, Brush foreBrush, bool alignToRight)
 		{
+			// Mono 的基类未编辑过时以第 0 行为编辑行, 第 0 行画的是未定的状态而不是行的值: 第一次画前放弃它
+			if(!m_painted && source.Count > 0)
+			{
+				m_painted = true;
+				Abort(0);
+			}
 			base.Paint (g, bounds, source, rowNum, backBrush, foreBrush, alignToRight);
 		}
 

@@ -52,6 +52,9 @@ namespace EVDEFEN.Project.BaseControl
 
 			this.selectionSplitter.Paint += new System.Windows.Forms.PaintEventHandler(this.selectionSplitter_Paint);
 			this.dgSelection.DoubleClick += new System.EventHandler(this.dgSelection_DoubleClick);
+			this.sheetData.DoubleClick += new System.EventHandler(this.sheetData_DoubleClick);
+			this.sheetData.CheckedChanged += new System.EventHandler(this.sheetData_CheckedChanged);
+			this.sheetData.RowCheckedChanged += new RowCheckedChangedHandler(this.sheetData_RowCheckedChanged);
 
 			// Copies the border style of the inherited toolbar so that both toolbars look alike.
 			selectionToolBar.BottomBorderStyle = Sheet.ToolBar.BottomBorderStyle;

@@ -369,6 +369,8 @@ namespace EVDEFEN.Project.BaseControl
                         if(sheetData.Equals(c))
                         {
                             DeleteSeletedQueryData();
+                            // Mono 在删除的提问框关闭后不把焦点还给列表
+                            sheetData.Focus();
                             return true;
                         }
                     }
