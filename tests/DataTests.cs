@@ -102,6 +102,9 @@ namespace EVDEFEN.Tests
         {
             NewData();
             DataPost.Update(2, "salary=1000", "id='E0001'");
+            // 窗体送来的日期文本存为一种格式: 日期条件找到它, 如同找到示例行
+            DataPost.Update(2, "hired='2024.05.15 00:00:00'", "id='E0002'");
+            Assert.Equal(2, Count(DataGet.Load(2, Conditions.Item("hired", "datetime", "<=", "2024-05-31"))));
             DataPost.Delete(2, "E0003");
             DataPost.Excute(20);
             DataPost.Update(21, new object[] { new object[] { "dept", "09" } }, Conditions.Items("id", "E0002"));

@@ -197,7 +197,7 @@ namespace TComponentBase
 
 		public void Excute(int cmdID)
 		{
-			Store.Run(s => { Store.Execute(s.Resolve(cmdID).Sql); });
+			Store.Run(s => { Store.Execute(s.Resolve(cmdID).Sql); Store.StoreDates(s); });
 		}
 
 		public void UpdateByCase(object cmdID, ref object parameters, ref object conditions)
@@ -211,6 +211,7 @@ namespace TComponentBase
 				sql.BindParameters(def.Sql, pars);
 				sql.AndConditions(def, cond, "");
 				using (SqliteCommand cmd = Store.Command(SqlText.AppendWhere(def.Sql, sql.Where), sql.Params)) cmd.ExecuteNonQuery();
+				Store.StoreDates(s);
 			});
 		}
 
@@ -268,6 +269,7 @@ namespace TComponentBase
 					}
 					using (SqliteCommand cmd = Store.Command(sql.ToString(), ps)) cmd.ExecuteNonQuery();
 				}
+				Store.StoreDates(s);
 			});
 		}
 		#endregion

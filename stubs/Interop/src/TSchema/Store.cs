@@ -157,6 +157,7 @@ namespace TSchema
 						if (!existing.Contains(c.Code)) Execute("ALTER TABLE " + Quote(d.Name) + " ADD COLUMN " + ColumnDdl(c));
 				}
 			}
+			StoreDates(schema);
 		}
 
 		private static string ColumnDdl(ColumnDef c)
@@ -228,6 +229,25 @@ namespace TSchema
 		{
 			using (SqliteCommand cmd = Command(sql, ps))
 				return cmd.ExecuteScalar();
+		}
+
+		/// <summary>
+		/// 写入之后：日期列不论送来的是什么日期文本，都存为 yyyy-MM-dd HH:mm:ss（与初始行、日期条件相同）
+		/// </summary>
+		public static void StoreDates(SchemaDef schema)
+		{
+			foreach (DataDef d in schema.ById.Values)
+				foreach (ColumnDef c in d.Columns)
+				{
+					if (!d.IsTable || c.IsLong || c.ClrType != typeof(DateTime)) continue;
+					string col = Quote(c.Code);
+					List<object[]> found = new List<object[]>();
+					using (SqliteCommand cmd = Command("SELECT rowid, +" + col + " FROM " + d.Source + " WHERE trim(" + col + ") <> '' AND " + col + " NOT GLOB '[0-9][0-9][0-9][0-9]-[0-9][0-9]-[0-9][0-9] [0-9][0-9]:[0-9][0-9]:[0-9][0-9]'", null))
+					using (IDataReader r = cmd.ExecuteReader())
+						while (r.Read()) found.Add(new object[] { r.GetValue(0), r.GetValue(1) });
+					foreach (object[] v in found)
+						Execute("UPDATE " + d.Source + " SET " + col + " = @v WHERE rowid = @r", Param("@v", ConvertTo(v[1], typeof(DateTime), c.Code)), Param("@r", v[0]));
+				}
 		}
 
 		/// <summary>
