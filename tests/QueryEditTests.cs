@@ -305,13 +305,23 @@ namespace EVDEFEN.Tests
         public void PrintButtonPreviewsTheFieldsAndValues()
         {
             NewData();
-            int pages = 0, inked = 0;
+            int pages = 0, inked = 0, shown = 0;
             WhenOpen("EditFrm", f =>
             {
                 // 打印对话框 (要装有打印机, 见 README) 按确定, 然后在预览中再画一遍各页, 数出墨迹
                 WhenOpen("DialogForm", d => Ui.Find<Button>(d, b => b.Text == "OK").PerformClick());
                 WhenOpen("PrintPreviewDialog", p =>
                 {
+                    // 预览窗口自己画出的页 (原样大小) 上已有字, 不只是再画一遍的页上
+                    PrintPreviewControl view = ((PrintPreviewDialog)p).PrintPreviewControl;
+                    view.Zoom = 1;
+                    using (System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(view.Width, view.Height))
+                    {
+                        view.DrawToBitmap(bmp, view.ClientRectangle);
+                        for (int x = 0; x < bmp.Width; x++)
+                            for (int y = 0; y < bmp.Height; y++)
+                                if (bmp.GetPixel(x, y).GetBrightness() < 0.3f) shown++;
+                    }
                     inked = Ui.Preview((PrintPreviewDialog)p, out pages);
                     p.Close();
                 });
@@ -321,6 +331,7 @@ namespace EVDEFEN.Tests
             EditFrm.ModifyData(null, 2, "职员", DataGet.Load(2, "id='E0001'").Rows[0]);
             Assert.Equal(1, pages);
             Assert.True(inked > 100);
+            Assert.True(shown > 100);
         }
     }
 }

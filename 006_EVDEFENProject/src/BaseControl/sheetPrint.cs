@@ -619,7 +619,7 @@ namespace EVDEFEN.Project.BaseControl
 				if(showSetDialog)
 				{
 					PrintDialog pdlg=new PrintDialog();
-					pdlg.Document=sp.PrintDocument;
+					pdlg.PrinterSettings=sp.PrintDocument.PrinterSettings;
 					// Cancelling the printer dialog skips the preview and printing.
 					if(pdlg.ShowDialog()==DialogResult.Cancel)return;
 				}
