@@ -308,6 +308,10 @@ namespace EVDEFEN.Tests
                 Assert.Equal("A", box.Text);
                 Assert.Equal("B", undo.GetRedoData());
 
+                // 剪贴板空时 (Mono 的 GetDataObject 给 null) 不可用, 粘贴得不到控件
+                Clipboard.Clear();
+                Assert.False(ObjectClipboard.Useful);
+                Assert.IsNotAssignableFrom<Control>(ObjectClipboard.GetObject());
                 ObjectClipboard.Copy(source);
                 Assert.True(ObjectClipboard.Useful);
                 Label copy = Assert.IsType<Label>(ObjectClipboard.GetObject());

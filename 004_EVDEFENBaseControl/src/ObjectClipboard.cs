@@ -19,7 +19,7 @@ namespace EVDEFEN.BaseControl
 		{
 			get
 			{
-				IDataObject obj = Clipboard.GetDataObject() ;
+				IDataObject obj = Clipboard.GetDataObject() ?? new DataObject() ;
 				return obj.GetDataPresent(ObjectFormater.Format.Name) ;
 			}
 		}
@@ -73,7 +73,7 @@ namespace EVDEFEN.BaseControl
 		public static Object GetObject()
 		{
 			Object obj = new Object() ;
-			IDataObject dataObj = Clipboard.GetDataObject() ;
+			IDataObject dataObj = Clipboard.GetDataObject() ?? new DataObject() ;
 			if(dataObj.GetDataPresent(ObjectFormater.Format.Name))
 			{
 				Object myobj = dataObj.GetData(ObjectFormater.Format.Name) ;
