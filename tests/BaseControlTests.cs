@@ -368,6 +368,13 @@ namespace EVDEFEN.Tests
                 Assert.True(file.ReadAllLines());
                 Assert.Equal("一", file.Lines[0]);
                 Assert.Equal("二", file.Lines[1]);
+                // 关闭后重新打开, 查找读到每一行, 不只第一行
+                file.Close();
+                Assert.True(file.IndexLineOf("二", out int at));
+                Assert.Equal(1, at);
+                Assert.True(file.IndexLineOf("二", out int[] all));
+                Assert.Equal(new[] { 1 }, all);
+                file.Close();
 
                 string xml = Path.Combine(dir, "a.xml");
                 EVDEFEN.Xml.TextXmlDocument doc = EVDEFEN.Xml.TextXmlDocument.Create("root");

@@ -561,7 +561,7 @@ namespace EVDEFEN.IO
                 // The search runs from the reader's current position without rewinding, so the
                 // returned index is relative to that position. The method returns true even when
                 // nothing matches and iLine stays -1.
-                while (stream.BaseStream.Position != stream.BaseStream.Length)
+                while (!stream.EndOfStream)
                 {
                     lineStr = stream.ReadLine();
                     if (lineStr.IndexOf(strMatch) != -1)
@@ -589,7 +589,7 @@ namespace EVDEFEN.IO
                 StringBuilder indexStr = new StringBuilder();
                 string lineStr = "";
                 GoToStart();
-                while (stream.BaseStream.Position != stream.BaseStream.Length)
+                while (!stream.EndOfStream)
                 {
                     lineStr = stream.ReadLine();
                     // Empty lines are never reported as matches, but they still advance the line
