@@ -153,15 +153,25 @@ namespace EVDEFEN.Tests
             string dir = NewData();
             DataGet.UploadFile(2, Picture("photo.png", Color.Green), "E0001");
             bool shown = false;
+            string invalid = null;
             When(f => f is EditFrm, f =>
             {
                 BottomBorderPictureBox box = Find<BottomBorderPictureBox>(f);
                 shown = box.Picture != null && box.Picture.Width == 60;
                 box.BoxMenus.MenuItems[1].PerformClick();
+                // 上传不是图片的文件: 提示说出它的文件类型
+                When(d => d != f && Find<Button>(d, btn => btn.Text.Replace("&", "") == "Open") != null, d =>
+                {
+                    Find<ComboBox>(d, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = TextFile("note.txt", "不是图片");
+                    Answer(DialogResult.OK, t => invalid = t);
+                    Find<Button>(d, btn => btn.Text.Replace("&", "") == "Open").PerformClick();
+                });
+                box.BoxMenus.MenuItems[0].PerformClick();
                 f.Close();
             });
             EditFrm.ModifyData(null, 2, "职员", DataGet.Load(2, "id='E0001'").Rows[0]);
             Assert.True(shown);
+            Assert.Equal("错误|无效的.txt文件", invalid);
             Assert.Null(DataGet.ReadFile(2, "E0001"));
 
             string doc = TextFile("rule.txt", "规章");

@@ -301,9 +301,8 @@ namespace EVDEFEN.BaseControl
                 catch
                 {
                     this.m_imageState = LongDataBoxDataState.None;
-                    // Text returns only the extension of the current base text, so the message
-                    // names a file type, not a full path.
-                    MessageBox.Show("无效的"+ this.Text + "文件","错误",MessageBoxButtons.OK,MessageBoxIcon.Information);
+                    // The message names the chosen file's type (its extension), not a full path.
+                    MessageBox.Show("无效的"+ Path.GetExtension(strImageFile) + "文件","错误",MessageBoxButtons.OK,MessageBoxIcon.Information);
                 }
                 try{
                     // This removes the old temp file kept above. Errors are ignored.
