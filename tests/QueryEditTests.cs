@@ -23,7 +23,11 @@ namespace EVDEFEN.Tests
     <column code='id' caption='工号' type='varchar' len='10' null='NO' keyKind='1' editKind='4' series='4,E' row='1'/>
     <column code='name' caption='姓名' type='varchar' len='20' null='NO' keyKind='4' row='1' pos='2'/>
     <column code='salary' caption='工资' type='money' row='2'/>
-    <row id='E0001' name='张三' salary='8000'/>
+    <column code='createman' caption='创建人' type='varchar' len='10' editKind='-1' nameTable='users' nameID='id' nameCode='name'/>
+    <column code='createdate' caption='创建日期' type='datetime' editKind='-2'/>
+    <column code='modifyman' caption='修改人' type='varchar' len='10' editKind='-3' nameTable='users' nameID='id' nameCode='name'/>
+    <column code='modifydate' caption='修改日期' type='datetime' editKind='-4'/>
+    <row id='E0001' name='张三' salary='8000' modifyman='u2'/>
     <row id='E0002' name='李四' salary='7500'/>
     <row id='E0003' name='王五' salary='6800'/>
   </table>
@@ -37,7 +41,7 @@ namespace EVDEFEN.Tests
     <column code='title' caption='任务' type='varchar' len='40' null='NO' keyKind='4' row='1' pos='2'/>
     <column code='owner' caption='负责人' type='varchar' len='10' editKind='100' nameTable='emp' nameID='id' nameCode='name' row='2'/>
   </table>
-  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/></table>
+  <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/><row id='u2' name='经理'/></table>
 </schema>";
 
         /// <summary>
@@ -187,13 +191,19 @@ namespace EVDEFEN.Tests
             {
                 DataTable table = DataGet.Load(2);
                 CurrencyManager cm = (CurrencyManager)caller.BindingContext[table];
-                string first = null, next = null;
+                string first = null, next = null, firstStamps = null, nextStamps = null;
                 WhenOpen("EditFrm", f =>
                 {
                     EditSheet sheet = ((EditFrm)f).Sheet;
+                    Label stamps = Find<Label>(f, l => l.GetType().Name == "StampLabel");
                     first = sheet["id"].Value;
+                    Application.DoEvents();
+                    firstStamps = stamps.Text;
                     Click(sheet, "NEXTROW");
                     next = sheet["id"].Value;
+                    // 印章行 (画出时取文字) 显示这一行的印章, 不是上一行的
+                    Application.DoEvents();
+                    nextStamps = stamps.Text;
                     sheet["name"].Value = "李四改";
                     Answer(DialogResult.OK, t => { });
                     Click(sheet, "SAVE");
@@ -203,6 +213,8 @@ namespace EVDEFEN.Tests
 
                 Assert.Equal("E0001", first);
                 Assert.Equal("E0002", next);
+                Assert.Contains("修改人:经理", firstStamps);
+                Assert.Contains("修改人:无", nextStamps);
                 Assert.Equal("李四改", DataGet.Load(2, "id='E0002'").Rows[0]["name"]);
                 Assert.Equal("李四改", caller.Changed.Rows[0]["name"]);
             }

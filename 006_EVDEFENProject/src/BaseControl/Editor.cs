@@ -1363,6 +1363,7 @@ namespace EVDEFEN.Project.BaseControl
 						}
 					}
 				}
+				m_stampLabel.Refresh() ;
 			}
 		}
 
