@@ -209,8 +209,9 @@ namespace EVDEFEN.Tests
         {
             NewData();
             string file = Path.Combine(PrintPath.UserDefineDirectory, "名单.pmf");
-            ArrayList printed = null;
-            int pages = 0, inked = 0;
+            ArrayList printed = null, ticked = new ArrayList();
+            int pages = 0, inked = 0, multiInked = 0;
+            bool singleLine = false;
             using (Form form = new Form())
             {
                 CpDataGrid grid = ProjectControlTests.ShowGrid(form);
@@ -226,22 +227,44 @@ namespace EVDEFEN.Tests
                         Find<ComboBox>(d, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
                         Find<Button>(d, btn => btn.Text.Replace("&", "") == "Save").PerformClick();
                     });
-                    // 打印失败时菜单以“提示”框报告, 关掉它
+                    // 打印失败时菜单以“提示”框报告, 关掉它; 单行打印之后再按多行打印一次, 以比较墨迹
+                    CheckBox single = Find<CheckBox>(f, c => c.Text == "单行显示,省略超长文本");
                     When(p => p is PrintPreviewDialog || p.Text == "提示", p =>
                     {
-                        if (p is PrintPreviewDialog) inked = Preview((PrintPreviewDialog)p, out pages);
+                        if (p is PrintPreviewDialog)
+                        {
+                            inked = Preview((PrintPreviewDialog)p, out pages);
+                            single.Checked = false;
+                            multiInked = Preview((PrintPreviewDialog)p, out pages);
+                        }
                         p.Close();
                     });
                     CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);
                     bar.SelectButton("SAVE");
+                    // 改动勾选后打开模板: 勾选的正是模板的列
+                    columns.SetItemChecked(0, false);
+                    columns.SetItemChecked(2, true);
+                    When(d => d != f && Find<Button>(d, btn => btn.Text.Replace("&", "") == "Open") != null, d =>
+                    {
+                        Find<ComboBox>(d, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                        Find<Button>(d, btn => btn.Text.Replace("&", "") == "Open").PerformClick();
+                    });
+                    bar.SelectButton("OPEN");
+                    foreach (DataGridPrintColumn c in columns.CheckedItems) ticked.Add(c.HeaderText);
+                    single.Checked = true;
+                    singleLine = !((DataGridPrintOptionsDialog)f).Options.MultiLine;
                     bar.SelectButton("PRINT");
                     printed = ProjectControlTests.Headers(((DataGridPrintOptionsDialog)f).Options.PrintColumns);
                 });
                 grid.ContextMenu.MenuItems[1].PerformClick();
             }
+            Assert.Equal(new ArrayList { "工号", "姓名" }, ticked);
             Assert.Equal(new ArrayList { "工号", "姓名" }, printed);
+            Assert.True(singleLine);
             Assert.Equal(1, pages);
             Assert.True(inked > 100);
+            // 行高不同, 墨迹相差无几; 只打第一行的文字时少了约八分之一
+            Assert.InRange(inked, multiInked * 95 / 100, multiInked * 105 / 100);
             DataGridPrintOption opened = new DataGridPrintOption();
             opened.PrintName = "职员";
             opened.Load(file);

@@ -1124,7 +1124,7 @@ namespace EVDEFEN.Project.BaseControl
 			this.labDate.Text=DateTime.Now.ToLongDateString();
 			this.chPrintDate.Checked=m_options.IsPrintDate;
 			this.chPrintTitle.Checked=m_options.IsPrintTitle;
-			this.chMultiLine.Checked=m_options.MultiLine;
+			this.chMultiLine.Checked=!m_options.MultiLine;
 			this.labDate.Font=m_options.DateFont;
 			this.labDate.ForeColor=m_options.DateForeColor;
 			this.labTitle.Font=m_options.TitleFont;
@@ -1165,8 +1165,10 @@ namespace EVDEFEN.Project.BaseControl
 			int countIndex=0;
 			if(this.m_options.PrintColumns!=null)
 			{
+				m_unknowActione=true;
 				foreach(DataGridPrintColumn chkPct in this.chklst.Items)
 				{
+					chklst.SetItemChecked(countIndex,false);
 					foreach(DataGridPrintColumn pc in m_options.PrintColumns)
 					{
 						if(pc.HeaderText==chkPct.HeaderText)
@@ -1182,8 +1184,9 @@ namespace EVDEFEN.Project.BaseControl
 							break;
 						}
 					}
+					countIndex++;
 				}
-				countIndex++;
+				m_unknowActione=false;
 			}		
 			this.m_options.PrintColumns=gridtablestyle.GridColumnStyles;
 			dgDesign.TableStyles.Clear();
@@ -1772,7 +1775,7 @@ namespace EVDEFEN.Project.BaseControl
 
 		private void chMultiLine_CheckedChanged(object sender, System.EventArgs e)
 		{
-			m_options.MultiLine=this.chMultiLine.Checked;
+			m_options.MultiLine=!this.chMultiLine.Checked;
 		}
 
 		private void btnDateFont_Click(object sender, System.EventArgs e)
