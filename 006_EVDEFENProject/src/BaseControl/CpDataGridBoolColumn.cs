@@ -77,13 +77,12 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos) && !m_clicked)
+				if(r.Contains(pos))
 				{
 					base.Edit(source, rowNum, bounds, readOnly);
 					// Runs after the base edit, acting on the edited row of the stored currency
 					// manager.
 					SetColumnDataValue();
-					m_clicked = true;
 				}
 				// 点击已写进行; 放弃基类的编辑并结束列表的编辑: Mono 的基类未编辑过时以第 0 行为编辑行, 离开列表时
 				// 把未定的状态写进第一行, 而列表仍在编辑时再点当前格不再调用 Edit
@@ -109,11 +108,10 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos) && !m_clicked)
+				if(r.Contains(pos))
 				{
 					base.Edit(source, rowNum, bounds, readOnly, instantText);
 					SetColumnDataValue();
-					m_clicked = true;
 				}
 				m_grid.EndEdit(this, rowNum, true);
 			}
@@ -138,11 +136,10 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 				Point loc = m_grid.PointToScreen(bounds.Location);
 				Rectangle r = new Rectangle(loc, m_rect.Size);
 
-				if(r.Contains(pos) && !m_clicked)
+				if(r.Contains(pos))
 				{
 					base.Edit(source, rowNum, bounds, readOnly, instantText, cellIsVisible);
 					SetColumnDataValue();
-					m_clicked = true;
 				}
 				m_grid.EndEdit(this, rowNum, true);
 			}
@@ -194,8 +191,9 @@ protected virtual void OnCheckedChanged(bool isChecked, DataRow row)
 
 protected void SetColumnDataValue()
 		{
-			if(m_source != null)
+			if(m_source != null && !m_clicked)
 			{
+				m_clicked = true;
 				// The edited row rowNum, not Current: on Mono the position moves only after Edit.
 				DataRow r = ((DataRowView)m_source.List[m_rowNum]).Row;
 				// The cast throws if the mapped value is DBNull or not a bool.
