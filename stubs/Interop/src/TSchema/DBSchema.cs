@@ -71,7 +71,7 @@ namespace TSchema
 				if (!def.IsTable) throw new Exception("数据对象不可新增");
 				Rules.CheckRights(s, def, "insert", m_base.Caller.TakeRightKey());
 				Store.Execute("INSERT INTO " + def.Source + " (" + columns + ") VALUES (" + values + ")");
-				Store.StoreDates(s);
+				Store.StoreDates(def);
 			});
 		}
 
@@ -87,7 +87,7 @@ namespace TSchema
 				if (string.IsNullOrEmpty(condition) || condition.Trim() == "") throw new Exception("没有修改条件");
 				Rules.CheckRights(s, def, "update", m_base.Caller.TakeRightKey());
 				Store.Execute("UPDATE " + def.Source + " SET " + set + " WHERE " + condition);
-				Store.StoreDates(s);
+				Store.StoreDates(def);
 			});
 		}
 

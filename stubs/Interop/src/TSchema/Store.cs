@@ -237,17 +237,25 @@ namespace TSchema
 		public static void StoreDates(SchemaDef schema)
 		{
 			foreach (DataDef d in schema.ById.Values)
-				foreach (ColumnDef c in d.Columns)
-				{
-					if (!d.IsTable || c.IsLong || c.ClrType != typeof(DateTime)) continue;
-					string col = Quote(c.Code);
-					List<object[]> found = new List<object[]>();
-					using (SqliteCommand cmd = Command("SELECT rowid, +" + col + " FROM " + d.Source + " WHERE trim(" + col + ") <> '' AND " + col + " NOT GLOB '[0-9][0-9][0-9][0-9]-[0-9][0-9]-[0-9][0-9] [0-9][0-9]:[0-9][0-9]:[0-9][0-9]'", null))
-					using (IDataReader r = cmd.ExecuteReader())
-						while (r.Read()) found.Add(new object[] { r.GetValue(0), r.GetValue(1) });
-					foreach (object[] v in found)
-						Execute("UPDATE " + d.Source + " SET " + col + " = @v WHERE rowid = @r", Param("@v", ConvertTo(v[1], typeof(DateTime), c.Code)), Param("@r", v[0]));
-				}
+				StoreDates(d);
+		}
+
+		/// <summary>
+		/// 只整理一个数据对象（写入的表已知时）
+		/// </summary>
+		public static void StoreDates(DataDef d)
+		{
+			foreach (ColumnDef c in d.Columns)
+			{
+				if (!d.IsTable || c.IsLong || c.ClrType != typeof(DateTime)) continue;
+				string col = Quote(c.Code);
+				List<object[]> found = new List<object[]>();
+				using (SqliteCommand cmd = Command("SELECT rowid, +" + col + " FROM " + d.Source + " WHERE trim(" + col + ") <> '' AND " + col + " NOT GLOB '[0-9][0-9][0-9][0-9]-[0-9][0-9]-[0-9][0-9] [0-9][0-9]:[0-9][0-9]:[0-9][0-9]'", null))
+				using (IDataReader r = cmd.ExecuteReader())
+					while (r.Read()) found.Add(new object[] { r.GetValue(0), r.GetValue(1) });
+				foreach (object[] v in found)
+					Execute("UPDATE " + d.Source + " SET " + col + " = @v WHERE rowid = @r", Param("@v", ConvertTo(v[1], typeof(DateTime), c.Code)), Param("@r", v[0]));
+			}
 		}
 
 		/// <summary>
