@@ -485,7 +485,7 @@ namespace FrameWorkConfig
 				int userd;
 				byte[] lineBytes1 = null;
 				userd = fs.Read(bt, 0, size);
-				while(userd != -1 && fs.Position != fs.Length){
+				while(userd > 0){
 					if(bt[0] == 0x0d) break;
 					num ++;
 					if(num > lineBytes.Length){
@@ -535,7 +535,7 @@ namespace FrameWorkConfig
 				int userd;
 				byte[] lineBytes1 = null;
 				userd = fs.Read(bt, 0, size);
-				while(userd != -1 && fs.Position != fs.Length){
+				while(userd > 0){
 					if(bt[0] == 0x0d)
 						isFirstReaded = true;
 					else{
@@ -595,7 +595,7 @@ namespace FrameWorkConfig
 
 				fs.Position = 0;
 
-				for(int userd = fs.Read(bt, 0, size); userd != -1 && fs.Position != fs.Length; userd = fs.Read(bt, 0, size)){
+				for(int userd = fs.Read(bt, 0, size); userd > 0; userd = fs.Read(bt, 0, size)){
 					if(bt[0] == 0x0d)
 						isFirstReaded = true;
 					else{
@@ -668,7 +668,7 @@ namespace FrameWorkConfig
 			try{
 				int i = 0;
 				string str = "";
-				while(stream.BaseStream.Position != stream.BaseStream.Length){
+				while(stream.Peek() != -1){
 					str = stream.ReadLine();
 					if(str.IndexOf(strMatch) != -1){
 						iLine = i;
@@ -690,7 +690,8 @@ namespace FrameWorkConfig
 				System.Text.StringBuilder strLines = new System.Text.StringBuilder();
 				string str = "";
 				this.GoToStart();
-				while(stream.BaseStream.Position != stream.BaseStream.Length){
+				stream.DiscardBufferedData();
+				while(stream.Peek() != -1){
 					str = stream.ReadLine();
 					// Empty lines are skipped but still counted.
 					if(str != null && str != "" && str.IndexOf(strMatch) != -1){
@@ -835,7 +836,10 @@ namespace FrameWorkConfig
 		/// Releases any open stream when the object is collected.
 		/// </summary>
 		~DevFile(){
-			Close();
+			try{
+				Close();
+			}catch{
+			}
 		}
 
 		public string[] Lines{
@@ -849,7 +853,7 @@ namespace FrameWorkConfig
 		/// empty entry.
 		/// </summary>
 		public bool ReadAllLines(){
-			this.GoToStart();
+			this.Close();
 			string str = ReadToEnd();
 			this.m_strLines = str.Replace("\r\n", "\n").Split(new char[]{'\n'});
 			return true;
@@ -874,12 +878,14 @@ namespace FrameWorkConfig
 					}
 					sWriter.BaseStream.Write(beforeContent, 0, beforeContent.Length);
 				}else{
+					this.GotoLine(iLineIndex + 2, sWriter.BaseStream);
 					byte[] afterContent = new byte[sWriter.BaseStream.Length - sWriter.BaseStream.Position];
 					sWriter.BaseStream.Read(afterContent, 0, afterContent.Length);
 					sWriter.BaseStream.Position =0;
-					this.GotoLine(2, sWriter.BaseStream);
+					this.GotoLine(iLineIndex + 1, sWriter.BaseStream);
 					sWriter.BaseStream.Write(nContent, 0, nContent.Length);
 					sWriter.BaseStream.Write(afterContent, 0, afterContent.Length);
+					sWriter.BaseStream.SetLength(sWriter.BaseStream.Position);
 				}
 			}catch{
 				return false;
