@@ -472,10 +472,14 @@ namespace GarmeNix.IDE.Controls
                     }
                     rc = new Rectangle(x, prevHeight, 20, height - prevHeight);
                     if(rc.Contains(p))
+                    {
+                        g.Dispose();
                         return phostpanel;
+                    }
                     height += 10;
                 }
             }
+            g.Dispose();
             return null;
         }
         #endregion
