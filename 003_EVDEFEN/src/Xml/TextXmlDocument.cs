@@ -80,7 +80,8 @@ namespace EVDEFEN.Xml
 
 		private class LineAtrributeXmlWriter:XmlTextWriter
 		{
-			public LineAtrributeXmlWriter(string fileName,System.Text.Encoding encoding) : base(fileName, encoding) {}
+			public LineAtrributeXmlWriter(string fileName,System.Text.Encoding encoding) : base(fileName, encoding) { m_encoding = encoding ?? Encoding.UTF8; }
+			private Encoding m_encoding;
 			private int indentCount = 0;
 			
 			public override void WriteStartElement(string prefix,string localName,string ns)
@@ -119,9 +120,12 @@ namespace EVDEFEN.Xml
 
 			public override void WriteStartAttribute(string prefix,string localName,string ns)
 			{
-				// A line break plus the depth indent before the name puts each attribute on its
+				// A line break plus the depth indent before the attribute puts each attribute on its
 				// own line; at depth 2 with Indentation 1 and a tab, that is two tabs.
-				base.WriteStartAttribute (prefix, "\r\n"+this.CurrentLineIndent + localName, ns);
+				this.Flush();
+				byte[] lineBytes = m_encoding.GetBytes("\r\n"+this.CurrentLineIndent);
+				this.BaseStream.Write(lineBytes, 0, lineBytes.Length);
+				base.WriteStartAttribute (prefix, localName, ns);
 			}			
 		}
 
