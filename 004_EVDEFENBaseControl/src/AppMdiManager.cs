@@ -147,6 +147,10 @@ namespace EVDEFEN.BaseControl
 		/// 框架背景颜色
 		/// </summary>
 		private Color m_frameBackColor;
+		/// <summary>
+		/// 当前渐进背景位图
+		/// </summary>
+		private Bitmap m_gradientBitmap=null;
 
 		#endregion
 
@@ -475,6 +479,13 @@ namespace EVDEFEN.BaseControl
 			set
 			{
 				m_showGradientColor = value;
+				if(!value && m_gradientBitmap != null)
+				{
+					if(plContent.BackgroundImage == m_gradientBitmap)
+						plContent.BackgroundImage = null;
+					m_gradientBitmap.Dispose();
+					m_gradientBitmap = null;
+				}
 				Repaint();
 			}
 		}
@@ -657,6 +668,7 @@ namespace EVDEFEN.BaseControl
 						// Solid, and 2 px for the other styles. The top is left alone because the
 						// tab strip covers it.
 						DockPadding.All=0;
+						DockPadding.Top = m_tabHeight + m_dividerHeight;
 						break;
 					case System.Windows.Forms.ButtonBorderStyle.Solid:
 						DockPadding.Left=1;
@@ -1177,6 +1189,9 @@ namespace EVDEFEN.BaseControl
 			Graphics g = Graphics.FromImage(bitmap);
 			g.FillRectangle(brush,new Rectangle(0,0,plContent.Width,plContent.Height));
 			plContent.BackgroundImage = bitmap;
+			if(m_gradientBitmap != null)
+				m_gradientBitmap.Dispose();
+			m_gradientBitmap = bitmap;
 			brush.Dispose();
 			g.Dispose();
 		}
