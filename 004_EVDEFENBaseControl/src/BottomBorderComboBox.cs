@@ -115,9 +115,10 @@ namespace EVDEFEN.BaseControl
                         {
                             ArrayItem item = oldItems[i] as ArrayItem;
                             string str = item.Value + " ";
-                            // Removes the "Value " prefix again; it assumes the prefix is still
-                            // present, e.g. "01 Apple" with value "01" gives "Apple".
-                            item.Text = item.Text.Substring(str.Length);
+                            // Removes the "Value " prefix again where present, e.g. "01 Apple"
+                            // with value "01" gives "Apple".
+                            if (item.Text.StartsWith(str))
+                                item.Text = item.Text.Substring(str.Length);
                         }
                         DataCBox.DataSource = null;
                         this.DataSource = oldItems;
@@ -179,9 +180,9 @@ namespace EVDEFEN.BaseControl
                     else
                     {
                         DataCBox.SelectedItem = value;
-                        // FindString matches by prefix and returns -1 when nothing matches, which
-                        // clears the selection.
-                        DataCBox.SelectedIndex = DataCBox.FindString(value);
+                        // FindStringExact matches the whole text and returns -1 when nothing
+                        // matches, which clears the selection.
+                        DataCBox.SelectedIndex = DataCBox.FindStringExact(value);
                         m_value = value;
                         OnValueChanged(this);
                     }
@@ -445,6 +446,14 @@ namespace EVDEFEN.BaseControl
 					ArrayItem item=DataCBox.Items[i] as ArrayItem;
 					if(item.Value==itemID)
 					{
+						IList list = DataCBox.DataSource as IList;
+						if(list != null)
+						{
+							list.RemoveAt(i);
+							DataCBox.DataSource = null;
+							this.DataSource = list;
+							return;
+						}
 						DataCBox.Items.RemoveAt(i);
 						return;
 					}
@@ -676,7 +685,7 @@ namespace EVDEFEN.BaseControl
                 m_hasGiveText = true;
                 int index = DataCBox.FindString(WorkTB.Text);
                 DataCBox.SelectedIndex = index;
-                if (m_value != WorkTB.Text)
+                if ((index == -1 || !m_itemIsArrayItem) && m_value != WorkTB.Text)
                 {
                     m_value = WorkTB.Text;
                     OnValueChanged(this);
