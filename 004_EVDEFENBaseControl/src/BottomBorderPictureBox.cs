@@ -228,8 +228,8 @@ namespace EVDEFEN.BaseControl
             try
             {
                 // The state is reset before loading, so an image loaded from code is never
-                // reported as Uploading. If loading fails, the error is shown and the previous
-                // image remains.
+                // reported as Uploading. If loading fails, the error is shown and no image
+                // remains.
                 this.m_imageState = LongDataBoxDataState.None;
                 this.LoadImage(strImageFile);
             }
@@ -269,7 +269,7 @@ namespace EVDEFEN.BaseControl
             if (strImageFile.Trim() != "")
             {
                 ///把要显示的图片加载入内存。
-                if(this.m_image != null) this.m_image.Dispose();
+                if(this.m_image != null) { this.m_image.Dispose(); this.m_image = null; }
                 // Image.FromFile keeps the file open until the image is disposed. That is why the
                 // old image is disposed first, and why the temp file is only deleted after
                 // disposal on close.
