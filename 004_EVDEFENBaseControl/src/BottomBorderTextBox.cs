@@ -83,7 +83,7 @@ namespace EVDEFEN.BaseControl
 						//发出错误消息
 						MessageBox.Show("你输入的字符数超过了数据库可以容纳的数目","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 						//强行消除编辑框中累加的文本
-						this.WorkTB.Text = this.WorkTB.Text.Remove(maxTextLen,1);
+						this.WorkTB.Text = this.WorkTB.Text.Substring(0,maxTextLen);
 						this.WorkTB.Focus();
 						this.WorkTB.Select(maxTextLen,0);
 					}
@@ -98,7 +98,9 @@ namespace EVDEFEN.BaseControl
 					{
 						if(strMt[0]!='-')
 						{
+							//重设文本时再次进入本检查, 由它检查新文本
 							this.WorkTB.Text = strMt.Insert(0,"-");
+							return;
 						}
 					}
 					else//正数第一位不容许为'-'
@@ -126,8 +128,12 @@ namespace EVDEFEN.BaseControl
 							return;
 						}
 					}
+					if(strMt == "-")return;
+					long num;
+					if(!long.TryParse(strMt,out num))
+						num = strMt[0]=='-' ? long.MinValue : long.MaxValue;
 					//如果输入的值比int的上限还大
-					if(long.Parse(strMt)>int.MaxValue)
+					if(num>int.MaxValue)
 					{
 						MessageBox.Show("输入数字太大","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 						this.WorkTB.Text = strMt.Remove(pos-1,1);
@@ -136,7 +142,7 @@ namespace EVDEFEN.BaseControl
 						return;
 					}
 					//如果输入的值比int的下限还小
-					else if(long.Parse(strMt)<int.MinValue)
+					else if(num<int.MinValue)
 					{
 						MessageBox.Show("输入数字太小","提示",MessageBoxButtons.OK,MessageBoxIcon.Information);
 						this.WorkTB.Text = strMt.Remove(pos-1,1);
