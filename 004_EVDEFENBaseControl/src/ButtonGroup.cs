@@ -92,13 +92,16 @@ namespace EVDEFEN.BaseControl
 		{
 			get
 			{
+				if (m_orient == Orientation.Vertical && buttonCount > 0)
+				{
+					return y + buttonCount * height + (buttonCount - 1) * m_separate;
+				}
 				return y + height;
 			}
 		}
 
 		/// <summary>
-		/// Scans backwards for the last non-null slot so that removed buttons, which leave null
-		/// holes, are skipped. With no buttons it falls back to X.
+		/// Scans backwards for the last non-null slot. With no buttons it falls back to X.
 		/// </summary>
 		public int Right
 		{
@@ -172,13 +175,17 @@ namespace EVDEFEN.BaseControl
 					if (m_parent != null)
 					{
 						// The HandleCreated hook is moved to the new parent, because click wiring
-						// and the first full layout wait for that event.
+						// and the first full layout wait for that event unless the handle exists.
 						m_parent.HandleCreated -= new EventHandler(this.Parent_HandleCreated);
 					}
 					m_parent = value;
 					if (m_parent != null)
 					{
 						m_parent.HandleCreated += new EventHandler(this.Parent_HandleCreated);
+						if (m_parent.IsHandleCreated)
+						{
+							BindEvent(true);
+						}
 					}
 					OnParentChanged(oldParent);
 					// The true argument reparents every button, or detaches them all when the new
@@ -250,12 +257,17 @@ namespace EVDEFEN.BaseControl
 		/// <summary>
 		/// Sets the button's parent, grows the array, shifts later slots right and stores the
 		/// button. The array always keeps at least one free slot: it grows to count + 4 once count
-		/// reaches Length - 1. For example, with Length 4 and count 3, it becomes 7. Click is not
-		/// wired here; BindEvent does that when the parent handle is created.
+		/// reaches Length - 1. For example, with Length 4 and count 3, it becomes 7. Click is wired
+		/// here only when the parent handle already exists; otherwise BindEvent does that later.
 		/// </summary>
 		private void Insert(int index, PopButton button)
         {
 			button.Parent = m_parent;
+			if (m_parent != null && m_parent.IsHandleCreated)
+			{
+				button.Click -= new EventHandler(this.InnerButtonClick);
+				button.Click += new EventHandler(this.InnerButtonClick);
+			}
             if (buttons == null)
             {
                 buttons = new PopButton[4];
@@ -312,29 +324,40 @@ namespace EVDEFEN.BaseControl
 
 		/// <summary>
 		/// The new button takes over the old one's position, and the old one is detached from the
-		/// parent. The two bool arguments are not read. Click is not attached to the new button
-		/// here.
+		/// parent. The two bool arguments are not read. Click moves to the new button when the
+		/// parent handle already exists.
 		/// </summary>
 		private void InternalSetButton(int index, PopButton value, bool recreate, bool updateText)
 		{
 			value.Top = buttons[index].Top;
 			value.Left = buttons[index].Left;
 			buttons[index].Parent = null;
+			buttons[index].Click -= new EventHandler(this.InnerButtonClick);
 			buttons[index] = value;
 			buttons[index].Parent = m_parent;
+			if (m_parent != null && m_parent.IsHandleCreated)
+			{
+				value.Click -= new EventHandler(this.InnerButtonClick);
+				value.Click += new EventHandler(this.InnerButtonClick);
+			}
 		}
 
 		/// <summary>
-		/// Leaves a null hole and does not decrement buttonCount or shift later slots, so Count
-		/// keeps counting removed buttons. Layout loops skip the nulls.
+		/// Unhooks and detaches the button, shifts later slots left and decrements buttonCount.
 		/// </summary>
 		private void RemoveAt(int index)
 		{
 			if (buttons[index] != null)
 			{
 				buttons[index].Click -= new System.EventHandler(this.InnerButtonClick);
+				buttons[index].Parent = null;
 			}
-			buttons[index] = null;
+			buttonCount--;
+			if (index < buttonCount)
+			{
+				Array.Copy(buttons, index + 1, buttons, index, buttonCount - index);
+			}
+			buttons[buttonCount] = null;
 		}
 
 		/// <summary>
@@ -354,8 +377,8 @@ namespace EVDEFEN.BaseControl
 				return;
 			}
 			int left = x, top = y;
-			// Walks the whole array, not just buttonCount, because holes and spare slots are null
-			// and get skipped.
+			// Walks the whole array, not just buttonCount, because spare slots are null and get
+			// skipped.
 			for (int i = 0; i < buttons.Length; i++)
 			{
 				if (buttons[i] != null)
@@ -446,7 +469,10 @@ namespace EVDEFEN.BaseControl
 				if (buttons[i] != null)
 				{
 					if (attarch)
+					{
+						buttons[i].Click -= new EventHandler(this.InnerButtonClick);
 						buttons[i].Click += new EventHandler(this.InnerButtonClick);
+					}
 					else
 						buttons[i].Click -= new EventHandler(this.InnerButtonClick);
 				}
@@ -515,7 +541,7 @@ namespace EVDEFEN.BaseControl
 		#region "ListGroupCollection 实现"
 		/// <summary>
 		/// Designer-visible list view over the owner's button array. Count is the owner's
-		/// buttonCount, including null holes left by RemoveAt.
+		/// buttonCount.
 		/// </summary>
 		public class ListButtonCollection : IList
 		{
