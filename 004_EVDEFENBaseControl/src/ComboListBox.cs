@@ -335,6 +335,8 @@ namespace EVDEFEN.BaseControl
 		{
 			// Assumes every detail item is an ArrayItem; any other item type leaves item null.
 			ArrayItem item = mDetailBox.SelectedItem as ArrayItem;
+			if(item == null)
+				return;
 			base.Text = item.Text;
 			base.Value  = item.Value;
 		}
