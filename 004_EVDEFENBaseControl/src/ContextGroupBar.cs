@@ -194,7 +194,7 @@ namespace EVDEFEN.BaseControl
 
 		/// <summary>
 		/// Unhooks the box and removes it from the parent's controls, but it stays in m_form if it
-		/// is hosted there. groupCount is not decremented, so a null hole is left.
+		/// is hosted there. Later groups move down one slot and groupCount is decremented.
 		/// </summary>
 		private void RemoveAt(int index)
 		{
@@ -207,6 +207,12 @@ namespace EVDEFEN.BaseControl
 				}
 				groups[index] = null;
 			}
+			groupCount--;
+			if (index < groupCount)
+			{
+				Array.Copy(groups, index + 1, groups, index, groupCount - index);
+			}
+			groups[groupCount] = null;
 		}
 
 		/// <summary>
@@ -370,11 +376,12 @@ namespace EVDEFEN.BaseControl
 		private void ContextGroupPopup(object sender, EventArgs e)
 		{
 			ContextGroupBox group = (ContextGroupBox)sender;
-			// With non-Sizable3D styles the box is shown in place inside the parent, no Popup
-			// event is raised, and the floating form is not used.
+			// With non-Sizable3D styles the box is shown in place inside the parent, and the
+			// floating form is not used.
 			if (m_borderStyle != ContextBorderStyle.Sizable3D)
 			{
 				HideExcept(group);
+				OnPopup(group);
 				return;
 			}
 			HideGroupBox(group);
