@@ -291,7 +291,7 @@ namespace EVDEFEN.BaseControl
 
 				int yr = p.Y + Height + mGroupOwner.Height - Screen.PrimaryScreen.WorkingArea.Height;
 				
-				if(yr>0 && yr<0)
+				if(yr>0)
 				{
 					yr = p.Y - Height -1;
 					if(yr<0)yr=0;
@@ -482,7 +482,7 @@ namespace EVDEFEN.BaseControl
 				Point  p = mGroupOwner.Parent.PointToScreen(m_location);
 
 				m_form.Left = p.X;
-				m_form.Top = p.Y+this.mGroupOwner.Height+1;
+				m_form.Top = p.Y;
 			}
 		}
 
