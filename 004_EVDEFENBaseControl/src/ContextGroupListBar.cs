@@ -146,9 +146,8 @@ namespace EVDEFEN.BaseControl
 			base.OnParentChanged(oldParent);
 			if(oldParent != null)
 			{
-				// This runs after the parent has changed, so it unhooks the new parent; it is
-				// hooked again just below.
-				this.Parent.Click -= new EventHandler(this.Parent_Click);
+				// This runs after the parent has changed, so the old parent is unhooked here.
+				oldParent.Click -= new EventHandler(this.Parent_Click);
 				Form form = oldParent.FindForm();
 				if(form != null)
 				{
@@ -326,8 +325,7 @@ namespace EVDEFEN.BaseControl
 		}
 
 		/// <summary>
-		/// Clears the slot but does not shift later groups or lower groupCount, so Count and
-		/// indexes stay the same.
+		/// Clears the slot, shifts later groups down by one and lowers groupCount.
 		/// </summary>
 		private void RemoveAt ( int index )
 		{
@@ -340,6 +338,12 @@ namespace EVDEFEN.BaseControl
 				}
 				groups[index] = null;
 			}
+			if ( index < groupCount - 1 )
+			{
+				System.Array.Copy( groups, index + 1, groups, index, groupCount - index - 1 );
+			}
+			groupCount --;
+			groups[groupCount] = null;
 		}
 
 		#endregion
@@ -385,6 +389,7 @@ namespace EVDEFEN.BaseControl
 			{
 				// 二级菜单直接显示
 				this.HideExcept( group );
+				this.OnPopup( group );
 			}
 			else
 			{
