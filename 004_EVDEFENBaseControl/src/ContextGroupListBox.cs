@@ -62,9 +62,7 @@ namespace EVDEFEN.BaseControl
 					else
 					{
 						this.m_lstBox.SelectedItem = value;
-						this.m_lstBox.SelectedIndex = this.m_lstBox.FindString(value);
-						m_value = value;
-						OnValueChanged();
+						this.m_lstBox.SelectedIndex = this.m_lstBox.FindStringExact(value);
 					}
 				
 				}
@@ -212,6 +210,7 @@ namespace EVDEFEN.BaseControl
 					}
 					else
 					{
+						thisHeight = hAll;
 						yo= p.Y - hAll - 1;
 					}
 				}
@@ -315,7 +314,7 @@ namespace EVDEFEN.BaseControl
 			
 			// An ArrayItem entry supplies its own Value. Otherwise the display text is the value,
 			// unless the list is bound with separate value and display members; in that case the
-			// value becomes empty.
+			// value comes from the selected value member.
 			if(m_lstBox.SelectedItem is EVDEFEN.Collection.ArrayItem)
 			{
 				EVDEFEN.Collection.ArrayItem li = (EVDEFEN.Collection.ArrayItem)m_lstBox.SelectedItem;
@@ -324,6 +323,10 @@ namespace EVDEFEN.BaseControl
 			else if(!this.m_valueTextDiff || this.m_lstBox.DataSource == null)
 			{
 				newValue = m_text;
+			}
+			else if(this.m_lstBox.SelectedValue != null)
+			{
+				newValue = this.m_lstBox.SelectedValue.ToString();
 			}
 
 			if(oldValue!=newValue)
@@ -341,22 +344,23 @@ namespace EVDEFEN.BaseControl
 
 		private void m_lstBox_DataSourceChanged(object sender, EventArgs e)
 		{
-			m_isArrayListItems = (this.m_lstBox.DataSource is System.Collections.ArrayList);
+			ListBox box = (ListBox)sender;
+			m_isArrayListItems = (box.DataSource is System.Collections.ArrayList);
 			if(m_isArrayListItems)
 			{
 				int nullFlag = 0;
 				// An ArrayList source with no members named falls back to the Text and Value
 				// members; only when both defaults are applied are value and text treated as
 				// different.
-				if(this.m_lstBox.DisplayMember.Trim()=="")
+				if(box.DisplayMember.Trim()=="")
 				{
 					nullFlag++;
-					m_lstBox.DisplayMember = "Text";
+					box.DisplayMember = "Text";
 				}
-				if(this.m_lstBox.ValueMember.Trim()=="")
+				if(box.ValueMember.Trim()=="")
 				{
 					nullFlag++;
-					m_lstBox.ValueMember = "Value";
+					box.ValueMember = "Value";
 				}
 
 				if(nullFlag==2)
