@@ -40,7 +40,7 @@ namespace EVDEFEN.BaseControl
 				//我们只要用RichEdit4.1提供的Unicode支持，
 				//所以，不用检测这是4.1了。
 				//使RichEdit可以接受文件
-				cp.ExStyle |= 0x20;
+				cp.ExStyle |= 0x10;
 				// WS_EX_ACCEPTFILES
 				return cp;
 
