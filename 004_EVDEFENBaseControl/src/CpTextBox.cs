@@ -96,7 +96,7 @@ namespace EVDEFEN.BaseControl
 				//我们只要用RichEdit4.1提供的Unicode支持，
 				//所以，不用检测这是4.1了。
 				//使RichEdit可以接受文件
-				cp.ExStyle |= 0x20;
+				cp.ExStyle |= 0x10;
 				// WS_EX_ACCEPTFILES
 				return cp;
 			}
@@ -217,6 +217,9 @@ namespace EVDEFEN.BaseControl
 
 			Clipboard.SetDataObject( text );
 
+			if ( ReadOnly )
+				return;
+
 			// The whole selection is removed, even when only its first line was copied to the
 			// clipboard.
 			SelectedText = "";
@@ -253,6 +256,9 @@ namespace EVDEFEN.BaseControl
 
 		private void WmPaste()
 		{
+			if ( ReadOnly )
+				return;
+
 			IDataObject data = Clipboard.GetDataObject();
 
 			if ( data != null )
@@ -274,6 +280,10 @@ namespace EVDEFEN.BaseControl
 					{
 						text = text.Substring( 0, spot );
 					}
+
+					int room = MaxLength - ( TextLength - SelectionLength );
+					if ( text.Length > room )
+						text = text.Substring( 0, Math.Max( room, 0 ) );
 
 					SelectedText = text;
 					// The caret is placed right after the inserted text.
