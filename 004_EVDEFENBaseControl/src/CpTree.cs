@@ -332,6 +332,8 @@ namespace EVDEFEN.BaseControl
 					rows = dt.Select(filter); 				
 					
                     AddNode(tn, strCodeRule, strCodeColumn, strCodeNameColumn, ""/*parentCode*/, rows, bCodeVisible);
+                    foreach (DataRow row in rows)
+                        row[LOOP_USED] = true;
 
 					this.Nodes.Add(tn);
 				}
@@ -358,14 +360,15 @@ namespace EVDEFEN.BaseControl
 			string code = "";
 			DataRow[] rows = null;
 			DataTreeNode tn = null;
+			System.Collections.ArrayList builtCodes = new System.Collections.ArrayList();
 			// This sort affects only DefaultView; Rows are still read in table order.
 			dt.DefaultView.Sort = strCatalogCode;
             for (int i = 0; i < dt.Rows.Count; i++)
             {
-                // Consecutive rows with the same catalog code are built into a single catalog
-                // node; only adjacent duplicates are merged, since the loop walks the table and
-                // not the sorted DefaultView.
-                if (!dt.Rows[i][strCatalogCode].Equals(code))
+                // Rows with the same catalog code are built into a single catalog node; codes
+                // already built are remembered, since the loop walks the table and not the
+                // sorted DefaultView.
+                if (!builtCodes.Contains(dt.Rows[i][strCatalogCode].ToString()))
 				{
 					string filter = "";
 					//创建当前节点
@@ -388,8 +391,9 @@ namespace EVDEFEN.BaseControl
 						
 						tn.Tag = dt.Rows[i];
 					}
-					// Remembered so the next row with the same catalog code is skipped.
+					// Remembered so later rows with the same catalog code are skipped.
 					code = tn.ID;
+					builtCodes.Add(code);
 					//创建当前节点的子节点
 					rows = dt.Select(filter);           
 
@@ -461,6 +465,8 @@ namespace EVDEFEN.BaseControl
 
 
                         AddNode(tn, strCodeRule, strIDColumn, strCodeColumn, strCodeNameColumn, ""/*parentCode*/, rows, bIDVisible, bCodeVisible, bindNodeView);
+                        foreach (DataRow row in rows)
+                            row[LOOP_USED] = true;
                         // Expanded before insertion so each catalog node shows its children once
                         // it is added to the tree.
                         tn.Expand();
