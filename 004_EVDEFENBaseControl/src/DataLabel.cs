@@ -177,6 +177,7 @@ namespace EVDEFEN.BaseControl
 					switch(TextAlign)
 					{
 						case ContentAlignment.BottomLeft:
+							base.OnPaint (e);
 							break;
 						case ContentAlignment.BottomRight:
 						{
