@@ -24,7 +24,7 @@ namespace EVDEFEN.BaseControl
 						DateBox.Format = DateTimePickerFormat.Short;
 						break;
 					case DateFormatType.Time :
-						DateBox.Format = DateTimePickerFormat.Long;
+						DateBox.Format = DateTimePickerFormat.Time;
 						break;
 				}
 			}
