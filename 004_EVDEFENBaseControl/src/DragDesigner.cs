@@ -1745,7 +1745,8 @@ namespace EVDEFEN.BaseControl
                     OnSelectRangeChanged();
                     break;
                 case MouseState.HoverRange:
-                    DrawSelectedControlsReversibleFrame();
+                    if (m_moveState > 2)
+                        DrawSelectedControlsReversibleFrame();
                     DrawSelectedControls();
                     break;
             }
@@ -1915,10 +1916,9 @@ namespace EVDEFEN.BaseControl
         {
             if (ComDragFlag)
             {
-                // A key press during a drag assigns ComStartPoint as the designer's location and
+                // A key press during a drag fits the designer back around the bound control and
                 // ends the drag.
-                this.Left = ComStartPoint.X;
-                this.Top = ComStartPoint.Y;
+                UpdateSize();
                 ComDragFlag = false;
             }
         }
