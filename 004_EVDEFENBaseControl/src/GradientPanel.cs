@@ -25,6 +25,7 @@ namespace EVDEFEN.BaseControl
         private int m_gradientTopHeight = 20;
         private bool m_gradientTop = false;
         private Color m_topStartColor;
+        private Bitmap m_gradientImage;
 
         /// <summary>
         /// 背景是否与窗体背景渐变
@@ -42,6 +43,15 @@ namespace EVDEFEN.BaseControl
             set
             {
                 m_gradient = value;
+                if (!m_gradient && m_gradientImage != null)
+                {
+                    if (this.BackgroundImage == m_gradientImage)
+                    {
+                        this.BackgroundImage = null;
+                    }
+                    m_gradientImage.Dispose();
+                    m_gradientImage = null;
+                }
                 Repaint();
             }
         }
@@ -186,14 +196,20 @@ namespace EVDEFEN.BaseControl
                   m_angle))
             {
                 // A new bitmap is made on each call and assigned as BackgroundImage; the previous
-                // image is not disposed here.
+                // gradient image is disposed once replaced.
                 Bitmap myBit = new Bitmap(Width, Height);
                 using (Graphics g = Graphics.FromImage(myBit))
                 {
                     // 背景
                     g.FillRectangle(brush, ClientRectangle);
                 }
+                Bitmap oldBit = m_gradientImage;
+                m_gradientImage = myBit;
                 this.BackgroundImage = myBit;
+                if (oldBit != null)
+                {
+                    oldBit.Dispose();
+                }
 
                 this.Invalidate();
                 this.Update();
