@@ -97,12 +97,16 @@ namespace EVDEFEN.BaseControl
 					if ( m_pageData == null )
 						m_pageData = new ArrayList();
 
-					// When SelectedIndex is at or past Count, the value is appended at position
-					// Count rather than at SelectedIndex.
+					// When SelectedIndex is at or past Count, the list is padded with nulls so the
+					// value is stored at SelectedIndex.
 					if ( m_pageData.Count > SelectedIndex )
 						m_pageData[SelectedIndex] = value;
 					else
+					{
+						while ( m_pageData.Count < SelectedIndex )
+							m_pageData.Add( null );
 						m_pageData.Add( value );
+					}
 				}
 			}
 		}
