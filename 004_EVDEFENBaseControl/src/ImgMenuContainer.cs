@@ -128,8 +128,8 @@ namespace EVDEFEN.BaseControl
                     myMenuItem.Tag = ((SymMenutItem)mi).Tag;
                 }
                 parentMenu.MenuItems.Add(myMenuItem);
-                // Checked, RadioCheck, DefaultItem and Enabled are copied only onto items under a
-                // submenu; top-level copies keep the defaults.
+                // Checked, RadioCheck, DefaultItem and Enabled are copied onto items under a
+                // submenu and onto top-level context menu items; top-level main-menu copies keep the defaults.
                 if (mi.Checked)
                 {
                     myMenuItem.Checked = true;
@@ -235,6 +235,10 @@ namespace EVDEFEN.BaseControl
                     myMenuItem.Tag = ((SymMenutItem)mi).Tag;
                 }
                 parentMenu.MenuItems.Add(myMenuItem);
+                myMenuItem.Checked = mi.Checked;
+                myMenuItem.RadioCheck = mi.RadioCheck && mi.Checked;
+                myMenuItem.DefaultItem = mi.DefaultItem;
+                myMenuItem.Enabled = mi.Enabled;
 
                 if (mi.IsParent)
                 {
@@ -287,7 +291,7 @@ namespace EVDEFEN.BaseControl
                 myownMenu.ImageList = imgs;
                 myownMenu.SelectionColor = selected;
                 myownMenu.BackColor = bgColor;
-                myownMenu.UpdateMenu(yourOldMenu,new ImgSymMenutItemClickEvent(yourClickFunction));
+                myownMenu.UpdateMenu(yourOldMenu,new ImgSymMenutItemClickEvent(yourClickFunction ?? delegate { }));
 			}
             catch(Exception)
 			{
@@ -297,7 +301,8 @@ namespace EVDEFEN.BaseControl
 			}
             finally
             {
-                // Dispose also disposes the caller's ImageList, because ImageList was set to imgs.
+                // ImageList is cleared first so that Dispose leaves the caller's ImageList alone.
+                myownMenu.ImageList = null;
                 myownMenu.Dispose();
                 myownMenu = null;
             }
@@ -332,7 +337,7 @@ namespace EVDEFEN.BaseControl
                 myMenu.ImageList = imgs;
                 myMenu.SelectionColor = selected;
                 myMenu.BackColor = bgColor;
-                myMenu.UpdateMenu(yourOldMenu, new ImgSymMenutItemClickEvent(yourClickFunction));
+                myMenu.UpdateMenu(yourOldMenu, new ImgSymMenutItemClickEvent(yourClickFunction ?? delegate { }));
 			}
             catch (System.Exception)
 			{
@@ -340,6 +345,7 @@ namespace EVDEFEN.BaseControl
 			}
             finally
             {
+                myMenu.ImageList = null;
                 myMenu.Dispose();
                 myMenu = null;
             }
