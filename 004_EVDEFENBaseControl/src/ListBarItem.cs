@@ -18,6 +18,8 @@ namespace EVDEFEN.BaseControl {
 		private int imageIndex = -1;
 		private char mnemonicCode = '\0';
 		private int m_textLeft = 0;
+		private int m_textRight = 0;
+		private bool m_rightToLeft = false;
 		private object tag = null;
 		private string toolTipText = "";
 		private int spacingAfter = 0;
@@ -261,12 +263,16 @@ namespace EVDEFEN.BaseControl {
 
 		/// <summary>
 		/// This reads the live cursor position, not the click point. Only X is checked: anything
-		/// from Left up to two pixels before the text counts as the icon. m_textLeft comes from the
-		/// last DrawSelf, so this relies on a prior paint.
+		/// from Left up to two pixels before the text counts as the icon, or in right-to-left mode
+		/// anything from two pixels after the text to the row's right edge. The text bounds come
+		/// from the last DrawSelf, so this relies on a prior paint.
 		/// </summary>
 		protected bool IsHitImage() {
 			// 获取鼠标位置
 			System.Drawing.Point mousePos = this.owner.PointToClient(Cursor.Position);
+			if (this.m_rightToLeft) {
+				return mousePos.X >= this.m_textRight + 2 && mousePos.X <= this.Left + this.m_preferItemWidth;
+			}
 			// 确定是否点击了图标
 			if (mousePos.X >= this.Left && mousePos.X <= this.m_textLeft - 2) {
 				return true;
@@ -527,11 +533,11 @@ namespace EVDEFEN.BaseControl {
 		/// Collapsed items keep only their own row height; children are neither measured nor added.
 		/// </summary>
 		protected virtual void MeasureSubItems(ListBarItemMeasureParams measureItemParams) {
+			subItemsHeightWithScroll = 0;
+			subItemsHeightWithoutScroll = 0;
 			if (this.items == null || this.state == ListState.Collapsed) {
 				return;
 			}
-			subItemsHeightWithScroll = 0;
-			subItemsHeightWithoutScroll = 0;
 
 			foreach (ListBarItem subItem in this.items) {
 				subItem.InternalMeasureItem(measureItemParams);
@@ -646,6 +652,8 @@ namespace EVDEFEN.BaseControl {
 
 			// 计算文字绘制起点
 			this.m_textLeft = itemRect.X;
+			this.m_textRight = itemRect.Right;
+			this.m_rightToLeft = drawItemParams.RightToLeft;
 
 			brush.Color = textColor;
 
