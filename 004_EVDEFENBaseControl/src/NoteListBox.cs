@@ -258,13 +258,15 @@ namespace EVDEFEN.BaseControl
             Rectangle rect = e.Bounds;
             Color titleColor = m_titleForeColor;
             Color textColor = m_bodyTextColor;
+            if (e.Index < 0)
+                return;
             NoteItem item = (NoteItem)Items[e.Index];
             // Entries with no image get neither the highlight fill nor an icon.
             if (item.Image != NoteImageEnum.None)
             {
-                // This matches only when the state is exactly Selected; a state that combines
-                // Selected with other flags is drawn as unselected.
-                if (e.State == DrawItemState.Selected)
+                // This matches whenever the state includes Selected, even when combined with
+                // other flags such as Focus.
+                if ((e.State & DrawItemState.Selected) == DrawItemState.Selected)
                 {
                     using (Brush b = new SolidBrush(SystemColors.Highlight))
                     {
