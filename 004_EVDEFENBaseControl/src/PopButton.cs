@@ -112,7 +112,7 @@ namespace EVDEFEN.BaseControl
 			if (img != null)
 			{
 				Bitmap bfp = new Bitmap(img);
-				bfp.MakeTransparent(transparentColor);
+				bfp.MakeTransparent(transparentColor == Color.Transparent ? bfp.GetPixel(0, 0) : transparentColor);
 				base.Image = bfp;
 			}
 		}
@@ -204,7 +204,7 @@ namespace EVDEFEN.BaseControl
 				points[1].Y = points[0].Y;
 				points[2].X = points[0].X;
 				points[2].Y = points[1].Y + Image.Height;
-				g.DrawImage(Image, points, new Rectangle(xmargin, ymargin, imgSize.Width, imgSize.Height),
+				g.DrawImage(Image, points, new Rectangle(0, 0, imgSize.Width, imgSize.Height),
 					GraphicsUnit.Pixel, m_imageAttr);
 			}
 		}
