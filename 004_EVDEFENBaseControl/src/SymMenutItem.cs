@@ -97,19 +97,20 @@ namespace EVDEFEN.BaseControl
             }
         }
         /// <summary>
-        /// Declared with its own field and shadows MenuItem.Tag, so code that reads Tag through a
-        /// MenuItem reference gets the base value, not this one.
+        /// Shadows MenuItem.Tag but keeps the value in the base Tag, so code that reads Tag through a
+        /// MenuItem reference gets the same value.
         /// </summary>
         [Category("Appearance"), DefaultValue(null), Browsable(true), Description("获取或设置按纽保存的用户数据")]
         public object Tag
         {
             get
             {
-                return m_tag;
+                return base.Tag;
             }
             set
             {
                 m_tag = value;
+                base.Tag = value;
             }
         }
         #endregion
