@@ -343,6 +343,7 @@ namespace EVDEFEN.BaseControl
                 format.LineAlignment = StringAlignment.Center;
                 format.Trimming = StringTrimming.EllipsisCharacter;
                 g.DrawString(s, titleFont, SystemBrushes.WindowText, rc, format);
+                titleFont.Dispose();
             }
         }
         #endregion
