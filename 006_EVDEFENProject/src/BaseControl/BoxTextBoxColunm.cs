@@ -31,6 +31,9 @@ namespace EVDEFEN.Project.BaseControl
             this.editControl.Width = this.TextBox.Width - 2;
             this.editControl.Height = this.TextBox.Height - 2;
             this.editControl.Parent = TextBox.Parent;
+            this.editControl.TextChanged -= new EventHandler(editControl_TextChanged);
+            this.editControl.Text = this.TextBox.Text;
+            this.editControl.TextChanged += new EventHandler(editControl_TextChanged);
 
             this.editControl.BringToFront();
             this.TextBox.Visible = false;
