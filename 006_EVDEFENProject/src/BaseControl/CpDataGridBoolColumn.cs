@@ -58,7 +58,7 @@ public bool FixWidth
 protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds,
 			                         bool readOnly)
 		{
-			if(!this.ReadOnly)
+			if(!this.ReadOnly && !readOnly)
 			{
 				if(m_grid == null)
 				{
@@ -93,7 +93,7 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds,
 			bool readOnly, string instantText)
 		{
-			if(!this.ReadOnly)
+			if(!this.ReadOnly && !readOnly)
 			{
 				if(m_grid == null)
 				{
@@ -120,7 +120,7 @@ protected override void Edit(CurrencyManager source, int rowNum, Rectangle bound
 protected override void Edit(CurrencyManager source, int rowNum, Rectangle bounds,
 			bool readOnly, string instantText, bool cellIsVisible)
 		{
-			if(!this.ReadOnly)
+			if(!this.ReadOnly && !readOnly)
 			{
 				if(m_grid == null)
 				{
@@ -196,8 +196,8 @@ protected void SetColumnDataValue()
 				m_clicked = true;
 				// The edited row rowNum, not Current: on Mono the position moves only after Edit.
 				DataRow r = ((DataRowView)m_source.List[m_rowNum]).Row;
-				// The cast throws if the mapped value is DBNull or not a bool.
-				bool checkstatus = (bool)r[this.MappingName];
+				// DBNull counts as false; the cast throws if the mapped value is not a bool.
+				bool checkstatus = r[this.MappingName] != DBNull.Value && (bool)r[this.MappingName];
 				r[this.MappingName] = !checkstatus;
 
 				// Handlers receive the value after the toggle, already written to the row.
