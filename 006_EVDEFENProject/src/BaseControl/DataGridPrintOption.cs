@@ -537,11 +537,9 @@ namespace EVDEFEN.Project.BaseControl
 								this.DateFont = this.CreateFont(itemNode);
 							}
 							
-							// This reads Color from the Font node. It is reached even when the
-							// Font node was missing, and in that case it dereferences null and
-							// throws. The Title, Header, Row and column branches below have the
-							// same pattern.
-							itemNode = itemNode.Attributes.GetNamedItem("Color");
+							// This reads Color from the Font node. It is skipped when the Font
+							// node was missing, as in the branches below.
+							itemNode = itemNode == null ? null : itemNode.Attributes.GetNamedItem("Color");
 							if(itemNode!=null)
 							{
 								colorValue = itemNode.Value.Split(',');
@@ -576,7 +574,7 @@ namespace EVDEFEN.Project.BaseControl
 								this.TitleFont = this.CreateFont(itemNode);
 							}
 
-							itemNode = itemNode.Attributes.GetNamedItem("Color");
+							itemNode = itemNode == null ? null : itemNode.Attributes.GetNamedItem("Color");
 							if(itemNode!=null)
 							{
 								colorValue = itemNode.Value.Split(',');
@@ -598,7 +596,7 @@ namespace EVDEFEN.Project.BaseControl
 								this.HeaderFont = this.CreateFont(itemNode);
 							}
 							
-							itemNode = itemNode.Attributes.GetNamedItem("Color");
+							itemNode = itemNode == null ? null : itemNode.Attributes.GetNamedItem("Color");
 							if(itemNode!=null)
 							{
 								colorValue = itemNode.Value.Split(',');
@@ -628,7 +626,7 @@ namespace EVDEFEN.Project.BaseControl
 								this.RowFont = this.CreateFont(itemNode);
 							}
 							
-							itemNode = itemNode.Attributes.GetNamedItem("Color");
+							itemNode = itemNode == null ? null : itemNode.Attributes.GetNamedItem("Color");
 							if(itemNode!=null)
 							{
 								colorValue = itemNode.Value.Split(',');
@@ -687,7 +685,7 @@ namespace EVDEFEN.Project.BaseControl
 									column.Font = this.CreateFont(itemNode);
 								}
 							
-								itemNode = itemNode.Attributes.GetNamedItem("Color");
+								itemNode = itemNode == null ? null : itemNode.Attributes.GetNamedItem("Color");
 								if(itemNode!=null)
 								{
 									colorValue = itemNode.Value.Split(',');
