@@ -371,6 +371,8 @@ namespace EVDEFEN.Project.BaseControl
 							{
 								column.PrintOver = false;
 								column.MultiPage = false;
+								column.PrintPos = 0;
+								column.PrintLen = 0;
 								m_printColumnsOfCurrentRow++;
 							}
 
@@ -380,7 +382,7 @@ namespace EVDEFEN.Project.BaseControl
 							}
 							// 取出单元内容
 							int printPos = 0, printLen = 0;
-							string text = rowView.Row[column.MappingName].ToString().Trim();
+							string text = FormatCellString(rowView.Row[column.MappingName], column.Format);
 
 							// PrintPos + PrintLen is the character offset where the previous page
 							// stopped in this cell. Zero means the text starts fresh.
@@ -425,6 +427,10 @@ namespace EVDEFEN.Project.BaseControl
 								}
 								else
 								{
+									if (multiRowTest)
+									{
+										m_printColumnsOfCurrentRow = 0;
+									}
 									notEnough = true;
 									break;
 								}
@@ -441,7 +447,20 @@ namespace EVDEFEN.Project.BaseControl
 							column.PrintLen = printLen;
 						}
 					}
-					
+					else
+					{
+						foreach (DataGridPrintColumn column in m_options.PrintColumns)
+						{
+							column.PrintOver = false;
+							column.MultiPage = false;
+							column.PrintPos = 0;
+							column.PrintLen = 0;
+						}
+						if (y + height > e.MarginBounds.Bottom)
+						{
+							notEnough = true;
+						}
+					}
 
 					// 跨页处理，需要翻页时将页面初始化变量设置为真
 					if (notEnough)
@@ -513,7 +532,7 @@ namespace EVDEFEN.Project.BaseControl
 									y + ((height / 2) - 7), 
 									14, 
 									14,
-									((bool) rowView.Row[column.MappingName]) ? ButtonState.Checked : ButtonState.Normal);
+									(rowView.Row[column.MappingName] is bool && (bool) rowView.Row[column.MappingName]) ? ButtonState.Checked : ButtonState.Normal);
 								break;
 						}
 						// 绘制记录分割线
