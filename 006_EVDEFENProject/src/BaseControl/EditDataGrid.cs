@@ -103,6 +103,7 @@ namespace EVDEFEN.Project.BaseControl
                         c = this;
                         styleProvider = f as IColumnStyleProvider;
 
+						if (this.TableStyles.Count <= 0) return;
 						DataGridTableStyle dc=this.TableStyles[0];
 						for(int i=0;i<dc.GridColumnStyles.Count ;i++)
 						{
