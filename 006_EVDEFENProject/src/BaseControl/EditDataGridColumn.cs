@@ -381,7 +381,7 @@ namespace EVDEFEN.Project.BaseControl
                     {
                         if (tmp[0] != '-')
                         {
-                            this.TextBox.Text = tmp.Insert(0, "-");
+                            this.TextBox.Text = tmp = tmp.Insert(0, "-");
                         }
                         else if (tmp.Trim() == "-") return "";
                     }
@@ -405,9 +405,16 @@ namespace EVDEFEN.Project.BaseControl
                             return "请输入数字";
                         }
                     }
-                    // The text is parsed as long, so values just past int range are caught; more
-                    // than about 19 digits would make long.Parse throw.
-                    if (long.Parse(tmp) > int.MaxValue)
+                    // The text is parsed as long, so values just past int range are caught; text
+                    // that long cannot hold loses its last character.
+                    long parsed;
+                    if (!long.TryParse(tmp, out parsed))
+                    {
+                        this.TextBox.Text = tmp.Remove(i - 1, 1);
+                        this.TextBox.Select(i, 0);
+                        return "请输入数字";
+                    }
+                    if (parsed > int.MaxValue)
                     {
                         // After the loop i equals tmp.Length, so this removes the last character
                         // typed.
@@ -415,7 +422,7 @@ namespace EVDEFEN.Project.BaseControl
                         this.TextBox.Select(i, 0);
                         return "输入数字太大";
                     }
-                    if (long.Parse(tmp) < int.MinValue)
+                    if (parsed < int.MinValue)
                     {
                         this.TextBox.Text = tmp.Remove(i - 1, 1);
                         this.TextBox.Focus();
@@ -439,7 +446,7 @@ namespace EVDEFEN.Project.BaseControl
                     {
                         if (tmp[0] != '-')
                         {
-                            this.TextBox.Text = tmp.Insert(0, "-");
+                            this.TextBox.Text = tmp = tmp.Insert(0, "-");
                         }
                         else if (tmp.Trim() == "-") return "";
                     }
