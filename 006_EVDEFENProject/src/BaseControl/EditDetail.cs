@@ -305,7 +305,8 @@ namespace EVDEFEN.Project.BaseControl
 				}
 				string sqlCondition = "";
 				object inputParams = editQuery.CollectCondition(ref sqlCondition);
-				sheetDg.DataSource = EVDEFEN.Data.DataGet.Load(this.m_editTable, inputParams, sqlCondition);
+				object viewTable = (m_queryViewEnum == null || m_queryViewEnum.Equals("") || m_queryViewEnum.Equals((object)0))  ? m_editTable : m_queryViewEnum;
+				sheetDg.DataSource = EVDEFEN.Data.DataGet.Load(viewTable, inputParams, sqlCondition);
 
 				// 设置Grid样式
 				sheetDg.SetDataGridStyle();
@@ -429,7 +430,7 @@ namespace EVDEFEN.Project.BaseControl
 		//键盘
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			// Enter is always consumed. In Edit mode it sends an Alt+Tab keystroke; in Query or
+			// Enter is always consumed. In Edit mode it sends a Tab keystroke; in Query or
 			// Both mode it runs the query.
 			switch(keyData)
 			{
@@ -437,7 +438,7 @@ namespace EVDEFEN.Project.BaseControl
 					switch (this.editQuery.SheetMode)
 					{
 						case SheetMode.Edit:	
-							SendKeys.Send("%{TAB}");
+							SendKeys.Send("{TAB}");
 							break;
 						case SheetMode.Query:
 						case SheetMode.Both:
