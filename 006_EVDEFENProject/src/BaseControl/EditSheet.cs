@@ -431,6 +431,7 @@ namespace EVDEFEN.Project.BaseControl
 
 						if (hasRow)
 						{
+							m_currentIndex = 0;
 							m_currentValidate = true;
 							m_owner.FillData(((DataRowView)m_manager.List[m_currentIndex]).Row);
 						}
@@ -454,12 +455,12 @@ namespace EVDEFEN.Project.BaseControl
 						EnableLast = false;
 						EnablePre = m_list.Count > 0;
 						EnableFirst = EnablePre;
-						m_currentIndex = m_list.Count - 1;
+						m_historyIndex = m_list.Count - 1;
 
 						if (m_list.Count > 0)
 						{
 							m_currentValidate = true;
-							((EditRow)m_list[m_currentIndex]).Fill(m_owner.dataControls);
+							((EditRow)m_list[m_historyIndex]).Fill(m_owner.dataControls);
 						}
 					}
 					else if (ProjectInfo.FereshAction == FereshAction.Togather)
@@ -697,6 +698,7 @@ namespace EVDEFEN.Project.BaseControl
         private bool m_hasDataButtons = false;
 		private bool m_enableDataNavigate = true;
 		private bool m_fereshDataImmediatly = false;
+		private bool m_dataInserted = false;
 
 		private EditRowCollection m_editHistory = null;
 		private CurrencyManager m_dataManager = null;
@@ -1383,6 +1385,7 @@ namespace EVDEFEN.Project.BaseControl
 				case "SAVE": //保存数据
 					if (isNewData)
 					{
+						m_dataInserted = false;
 						InsertData();
 					}
 					else
@@ -1390,7 +1393,7 @@ namespace EVDEFEN.Project.BaseControl
 						UpdateData();
 					}
 
-					isNewData = false;
+					isNewData = isNewData && !m_dataInserted;
 					break;
 				case "DELETE": //删除数据
 					DeleteData();
@@ -1906,6 +1909,7 @@ namespace EVDEFEN.Project.BaseControl
                         {
                             schema.Base.Base.EndTrans();
                             this.UpdateData();
+                            m_dataInserted = true;
                             return;
                         }
                     case 2:
@@ -1972,6 +1976,7 @@ namespace EVDEFEN.Project.BaseControl
                 //执行数据变化通知
                 this.OnDataChanged(DataChangedType.INSERT, primaryValue);
                 schema.Base.Base.EndTrans();
+                m_dataInserted = true;
 
                 //加入最近编辑数据
                 this.AddEditedData(identityIndex, primaryValue);
