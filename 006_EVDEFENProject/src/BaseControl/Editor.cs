@@ -2661,6 +2661,8 @@ namespace EVDEFEN.Project.BaseControl
 
 			this.lab = null ;
 			this.dataControls = null ;
+			this.m_sender = null ;
+			this.m_listener = null ;
 			this.m_pages.Clear();
 		}
 
