@@ -315,7 +315,7 @@ namespace EVDEFEN.Project.BaseControl
 			}
 
 			//已经在选择列表中已经添加完毕
-			DataRow[] rows = dt.Select(this.m_relateKey+"='"+id.ToString().Replace("'", "''")+"'");
+			DataRow[] rows = dt == null ? new DataRow[0] : dt.Select(this.m_relateKey+"='"+id.ToString().Replace("'", "''")+"'");
 			if (rows.Length>0)
 			{
 				return;
