@@ -308,7 +308,12 @@ namespace EVDEFEN.Project.BaseControl
 					dtData.Dispose();
 					dtData = null;
 				}
-				bb=null;
+				if(bb!=null)
+				{
+					//归还对象池资源
+					bb.Dispose();
+					bb=null;
+				}
 				bo=null;
 			}
 		}
