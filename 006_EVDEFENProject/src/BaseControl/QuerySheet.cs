@@ -278,8 +278,9 @@ namespace EVDEFEN.Project.BaseControl
                 if (dataCtrl.Value.Trim()== "") continue;
                 switch (dataCtrl.DataType)
                 {
-                    // "smallmoney" is not listed here, so it takes the default branch with an
-                    // operator and one value.
+                    // "smallmoney" is listed with the other numeric types, so a two-value box
+                    // gives a range.
+                    case "smallmoney":
                     case "int":
                     case "long":
                     case "bigint":
@@ -349,6 +350,7 @@ namespace EVDEFEN.Project.BaseControl
             if (dataCtrl.Value.Trim()== "") return new object[]{objCondition};
             switch (dataCtrl.DataType)
             {
+                case "smallmoney":
                 case "int":
                 case "long":
                 case "bigint":
