@@ -561,9 +561,15 @@ namespace EVDEFEN.Project.BaseControl
 						case "smalldatetime":
 						case "datetime":
 							// A date row whose label RowIndex is 0 or less is skipped entirely.
-							// Any other date row is cast to DoubleDateTextBox, so that row must
-							// already hold a range box.
+							// Any other date row holding a range box gives a range condition;
+							// a single date box gives an exact condition.
 							if(Lab[k].RowIndex <= 0)continue;
+							if(!(edit is DoubleDateTextBox))
+							{
+								oFor = new string[]
+									{edit.FieldName,edit.DataType,sym!=null?sym.Value:"=",edit.Value};
+								break;
+							}
 							string vals = ((DoubleDateTextBox)edit).StartTime;
 							string vals2 = ((DoubleDateTextBox)edit).EndTime;
 							oFor = new string[] {edit.FieldName,edit.DataType,"-",vals,vals2};
