@@ -280,6 +280,7 @@ namespace EVDEFEN.Project.BaseControl
 				
 				if(dt.Rows.Count>0)
 				{
+					m_tree.Visible = true;
 					//识别主键标识文本代码字段名称
 					if(m_idCode.Trim()=="")
 						m_idCode = dt.Columns[0].ColumnName;
