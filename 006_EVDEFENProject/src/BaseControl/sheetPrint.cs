@@ -94,8 +94,7 @@ namespace EVDEFEN.Project.BaseControl
                 if (pdlg.ShowDialog() == DialogResult.OK)
                 {
                     // Printing from the preview runs BeginPrint again, which resets the page
-                    // number and header state. The field index and the overflow list are not reset
-                    // there.
+                    // number, header state, field index and overflow list.
                     m_pDocument.Print();
                 }
 				//注销打印时间
@@ -128,6 +127,9 @@ namespace EVDEFEN.Project.BaseControl
 				m_stringFormat.Trimming=StringTrimming.EllipsisCharacter;
 				m_stringFormat.SetTabStops(4,new float[]{15,15,15,15});
 				m_pageIndex=1;
+				m_currentIndex=0;
+				m_prePrintHeight=0;
+				if(m_mutilPrints!=null)m_mutilPrints.Clear();
 				// Makes the first PrintPage draw the header and set the work area bounds.
 				m_newPage=true;
 			}
@@ -434,7 +436,7 @@ namespace EVDEFEN.Project.BaseControl
 
 					// Does not fit, or less than 40 units remain, so the field goes to the next
 					// page. The first item on a page (posOfItem 0) is always drawn.
-					if(posOfItem>0 && (posOfItem+eh+m_sheet.BottomMargin>m_workBottom || m_workBottom-ey-txt.Height<40))
+					if(posOfItem>0 && (posOfItem-m_prePrintHeight+eh+m_sheet.BottomMargin>m_workBottom || m_workBottom-ey-txt.Height<40))
 					{
 						return false;
 					}
@@ -473,7 +475,7 @@ namespace EVDEFEN.Project.BaseControl
 					strBound=gp.MeasureString(txt.Text,f).ToSize();
 					eh=txt.Height;
 
-					if(posOfItem>0 && posOfItem+eh+m_sheet.BottomMargin>m_workBottom)
+					if(posOfItem>0 && posOfItem-m_prePrintHeight+eh+m_sheet.BottomMargin>m_workBottom)
 					{
 						// A single-line box that does not fit is moved to the next page whole. A
 						// taller box is split at the characters that fit.
