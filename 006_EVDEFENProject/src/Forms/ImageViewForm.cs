@@ -520,7 +520,6 @@ namespace EVDEFEN.Project.Forms
             // the last picture goes, the index becomes -1 and nothing is drawn.
             m_imageIDList.RemoveAt(m_currentImageIndex);            
             m_imageItems.RemoveAt(m_currentImageIndex);
-            m_currentImageIndex++;
             if (m_currentImageIndex >= m_imageIDList.Count)
             {
                 m_currentImageIndex = m_imageIDList.Count - 1;
@@ -782,6 +781,10 @@ namespace EVDEFEN.Project.Forms
         {
             ImageItem item = null;
             Point position = this.ImagePanel.AutoScrollPosition;
+            if (m_currentImageIndex < 0)
+            {
+                return;
+            }
             switch (e.KeyCode)
             {
                 case Keys.Down:
