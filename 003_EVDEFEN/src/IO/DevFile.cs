@@ -304,7 +304,7 @@ namespace EVDEFEN.IO
 				byte[] bytes = new byte[1];
 				byte[] outBytes = new byte[baseLen];
                 int bytesRead = fs.Read(bytes, 0, len);
-				while(bytesRead != -1 && fs.Position != fs.Length)
+				while(bytesRead > 0)
 				{
 					// Reading stops at a CR, so the following LF byte stays unread and becomes the
 					// first byte of the next call's line.
@@ -370,7 +370,7 @@ namespace EVDEFEN.IO
                 byte[] bytes = new byte[1];
                 byte[] outBytes = new byte[baseLen];
                 int bytesRead = fs.Read(bytes, 0, bytesLen);
-                while (bytesRead != -1 && fs.Position != fs.Length)
+                while (bytesRead > 0)
                 {
                     // A CR byte is dropped and sets isLF. After that, an LF ends the line, while
                     // an LF with no CR before it is kept as data.
@@ -456,7 +456,7 @@ namespace EVDEFEN.IO
                 // This rewinds the shared stream, so a read in progress on it loses its place. On
                 // return the position is past the CRLF that ends the requested line.
                 fs.Position = 0;
-                for (int bytesRead = fs.Read(bytes, 0, bytesLen); bytesRead != -1 && fs.Position != fs.Length; bytesRead = fs.Read(bytes, 0, bytesLen))
+                for (int bytesRead = fs.Read(bytes, 0, bytesLen); bytesRead > 0; bytesRead = fs.Read(bytes, 0, bytesLen))
                 {
                     if (bytes[0] == 13)//如果是\r
                     {
@@ -589,6 +589,7 @@ namespace EVDEFEN.IO
                 StringBuilder indexStr = new StringBuilder();
                 string lineStr = "";
                 GoToStart();
+                stream.DiscardBufferedData();
                 while (!stream.EndOfStream)
                 {
                     lineStr = stream.ReadLine();
@@ -816,7 +817,13 @@ namespace EVDEFEN.IO
 
 		~DevFile()
 		{
-            Close();
+            try
+            {
+                Close();
+            }
+            catch
+            {
+            }
 		}
 
         private string[] m_strLines = null;
@@ -833,8 +840,8 @@ namespace EVDEFEN.IO
         /// <returns></returns>
         public bool ReadAllLines()
         {
-            // If no stream is open, this does nothing and ReadToEnd opens the file at its start.
-            this.GoToStart();
+            // Closing first makes ReadToEnd open the file again at its start.
+            this.Close();
             string text = ReadToEnd();
             // Line breaks become LF before the split, so a trailing newline gives a final empty
             // entry. Example: "a\r\nb\r\n" gives "a", "b", "".
@@ -894,14 +901,16 @@ namespace EVDEFEN.IO
                     }
                     else
                     {
-                        // This branch buffers everything from the start of the target line to the
-                        // end of the file in memory before rewriting.
+                        // This branch buffers everything after the target line to the end of the
+                        // file in memory before rewriting.
+                        this.GotoLine(iLineIndex + 2, sWriter.BaseStream);
                         byte[] filebuff = new byte[sWriter.BaseStream.Length - sWriter.BaseStream.Position];
                         sWriter.BaseStream.Read(filebuff, 0, filebuff.Length);
                         sWriter.BaseStream.Position = 0;
-                        this.GotoLine(2, sWriter.BaseStream);
+                        this.GotoLine(iLineIndex + 1, sWriter.BaseStream);
                         sWriter.BaseStream.Write(newbuff, 0, newbuff.Length);
                         sWriter.BaseStream.Write(filebuff, 0, filebuff.Length);
+                        sWriter.BaseStream.SetLength(sWriter.BaseStream.Position);
                     }
 
                 }
