@@ -379,6 +379,16 @@ namespace EVDEFEN.Tests
                 Assert.True(file.IndexLineOf("二", out int[] all));
                 Assert.Equal(new[] { 1 }, all);
                 file.Close();
+                // 读过一行后再读全部行, 行不重复
+                Assert.Equal("一", file.ReadLine());
+                Assert.True(file.ReadAllLines());
+                Assert.Equal(new[] { "一", "二", "" }, file.Lines);
+                file.Close();
+                // 覆盖一行: 新行写在该行, 旧行不再留下
+                File.WriteAllText(txt, "一\r\n二\r\n三\r\n");
+                Assert.True(file.OverWriteLine(0, "二二", file.Writter));
+                file.Close();
+                Assert.StartsWith("一\r\n二二\r\n三\r\n", File.ReadAllText(txt));
 
                 string xml = Path.Combine(dir, "a.xml");
                 EVDEFEN.Xml.TextXmlDocument doc = EVDEFEN.Xml.TextXmlDocument.Create("root");
