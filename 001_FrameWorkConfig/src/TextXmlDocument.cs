@@ -215,9 +215,12 @@ namespace FrameWorkConfig
 
             private int indentCount = 0;
 
+            private Encoding m_encoding;
+
             public LineAtrributeXmlWriter(string fileName, Encoding encoding)
                 : base(fileName, encoding)
             {
+                m_encoding = encoding ?? Encoding.UTF8;
             }
 
             public override void WriteStartElement(string prefix, string localName, string ns)
@@ -241,9 +244,12 @@ namespace FrameWorkConfig
 
             public override void WriteStartAttribute(string prefix, string localName, string ns)
             {
-                // The line break and indent are prefixed to the attribute's local name so each
+                // The line break and indent are written to the file before the attribute so each
                 // attribute starts on its own line.
-                base.WriteStartAttribute(prefix, "\r\n" + this.CurrentLineIndent + localName, ns);
+                this.Flush();
+                byte[] lineBytes = m_encoding.GetBytes("\r\n" + this.CurrentLineIndent);
+                this.BaseStream.Write(lineBytes, 0, lineBytes.Length);
+                base.WriteStartAttribute(prefix, localName, ns);
             }
         }
     }
