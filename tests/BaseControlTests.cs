@@ -395,11 +395,14 @@ namespace EVDEFEN.Tests
                 System.Xml.XmlElement item = doc.CreateElement("item");
                 item.SetAttribute("id", "1");
                 item.SetAttribute("name", "示例");
+                item.SetAttribute("xml:lang", "zh");
                 doc.DocumentElement.AppendChild(item);
                 doc.Save(xml, true);
                 string[] lines = File.ReadAllLines(xml);
                 Assert.Contains(lines, l => l.Trim() == "id=\"1\"");
                 Assert.Equal("示例", ((System.Xml.XmlElement)new EVDEFEN.Xml.TextXmlDocument(xml).DocumentElement.FirstChild).GetAttribute("name"));
+                // 带前缀的属性保存后能读回
+                Assert.Equal("zh", ((System.Xml.XmlElement)new EVDEFEN.Xml.TextXmlDocument(xml).DocumentElement.FirstChild).GetAttribute("xml:lang"));
             }
             finally { Directory.Delete(dir, true); }
         }
