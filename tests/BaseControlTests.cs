@@ -116,6 +116,16 @@ namespace EVDEFEN.Tests
                 Assert.Equal("name=张三;color=G;", changed);
                 Assert.Equal("张三", text.Value);
                 Assert.Equal("绿", combo.Text);
+                // 可输入的下拉框: 打出项的文字, 值取该项的值, 只报一次
+                combo.DropDownStyle = ComboBoxStyle.DropDown;
+                changed = "";
+                combo.TextBox.Text = "红";
+                Assert.Equal("color=R;", changed);
+                // 字符串项: 值选中与它相同的项, 不是以它开头的项
+                BottomBorderComboBox plain = new BottomBorderComboBox() { Top = 180 };
+                plain.Items.AddRange(new object[] { "大于等于", "大于" });
+                plain.Value = "大于";
+                Assert.Equal("大于", plain.Text);
 
                 date.Value = date.Text = "2026-12-14";
                 Assert.Equal("2026.12.14", date.Value);
