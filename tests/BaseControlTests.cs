@@ -171,9 +171,16 @@ namespace EVDEFEN.Tests
                     Assert.StartsWith("错误|", CloseMessages(() => picture.LoadLongData(notImage)));
                     Assert.Null(picture.Picture);
                     Assert.Equal(LongDataBoxDataState.None, picture.DataState);
+                    // 已显示一张图时再给坏文件: 不留下已释放的图, 重画不出错
+                    using (Bitmap bmp = new Bitmap(4, 4)) bmp.Save(notImage + ".png");
+                    picture.LoadLongData(notImage + ".png");
+                    Assert.NotNull(picture.Picture);
+                    Assert.StartsWith("错误|", CloseMessages(() => picture.LoadLongData(notImage)));
+                    Assert.Null(picture.Picture);
+                    picture.Refresh();
                 }
             }
-            finally { File.Delete(notImage); }
+            finally { File.Delete(notImage); File.Delete(notImage + ".png"); }
         }
 
         [Fact]
