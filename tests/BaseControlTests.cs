@@ -149,7 +149,8 @@ namespace EVDEFEN.Tests
             BottomBorderTextBox number = new BottomBorderTextBox() { DataType = "int" };
             BottomBorderTextBox money = new BottomBorderTextBox() { DataType = "money", Top = 30 };
             BottomBorderTextBox name = new BottomBorderTextBox() { DataType = "varchar", MaxTextLen = 3, Top = 60 };
-            using (Shown(600, 400, number, money, name))
+            BottomBorderTextBox negative = new BottomBorderTextBox() { DataType = "int", LowerSymbol = true, Top = 90 };
+            using (Shown(600, 400, number, money, name, negative))
             {
                 Assert.Equal("提示|请输入数字;", CloseMessages(() => number.TextBox.Text = "12a"));
                 Assert.Equal("12", number.TextBox.Text);
@@ -157,7 +158,13 @@ namespace EVDEFEN.Tests
                 Assert.Equal("1.5", money.TextBox.Text);
                 Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", CloseMessages(() => name.TextBox.Text = "abcd"));
                 Assert.Equal("abc", name.TextBox.Text);
+                // 粘贴超长几个字符: 只提示一次
+                Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", CloseMessages(() => name.TextBox.Text = "abcdef"));
+                Assert.Equal("abc", name.TextBox.Text);
                 Assert.Equal("", CloseMessages(() => number.TextBox.Text = "345"));
+                // 负数框里打字母: 提示一次, 只留下负号
+                Assert.Equal("提示|请输入数字;", CloseMessages(() => negative.TextBox.Text = "a"));
+                Assert.Equal("-", negative.TextBox.Text);
             }
 
             // a picture box handed a file that is no image says so and keeps no picture
