@@ -216,6 +216,15 @@ namespace EVDEFEN.Tests
                 box.Close();
                 Assert.False(box.Visible);
                 Assert.Equal("popup 筛选;click 筛选;closed 筛选;", events);
+                // 窗口显示后再加的按钮也报单击; 移除的按钮离开窗口
+                ClickButton sort = new ClickButton() { Text = "排序" };
+                bar.Buttons.Add(sort);
+                events = "";
+                sort.ClickIt();
+                Assert.Equal("click 排序;", events);
+                bar.Buttons.Remove(sort);
+                Assert.Equal(1, bar.Buttons.Count);
+                Assert.Null(sort.Parent);
             }
         }
 
