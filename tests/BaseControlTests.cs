@@ -144,6 +144,19 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
+        public void BorderBoxes_PasteLeavesTheReadOnlyDateText()
+        {
+            DateTimeTextBox date = new DateTimeTextBox() { DataType = "smalldatetime" };
+            using (Shown(600, 400, date))
+            {
+                date.Text = "2026-12-14";
+                Clipboard.SetDataObject("abc");
+                Raise(date.TextBox, "WndProc", System.Windows.Forms.Message.Create(date.TextBox.Handle, 0x302 /* WM_PASTE */, IntPtr.Zero, IntPtr.Zero));
+                Assert.Equal("2026年12月14日", date.TextBox.Text);
+            }
+        }
+
+        [Fact]
         public void BorderBoxes_BadNumberTooLongTextOrNoImage_ShowTheCodesMessage()
         {
             BottomBorderTextBox number = new BottomBorderTextBox() { DataType = "int" };
