@@ -242,6 +242,28 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
+        public void GroupBar_ListGroupTakesTheExactItem_AndThePickedRowsValue()
+        {
+            ContextGroupListBox plain = new ContextGroupListBox() { Size = new Size(160, 100) };
+            ContextGroupListBox bound = new ContextGroupListBox() { Size = new Size(160, 100), Left = 200 };
+            using (Shown(600, 400, plain, bound))
+            {
+                plain.Items.AddRange(new object[] { "红色", "红" });
+                int changes = 0;
+                plain.ValueChanged += delegate { changes++; };
+                plain.Value = "红";
+                Assert.Equal("红", plain.ListBox.SelectedItem);
+                Assert.Equal(1, changes);
+
+                bound.DataSource = Table("2", "ID", "NAME", "R", "红", "G", "绿");
+                bound.ListBox.DisplayMember = "NAME";
+                bound.ListBox.ValueMember = "ID";
+                bound.ListBox.SelectedIndex = 1;
+                Assert.Equal("G", bound.Value);
+            }
+        }
+
+        [Fact]
         public void Tree_BindsByParentLinkAndByGradeCode_AndChecksCascade()
         {
             UserTree byParent = new UserTree() { CheckBoxes = true };
