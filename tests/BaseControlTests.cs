@@ -292,6 +292,25 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
+        public void Tree_BindsByCatalog_OneNodePerCatalogCode()
+        {
+            CpTree tree = new CpTree();
+            using (Shown(600, 400, tree))
+            {
+                DataTable dt = Table("4", "CAT", "CATNAME", "CODE", "NAME", "A", "文具", "01", "纸", "B", "电脑", "02", "主机", "A", "文具", "03", "笔");
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false);
+                Assert.Equal(2, tree.Nodes.Count);
+                Assert.Equal(2, tree.Nodes[0].Nodes.Count);
+                tree.Nodes.Clear();
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false, true);
+                Assert.Equal(2, tree.Nodes.Count);
+                tree.Nodes.Clear();
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "CODE", "NAME", false, false, true);
+                Assert.Equal(2, tree.Nodes.Count);
+            }
+        }
+
+        [Fact]
         public void Toolbar_RegisteredButtonsFindTheirTags_AndMenusGetIcons()
         {
             ButtonList list = new ButtonList();
