@@ -41,11 +41,12 @@ namespace EVDEFEN.Tests
 
         class UserDesigner : DragDesigner
         {
-            public void Drag(Point from, Point to)
+            public void Drag(Point from, Point to, char key = '\0')
             {
                 OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, from.X, from.Y, 0));
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
                 OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                if (key != '\0') OnKeyPress(new KeyPressEventArgs(key));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
             }
         }
@@ -364,6 +365,20 @@ namespace EVDEFEN.Tests
                 designer.Drag(new Point(30, 2), new Point(40, 7));
                 Assert.Equal(new Point(70, 65), button.Location);
                 Assert.Equal(new Size(120, 40), button.Size);
+            }
+        }
+
+        [Fact]
+        public void Designer_KeyDuringAMoveLeavesTheControlWhereItWas()
+        {
+            Button button = new Button() { Location = new Point(60, 60), Size = new Size(100, 30) };
+            using (Shown(600, 400, button))
+            {
+                UserDesigner designer = new UserDesigner();
+                designer.Design(button);
+                designer.Drag(new Point(30, 2), new Point(40, 7), '\u001b');
+                Assert.Equal(new Point(60, 60), button.Location);
+                Assert.Equal(new Rectangle(54, 54, 112, 42), designer.Bounds);
             }
         }
 
