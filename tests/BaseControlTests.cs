@@ -343,6 +343,13 @@ namespace EVDEFEN.Tests
                 Assert.Equal("属性", menu.MenuItems[1].MenuItems[0].Text);
                 copy.PerformClick();
                 Assert.Equal("COPY", clicked);
+
+                // the overload without a click handler, with the same icons again: a disabled item stays disabled
+                ContextMenu edit = new ContextMenu();
+                edit.MenuItems.Add(new MenuItem("{0}粘贴") { Enabled = false });
+                ImgMenuContainer.Update(edit, icons);
+                Assert.False(edit.MenuItems[0].Enabled);
+                Assert.NotNull(((ImgSymMenutItem)edit.MenuItems[0]).Icon);
             }
         }
 
