@@ -446,6 +446,8 @@ namespace EVDEFEN.Tests
             {
                 foreach (Control c in widgets) Assert.True(c.IsHandleCreated && c.Visible, c.GetType().Name);
                 Assert.NotNull(widgets[0].BackgroundImage);
+                ((GradientPanel)widgets[0]).Gradient = false;
+                Assert.Null(widgets[0].BackgroundImage);
                 using (Bitmap b = new Bitmap(200, 100)) widgets[4].DrawToBitmap(b, new Rectangle(0, 0, 200, 100));
 
                 string picked = null;
