@@ -166,9 +166,11 @@ namespace EVDEFEN.Tests
                 // 必填的名称为空：给出代码自己的消息，不插入
                 sheet["code"].Value = "B1";
                 empty = Click(sheet, "SAVE");
-                // 已有的编码：问是否覆盖，确定后改写那一行
+                // 已有的编码：问是否覆盖，取消时不写、仍是新数据 (再保存时再问)，确定后改写那一行
                 sheet["code"].Value = "A1";
                 sheet["name"].Value = "垫片";
+                Answer(DialogResult.Cancel, t => asked += t);
+                Click(sheet, "SAVE");
                 Answer(DialogResult.OK, t => { asked += t; Answer(DialogResult.OK, u => { }); });
                 Click(sheet, "SAVE");
                 f.Close();
@@ -178,6 +180,7 @@ namespace EVDEFEN.Tests
             Assert.Equal("名称不能为空！", empty);
             Assert.Equal(0, DataGet.Load(5, "code='B1'").Rows.Count);
             Assert.Contains("覆盖已有数据", asked);
+            Assert.Equal(2, asked.Split(new[] { "覆盖已有数据" }, StringSplitOptions.None).Length - 1);
             DataTable rows = DataGet.Load(5);
             Assert.Equal(1, rows.Rows.Count);
             Assert.Equal("垫片", rows.Rows[0]["name"]);
