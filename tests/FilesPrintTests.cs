@@ -210,7 +210,8 @@ namespace EVDEFEN.Tests
             NewData();
             string file = Path.Combine(PrintPath.UserDefineDirectory, "名单.pmf");
             ArrayList printed = null, ticked = new ArrayList();
-            int pages = 0, inked = 0, multiInked = 0;
+            int pages = 0, inked = 0, multiInked = 0, longPages = 0, manyPages = 0;
+            string printErrors = null;
             bool singleLine = false;
             using (Form form = new Form())
             {
@@ -236,6 +237,13 @@ namespace EVDEFEN.Tests
                             inked = Preview((PrintPreviewDialog)p, out pages);
                             single.Checked = false;
                             multiInked = Preview((PrintPreviewDialog)p, out pages);
+                            // 跨页的长文字之后的行从头打印它自己的文字 (三行都比一页长); 一页放不下的行单行打印时也分页
+                            foreach (DataRow r in grid.Table.Rows) r["name"] = new string('长', 6000);
+                            printErrors = CloseMessages(() => Preview((PrintPreviewDialog)p, out longPages));
+                            for (int n = 4; n < 100; n++)
+                                grid.Table.Rows.Add("E" + n, "名" + n);
+                            single.Checked = true;
+                            printErrors += CloseMessages(() => Preview((PrintPreviewDialog)p, out manyPages));
                         }
                         p.Close();
                     });
@@ -265,6 +273,9 @@ namespace EVDEFEN.Tests
             Assert.True(inked > 100);
             // 行高不同, 墨迹相差无几; 只打第一行的文字时少了约八分之一
             Assert.InRange(inked, multiInked * 95 / 100, multiInked * 105 / 100);
+            Assert.Equal("", printErrors);
+            Assert.True(longPages > 3, longPages.ToString());
+            Assert.True(manyPages > 1, manyPages.ToString());
             DataGridPrintOption opened = new DataGridPrintOption();
             opened.PrintName = "职员";
             opened.Load(file);
