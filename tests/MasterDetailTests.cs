@@ -458,6 +458,16 @@ namespace EVDEFEN.Tests
                 Assert.Equal(7, Convert.ToInt32(DataGet.Load(4, "id='I00002'").Rows[0]["qty"]));
                 Assert.Equal(7, host.Grid.CurrentRow["qty"]);
             }
+            // 先显示后给数据: 列样式还没有时的第一个当前行不出错
+            using (EditGridHost host = new EditGridHost())
+            {
+                host.Controls.Add(host.Grid);
+                host.Show();
+                host.Grid.DataSource = DataGet.Load(4);
+                host.Grid.SetDataGridStyle();
+                host.Grid.CurrentRowIndex = 1;
+                Assert.Equal("7", host.Box.Value);
+            }
         }
     }
 }
