@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using EVDEFEN.BaseControl;
 using EVDEFEN.Data;
@@ -40,6 +41,11 @@ namespace EVDEFEN.Tests
     <column code='id' caption='任务号' type='varchar' len='10' null='NO' keyKind='1' editKind='4' series='4,T' row='1'/>
     <column code='title' caption='任务' type='varchar' len='40' null='NO' keyKind='4' row='1' pos='2'/>
     <column code='owner' caption='负责人' type='varchar' len='10' editKind='100' nameTable='emp' nameID='id' nameCode='name' row='2'/>
+  </table>
+  <table id='6' name='price' caption='价目' key='id'>
+    <column code='id' caption='编号' type='varchar' len='10' null='NO' keyKind='1' row='1'/>
+    <column code='price' caption='单价' type='smallmoney' row='2'/>
+    <row id='P1' price='5'/><row id='P2' price='10'/><row id='P3' price='15'/><row id='P4' price='20'/>
   </table>
   <table id='30' name='users' key='id'><column code='id'/><column code='name'/><row id='u1' name='用户一'/><row id='u2' name='经理'/></table>
 </schema>";
@@ -125,6 +131,21 @@ namespace EVDEFEN.Tests
                 Raise(detail.DataGrid, "OnDoubleClick", EventArgs.Empty);
                 Assert.Equal("王五", ((DataRow)returned)["name"]);
                 Assert.False(frm.Visible);
+            }
+
+            // smallmoney 列的起止两值给出范围
+            using (QueryFrm frm = new QueryFrm())
+            {
+                frm.DataID = 6;
+                frm.ShowSheet();
+                frm.Show();
+                BarQueryDetail detail = (BarQueryDetail)frm.Controls[0];
+                Click(detail.Sheet, "SHOW");
+                DoubleNumberTextBox price = (DoubleNumberTextBox)detail.Sheet["price"];
+                price.FirstValue = "10";
+                price.NextValue = "20";
+                detail.QueryData(true);
+                Assert.Equal(3, detail.DataGrid.Table.Rows.Count);
             }
         }
 
@@ -355,6 +376,24 @@ namespace EVDEFEN.Tests
             Assert.Equal(1, pages);
             Assert.True(inked > 100);
             Assert.True(shown > 100);
+
+            // 80 行的表单印成三页 (后面的页也印满); 预览之后再印一遍, 仍从第一项印起
+            string cols = string.Concat(Enumerable.Range(1, 80).Select(i => "<column code='f" + i + "' type='varchar' len='10' row='" + (i + 1) + "'/>"));
+            ProjectControlTests.NewData(Schema.Replace("</schema>", "<table id='7' name='big' key='id'><column code='id' type='varchar' len='10' keyKind='1' row='1'/>" + cols + "<row id='B1'/></table></schema>"));
+            WhenOpen("EditFrm", f =>
+            {
+                WhenOpen("DialogForm", d => Ui.Find<Button>(d, b => b.Text == "OK").PerformClick());
+                WhenOpen("PrintPreviewDialog", p =>
+                {
+                    Ui.Preview((PrintPreviewDialog)p, out pages);
+                    Ui.Preview((PrintPreviewDialog)p, out pages);
+                    p.Close();
+                });
+                Assert.Null(Click(((EditFrm)f).Sheet, "PRINT"));
+                f.Close();
+            });
+            EditFrm.ModifyData(null, 7, "长表", DataGet.Load(7, "id='B1'").Rows[0]);
+            Assert.Equal(3, pages);
         }
     }
 }
