@@ -145,6 +145,33 @@ namespace EVDEFEN.Tests
             DataTable left = DataGet.Load(40);
             Assert.Equal(1, left.Rows.Count);
             Assert.Equal(second, left.Rows[0]["id"]);
+
+            // 删去一张后显示紧接的一张, 再删就删它; 全删完后按方向键无事
+            DataGet.UploadFile(40, new string[] { Picture("green.png", Color.Green), Picture("yellow.png", Color.Yellow) }, "E0001");
+            ids = new ArrayList();
+            foreach (DataRow r in DataGet.Load(40).Rows) ids.Add(r["id"]);
+            Exception keyError = null;
+            using (ImageViewForm frm = new ImageViewForm())
+            {
+                When(f => f == frm, f =>
+                {
+                    Panel panel = (Panel)f.Controls["ImagePanel"];
+                    ToolBar bar = Find<ToolBar>(f);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        panel.Refresh();
+                        Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[4]));
+                    }
+                    keyError = Record.Exception(() => Raise(f, "OnKeyUp", new KeyEventArgs(Keys.Down)));
+                    f.Close();
+                });
+                frm.DataID = 40;
+                frm.ImageIDList = ids;
+                frm.EnableDelete = true;
+                frm.Show(null);
+            }
+            Assert.Equal(0, DataGet.Load(40).Rows.Count);
+            Assert.Null(keyError);
         }
 
         [Fact]
