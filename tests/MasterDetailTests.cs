@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using EVDEFEN.BaseControl;
@@ -23,6 +24,7 @@ namespace EVDEFEN.Tests
     <column code='id' caption='工号' type='varchar' len='10' null='NO' keyKind='1' editKind='4' series='4,E' row='1'/>
     <column code='name' caption='姓名' type='varchar' len='20' null='NO' keyKind='4' row='1' pos='2'/>
     <column code='salary' caption='工资' type='money' row='2'/>
+    <column code='hired' caption='入职' type='datetime' row='3'/>
     <row id='E0001' name='张三' salary='8000'/><row id='E0002' name='李四' salary='7500'/><row id='E0003' name='王五' salary='6800'/>
   </table>
   <table id='3' name='orders' caption='订单' key='id'>
@@ -214,8 +216,13 @@ namespace EVDEFEN.Tests
                     Assert.Equal(detail.DataGrid.RowID, sheet["id"].Value);
                     string id = (string)detail.DataGrid.RowID;
                     Enter(sheet, "salary", "9999");
+                    Enter(sheet, "hired", "2024-03-01");
                     sheet.ToolBar.SelectButton("SAVE");
                     Assert.Equal(9999m, Convert.ToDecimal(DataGet.Load(2, "id='" + id + "'").Rows[0]["salary"]));
+
+                    // 编辑模式中 (日期项是单个日期框) 按表单上的值查询
+                    sheet.ToolBar.SelectButton("QUERY");
+                    Assert.Equal(new object[] { id }, detail.DataGrid.Table.Rows.Cast<DataRow>().Select(r => r["id"]).ToArray());
 
                     // 删除选中的行
                     detail.DataGrid.Select(detail.DataGrid.CurrentRowIndex);
@@ -291,8 +298,13 @@ namespace EVDEFEN.Tests
                 view.ReferenceCode = "region";
                 view.TreeType = TreeDataType.ParentSub;
                 view.ShowSheet();
+                // 先取到没有行的数据 (树隐去), 再取到有行的数据: 树又显示
+                DataPost.Delete(52, "P1");
+                DataPost.Delete(52, "P2");
+                view.ShowTree(52);
                 view.ShowTree(50);
                 form.Show();
+                Assert.True(view.Tree.Visible);
                 Assert.Equal(2, view.Tree.Nodes.Count);
                 TreeNode shanghai = view.Tree.Nodes[0].Nodes[0];
                 Assert.Equal("R11", shanghai.Tag);
