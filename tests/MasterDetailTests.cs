@@ -405,6 +405,21 @@ namespace EVDEFEN.Tests
                 view.DataGrid.Checked = true;
                 Assert.Equal(3, view.SelectionGrid.Table.Rows.Count);
             }
+
+            // 宿主直接查询 (选择列表还没有表) 后加入: 明细成为选择列表的表
+            using (Form form = new Form())
+            {
+                GridQueryDetail view = new GridQueryDetail();
+                form.Controls.Add(view);
+                view.QueryTable = 3;
+                view.SelectionTable = 4;
+                view.RelateKey = "orderid";
+                form.Show();
+                view.QueryData(false);
+                view.DataGrid.CurrentRowIndex = 0;
+                view.SelectionToolBar.SelectButton("MOVE_IN");
+                Assert.Equal(2, view.SelectionGrid.Table.Rows.Count);
+            }
         }
 
         [Fact]
