@@ -41,11 +41,12 @@ namespace EVDEFEN.Tests
 
         class UserDesigner : DragDesigner
         {
-            public void Drag(Point from, Point to)
+            public void Drag(Point from, Point to, char key = '\0')
             {
                 OnMouseMove(new MouseEventArgs(MouseButtons.None, 0, from.X, from.Y, 0));
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
                 OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                if (key != '\0') OnKeyPress(new KeyPressEventArgs(key));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
             }
         }
@@ -116,6 +117,16 @@ namespace EVDEFEN.Tests
                 Assert.Equal("name=张三;color=G;", changed);
                 Assert.Equal("张三", text.Value);
                 Assert.Equal("绿", combo.Text);
+                // 可输入的下拉框: 打出项的文字, 值取该项的值, 只报一次
+                combo.DropDownStyle = ComboBoxStyle.DropDown;
+                changed = "";
+                combo.TextBox.Text = "红";
+                Assert.Equal("color=R;", changed);
+                // 字符串项: 值选中与它相同的项, 不是以它开头的项
+                BottomBorderComboBox plain = new BottomBorderComboBox() { Top = 180 };
+                plain.Items.AddRange(new object[] { "大于等于", "大于" });
+                plain.Value = "大于";
+                Assert.Equal("大于", plain.Text);
 
                 date.Value = date.Text = "2026-12-14";
                 Assert.Equal("2026.12.14", date.Value);
@@ -134,12 +145,26 @@ namespace EVDEFEN.Tests
         }
 
         [Fact]
+        public void BorderBoxes_PasteLeavesTheReadOnlyDateText()
+        {
+            DateTimeTextBox date = new DateTimeTextBox() { DataType = "smalldatetime" };
+            using (Shown(600, 400, date))
+            {
+                date.Text = "2026-12-14";
+                Clipboard.SetDataObject("abc");
+                Raise(date.TextBox, "WndProc", System.Windows.Forms.Message.Create(date.TextBox.Handle, 0x302 /* WM_PASTE */, IntPtr.Zero, IntPtr.Zero));
+                Assert.Equal("2026年12月14日", date.TextBox.Text);
+            }
+        }
+
+        [Fact]
         public void BorderBoxes_BadNumberTooLongTextOrNoImage_ShowTheCodesMessage()
         {
             BottomBorderTextBox number = new BottomBorderTextBox() { DataType = "int" };
             BottomBorderTextBox money = new BottomBorderTextBox() { DataType = "money", Top = 30 };
             BottomBorderTextBox name = new BottomBorderTextBox() { DataType = "varchar", MaxTextLen = 3, Top = 60 };
-            using (Shown(600, 400, number, money, name))
+            BottomBorderTextBox negative = new BottomBorderTextBox() { DataType = "int", LowerSymbol = true, Top = 90 };
+            using (Shown(600, 400, number, money, name, negative))
             {
                 Assert.Equal("提示|请输入数字;", CloseMessages(() => number.TextBox.Text = "12a"));
                 Assert.Equal("12", number.TextBox.Text);
@@ -147,7 +172,13 @@ namespace EVDEFEN.Tests
                 Assert.Equal("1.5", money.TextBox.Text);
                 Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", CloseMessages(() => name.TextBox.Text = "abcd"));
                 Assert.Equal("abc", name.TextBox.Text);
+                // 粘贴超长几个字符: 只提示一次
+                Assert.Equal("提示|你输入的字符数超过了数据库可以容纳的数目;", CloseMessages(() => name.TextBox.Text = "abcdef"));
+                Assert.Equal("abc", name.TextBox.Text);
                 Assert.Equal("", CloseMessages(() => number.TextBox.Text = "345"));
+                // 负数框里打字母: 提示一次, 只留下负号
+                Assert.Equal("提示|请输入数字;", CloseMessages(() => negative.TextBox.Text = "a"));
+                Assert.Equal("-", negative.TextBox.Text);
             }
 
             // a picture box handed a file that is no image says so and keeps no picture
@@ -161,9 +192,16 @@ namespace EVDEFEN.Tests
                     Assert.StartsWith("错误|", CloseMessages(() => picture.LoadLongData(notImage)));
                     Assert.Null(picture.Picture);
                     Assert.Equal(LongDataBoxDataState.None, picture.DataState);
+                    // 已显示一张图时再给坏文件: 不留下已释放的图, 重画不出错
+                    using (Bitmap bmp = new Bitmap(4, 4)) bmp.Save(notImage + ".png");
+                    picture.LoadLongData(notImage + ".png");
+                    Assert.NotNull(picture.Picture);
+                    Assert.StartsWith("错误|", CloseMessages(() => picture.LoadLongData(notImage)));
+                    Assert.Null(picture.Picture);
+                    picture.Refresh();
                 }
             }
-            finally { File.Delete(notImage); }
+            finally { File.Delete(notImage); File.Delete(notImage + ".png"); }
         }
 
         [Fact]
@@ -192,6 +230,37 @@ namespace EVDEFEN.Tests
                 box.Close();
                 Assert.False(box.Visible);
                 Assert.Equal("popup 筛选;click 筛选;closed 筛选;", events);
+                // 窗口显示后再加的按钮也报单击; 移除的按钮离开窗口
+                ClickButton sort = new ClickButton() { Text = "排序" };
+                bar.Buttons.Add(sort);
+                events = "";
+                sort.ClickIt();
+                Assert.Equal("click 排序;", events);
+                bar.Buttons.Remove(sort);
+                Assert.Equal(1, bar.Buttons.Count);
+                Assert.Null(sort.Parent);
+            }
+        }
+
+        [Fact]
+        public void GroupBar_ListGroupTakesTheExactItem_AndThePickedRowsValue()
+        {
+            ContextGroupListBox plain = new ContextGroupListBox() { Size = new Size(160, 100) };
+            ContextGroupListBox bound = new ContextGroupListBox() { Size = new Size(160, 100), Left = 200 };
+            using (Shown(600, 400, plain, bound))
+            {
+                plain.Items.AddRange(new object[] { "红色", "红" });
+                int changes = 0;
+                plain.ValueChanged += delegate { changes++; };
+                plain.Value = "红";
+                Assert.Equal("红", plain.ListBox.SelectedItem);
+                Assert.Equal(1, changes);
+
+                bound.DataSource = Table("2", "ID", "NAME", "R", "红", "G", "绿");
+                bound.ListBox.DisplayMember = "NAME";
+                bound.ListBox.ValueMember = "ID";
+                bound.ListBox.SelectedIndex = 1;
+                Assert.Equal("G", bound.Value);
             }
         }
 
@@ -220,6 +289,25 @@ namespace EVDEFEN.Tests
                 byParent.UserCheck(byParent.Nodes[0], true);
                 Assert.True(byParent.Nodes[0].Nodes[1].Checked);
                 Assert.False(byParent.Nodes[1].Checked);
+            }
+        }
+
+        [Fact]
+        public void Tree_BindsByCatalog_OneNodePerCatalogCode()
+        {
+            CpTree tree = new CpTree();
+            using (Shown(600, 400, tree))
+            {
+                DataTable dt = Table("4", "CAT", "CATNAME", "CODE", "NAME", "A", "文具", "01", "纸", "B", "电脑", "02", "主机", "A", "文具", "03", "笔");
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false);
+                Assert.Equal(2, tree.Nodes.Count);
+                Assert.Equal(2, tree.Nodes[0].Nodes.Count);
+                tree.Nodes.Clear();
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false, true);
+                Assert.Equal(2, tree.Nodes.Count);
+                tree.Nodes.Clear();
+                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "CODE", "NAME", false, false, true);
+                Assert.Equal(2, tree.Nodes.Count);
             }
         }
 
@@ -255,6 +343,13 @@ namespace EVDEFEN.Tests
                 Assert.Equal("属性", menu.MenuItems[1].MenuItems[0].Text);
                 copy.PerformClick();
                 Assert.Equal("COPY", clicked);
+
+                // the overload without a click handler, with the same icons again: a disabled item stays disabled
+                ContextMenu edit = new ContextMenu();
+                edit.MenuItems.Add(new MenuItem("{0}粘贴") { Enabled = false });
+                ImgMenuContainer.Update(edit, icons);
+                Assert.False(edit.MenuItems[0].Enabled);
+                Assert.NotNull(((ImgSymMenutItem)edit.MenuItems[0]).Icon);
             }
         }
 
@@ -277,6 +372,20 @@ namespace EVDEFEN.Tests
                 designer.Drag(new Point(30, 2), new Point(40, 7));
                 Assert.Equal(new Point(70, 65), button.Location);
                 Assert.Equal(new Size(120, 40), button.Size);
+            }
+        }
+
+        [Fact]
+        public void Designer_KeyDuringAMoveLeavesTheControlWhereItWas()
+        {
+            Button button = new Button() { Location = new Point(60, 60), Size = new Size(100, 30) };
+            using (Shown(600, 400, button))
+            {
+                UserDesigner designer = new UserDesigner();
+                designer.Design(button);
+                designer.Drag(new Point(30, 2), new Point(40, 7), '\u001b');
+                Assert.Equal(new Point(60, 60), button.Location);
+                Assert.Equal(new Rectangle(54, 54, 112, 42), designer.Bounds);
             }
         }
 
@@ -337,6 +446,8 @@ namespace EVDEFEN.Tests
             {
                 foreach (Control c in widgets) Assert.True(c.IsHandleCreated && c.Visible, c.GetType().Name);
                 Assert.NotNull(widgets[0].BackgroundImage);
+                ((GradientPanel)widgets[0]).Gradient = false;
+                Assert.Null(widgets[0].BackgroundImage);
                 using (Bitmap b = new Bitmap(200, 100)) widgets[4].DrawToBitmap(b, new Rectangle(0, 0, 200, 100));
 
                 string picked = null;
@@ -379,17 +490,30 @@ namespace EVDEFEN.Tests
                 Assert.True(file.IndexLineOf("二", out int[] all));
                 Assert.Equal(new[] { 1 }, all);
                 file.Close();
+                // 读过一行后再读全部行, 行不重复
+                Assert.Equal("一", file.ReadLine());
+                Assert.True(file.ReadAllLines());
+                Assert.Equal(new[] { "一", "二", "" }, file.Lines);
+                file.Close();
+                // 覆盖一行: 新行写在该行, 旧行不再留下
+                File.WriteAllText(txt, "一\r\n二\r\n三\r\n");
+                Assert.True(file.OverWriteLine(0, "二二", file.Writter));
+                file.Close();
+                Assert.StartsWith("一\r\n二二\r\n三\r\n", File.ReadAllText(txt));
 
                 string xml = Path.Combine(dir, "a.xml");
                 EVDEFEN.Xml.TextXmlDocument doc = EVDEFEN.Xml.TextXmlDocument.Create("root");
                 System.Xml.XmlElement item = doc.CreateElement("item");
                 item.SetAttribute("id", "1");
                 item.SetAttribute("name", "示例");
+                item.SetAttribute("xml:lang", "zh");
                 doc.DocumentElement.AppendChild(item);
                 doc.Save(xml, true);
                 string[] lines = File.ReadAllLines(xml);
                 Assert.Contains(lines, l => l.Trim() == "id=\"1\"");
                 Assert.Equal("示例", ((System.Xml.XmlElement)new EVDEFEN.Xml.TextXmlDocument(xml).DocumentElement.FirstChild).GetAttribute("name"));
+                // 带前缀的属性保存后能读回
+                Assert.Equal("zh", ((System.Xml.XmlElement)new EVDEFEN.Xml.TextXmlDocument(xml).DocumentElement.FirstChild).GetAttribute("xml:lang"));
             }
             finally { Directory.Delete(dir, true); }
         }

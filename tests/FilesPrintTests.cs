@@ -145,6 +145,33 @@ namespace EVDEFEN.Tests
             DataTable left = DataGet.Load(40);
             Assert.Equal(1, left.Rows.Count);
             Assert.Equal(second, left.Rows[0]["id"]);
+
+            // 删去一张后显示紧接的一张, 再删就删它; 全删完后按方向键无事
+            DataGet.UploadFile(40, new string[] { Picture("green.png", Color.Green), Picture("yellow.png", Color.Yellow) }, "E0001");
+            ids = new ArrayList();
+            foreach (DataRow r in DataGet.Load(40).Rows) ids.Add(r["id"]);
+            Exception keyError = null;
+            using (ImageViewForm frm = new ImageViewForm())
+            {
+                When(f => f == frm, f =>
+                {
+                    Panel panel = (Panel)f.Controls["ImagePanel"];
+                    ToolBar bar = Find<ToolBar>(f);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        panel.Refresh();
+                        Raise(bar, "OnButtonClick", new ToolBarButtonClickEventArgs(bar.Buttons[4]));
+                    }
+                    keyError = Record.Exception(() => Raise(f, "OnKeyUp", new KeyEventArgs(Keys.Down)));
+                    f.Close();
+                });
+                frm.DataID = 40;
+                frm.ImageIDList = ids;
+                frm.EnableDelete = true;
+                frm.Show(null);
+            }
+            Assert.Equal(0, DataGet.Load(40).Rows.Count);
+            Assert.Null(keyError);
         }
 
         [Fact]
@@ -210,7 +237,8 @@ namespace EVDEFEN.Tests
             NewData();
             string file = Path.Combine(PrintPath.UserDefineDirectory, "名单.pmf");
             ArrayList printed = null, ticked = new ArrayList();
-            int pages = 0, inked = 0, multiInked = 0;
+            int pages = 0, inked = 0, multiInked = 0, longPages = 0, manyPages = 0;
+            string printErrors = null;
             bool singleLine = false;
             using (Form form = new Form())
             {
@@ -236,6 +264,13 @@ namespace EVDEFEN.Tests
                             inked = Preview((PrintPreviewDialog)p, out pages);
                             single.Checked = false;
                             multiInked = Preview((PrintPreviewDialog)p, out pages);
+                            // 跨页的长文字之后的行从头打印它自己的文字 (三行都比一页长); 一页放不下的行单行打印时也分页
+                            foreach (DataRow r in grid.Table.Rows) r["name"] = new string('长', 6000);
+                            printErrors = CloseMessages(() => Preview((PrintPreviewDialog)p, out longPages));
+                            for (int n = 4; n < 100; n++)
+                                grid.Table.Rows.Add("E" + n, "名" + n);
+                            single.Checked = true;
+                            printErrors += CloseMessages(() => Preview((PrintPreviewDialog)p, out manyPages));
                         }
                         p.Close();
                     });
@@ -265,6 +300,9 @@ namespace EVDEFEN.Tests
             Assert.True(inked > 100);
             // 行高不同, 墨迹相差无几; 只打第一行的文字时少了约八分之一
             Assert.InRange(inked, multiInked * 95 / 100, multiInked * 105 / 100);
+            Assert.Equal("", printErrors);
+            Assert.True(longPages > 3, longPages.ToString());
+            Assert.True(manyPages > 1, manyPages.ToString());
             DataGridPrintOption opened = new DataGridPrintOption();
             opened.PrintName = "职员";
             opened.Load(file);
