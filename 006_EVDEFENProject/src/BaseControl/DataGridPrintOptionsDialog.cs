@@ -77,7 +77,7 @@ namespace EVDEFEN.Project.BaseControl
 		/// <summary>
 		/// While true, chklst_ItemCheck ignores check changes made by code.
 		/// </summary>
-		private bool m_unknowActione = true;
+		private bool m_ignoreItemCheck = true;
 		/// <summary>
 		/// Set by a mouse-down on a column border and consumed by the next ColumnWidthChanged.
 		/// </summary>
@@ -1088,7 +1088,7 @@ namespace EVDEFEN.Project.BaseControl
 			ApplyOptionsToControl();
 			// ItemCheck handling starts only here, so the checks made while the form is set up do
 			// not rearrange the preview.
-			m_unknowActione=false;
+			m_ignoreItemCheck=false;
 
 			// The layout is stacked top to bottom: the title, a 1 px rule in the title's fore
 			// colour, the date 5 px below, then the grid 2 px below.
@@ -1165,7 +1165,7 @@ namespace EVDEFEN.Project.BaseControl
 			int countIndex=0;
 			if(this.m_options.PrintColumns!=null)
 			{
-				m_unknowActione=true;
+				m_ignoreItemCheck=true;
 				foreach(DataGridPrintColumn chkPct in this.chklst.Items)
 				{
 					chklst.SetItemChecked(countIndex,false);
@@ -1186,7 +1186,7 @@ namespace EVDEFEN.Project.BaseControl
 					}
 					countIndex++;
 				}
-				m_unknowActione=false;
+				m_ignoreItemCheck=false;
 			}		
 			this.m_options.PrintColumns=gridtablestyle.GridColumnStyles;
 			dgDesign.TableStyles.Clear();
@@ -1343,7 +1343,7 @@ namespace EVDEFEN.Project.BaseControl
 		{
 			// Suppresses ItemCheck while the list is rebuilt. Checked items follow the new grid
 			// order, and unchecked ones are appended after them.
-			m_unknowActione=true;
+			m_ignoreItemCheck=true;
 			
 			ArrayList list=new ArrayList();
 			for(int i=0;i<this.chklst.Items.Count;i++)
@@ -1360,14 +1360,14 @@ namespace EVDEFEN.Project.BaseControl
 			{
 				this.chklst.Items.Add(list[i],false);
 			}
-			m_unknowActione=false;
+			m_ignoreItemCheck=false;
 			list.Clear();
 			list=null;
 		}
 
 		private void chklst_ItemCheck(object sender, System.Windows.Forms.ItemCheckEventArgs e)
 		{
-			if(this.m_unknowActione)
+			if(this.m_ignoreItemCheck)
 				return;
 			DataGridTableStyle grdtablestyle=this.dgDesign.TableStyles[0];
 			switch(e.NewValue)
