@@ -284,10 +284,10 @@ namespace EVDEFEN.BaseControl
 		{
 			try
 			{
-				string txtValue = "";
-				string txtCaption = "";
-				string vs = "";
-				string vs2 = "";
+				string texts = "";
+				string values = "";
+				string valueSeparator = "";
+				string textSeparator = "";
 				for (int i = 0; i<rows.Length; i++)
 				{
 					// The NameID values are collected into Value and the NameCode values into
@@ -295,17 +295,17 @@ namespace EVDEFEN.BaseControl
 					// empty array clears both.
 					if (rows[i][this.NameID] != null)
 					{
-						txtCaption += vs+rows[i][this.NameID].ToString();
-						vs = ",";
+						values += valueSeparator+rows[i][this.NameID].ToString();
+						valueSeparator = ",";
 					}
 					if (rows[i][this.NameCode] != null)
 					{
-						txtValue += vs2+rows[i][this.NameCode].ToString();
-						vs2 = ",";
+						texts += textSeparator+rows[i][this.NameCode].ToString();
+						textSeparator = ",";
 					}
 				}
-				this.Value = txtCaption;
-				this.Text = txtValue;
+				this.Value = values;
+				this.Text = texts;
 			}
 			catch (Exception exp)
 			{
