@@ -381,8 +381,8 @@ namespace EVDEFEN.Project.BaseControl
 				// Builds fkcolumn='value', with single quotes doubled so a quote inside the key
 				// stays part of the string; for example O'Neil becomes 'O''Neil'.
 				string condition=args.Item.Bar.ID + "='" + args.Item.Tag.ToString().Replace("'", "''") +"'";
-				object permission=System.Type.Missing;
-				DataTable dt1 = bus.LoadData(ref CDataTable.NewObj.Table, m_queryTable, ref permission, condition) as DataTable;
+				object missing=System.Type.Missing;
+				DataTable dt1 = bus.LoadData(ref CDataTable.NewObj.Table, m_queryTable, ref missing, condition) as DataTable;
 				this.sheetData.DataSource= dt1;
 				this.sheetData.SetDataGridStyle();
 			}
@@ -418,8 +418,8 @@ namespace EVDEFEN.Project.BaseControl
 				busObj=new AppBusObjectClass() as BussinessObject;
 				bus = busObj.NewObj(0);	
 				string condition=m_currentBar.ID + "='" + view.SelectedNode.Tag.ToString().Replace("'", "''") +"'";
-				object permission=System.Type.Missing;
-				DataTable dt1 = bus.LoadData(ref CDataTable.NewObj.Table, m_queryTable, ref permission, condition) as DataTable;
+				object missing=System.Type.Missing;
+				DataTable dt1 = bus.LoadData(ref CDataTable.NewObj.Table, m_queryTable, ref missing, condition) as DataTable;
 				this.sheetData.DataSource= dt1;
 				this.sheetData.SetDataGridStyle();
 			}
