@@ -126,8 +126,8 @@ namespace EVDEFEN.Data
 					dt =  bus.LoadSchema(ref CDataTable.NewObj.Table, dataID) as DataTable;
 				else
 				{
-					object mis = Type.Missing;
-					dt =  bus.LoadData(ref CDataTable.NewObj.Table, dataID, ref mis, "") as DataTable;
+					object missing = Type.Missing;
+					dt =  bus.LoadData(ref CDataTable.NewObj.Table, dataID, ref missing, "") as DataTable;
 				}
 				return dt;
 			}

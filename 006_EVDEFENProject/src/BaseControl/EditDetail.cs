@@ -525,8 +525,8 @@ namespace EVDEFEN.Project.BaseControl
 			{
 				bo = new TSchema.AppBusObjectClass() as TComponentBase.BussinessObject;
 				bb = bo.NewObj(0) as TComponentBase.BussinessBase;
-				object m = Type.Missing;
-				dt = bb.LoadData(ref CDataTable.NewObj.Table, m_editTable, ref m, "") as System.Data.DataTable;
+				object missing = Type.Missing;
+				dt = bb.LoadData(ref CDataTable.NewObj.Table, m_editTable, ref missing, "") as System.Data.DataTable;
 				sheetDg.DataSource = dt;
 				sheetDg.SetDataGridStyle();
 			}

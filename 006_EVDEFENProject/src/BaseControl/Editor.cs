@@ -1086,12 +1086,12 @@ namespace EVDEFEN.Project.BaseControl
 				this.isNewData = false ;
 				bussObj = ( new AppBusObjectClass() ) as BussinessObject ;
 				bussBase = bussObj.NewObj( 0) ;
-				object typeMiss = Type.Missing ;
+				object missing = Type.Missing ;
 
 				DataTable theTable = bussBase.LoadData(
 					ref EVDEFEN.Data.CDataTable.NewObj.Table,
 					this.m_sheetTable,
-					ref typeMiss, 
+					ref missing, 
 					this.m_dataStr) as DataTable ;
 
 				if( theTable.Rows.Count > 0 )
@@ -1377,12 +1377,12 @@ namespace EVDEFEN.Project.BaseControl
 				{
 					bussObj = ( new AppBusObjectClass() ) as BussinessObject ;
 					bussBase = bussObj.NewObj( 0) ;
-					object typeMiss = Type.Missing ;
+					object missing = Type.Missing ;
 
 					DataTable theTable = bussBase.LoadData(
 						ref EVDEFEN.Data.CDataTable.NewObj.Table,
 						dataID ,
-						ref typeMiss,
+						ref missing,
 						strIDCode + "='" + (strIDValue + "").Replace("'", "''") + "'"  ) as DataTable ;
 
 					if( theTable.Rows.Count == 0 )

@@ -852,8 +852,8 @@ namespace EVDEFEN.Project.BaseControl
 				// but has its columns bound.
 				if (this.m_initListData)
 				{
-					object p = Type.Missing;
-					dt = (bus.LoadData(ref CDataTable.NewObj.Table, this.m_queryTable, ref p, "") as DataTable);
+					object missing = Type.Missing;
+					dt = (bus.LoadData(ref CDataTable.NewObj.Table, this.m_queryTable, ref missing, "") as DataTable);
 				}
 				else
 				{

@@ -498,9 +498,9 @@ namespace EVDEFEN.Project.BaseControl
 				switch(dataLoadAction)
 				{
 					case LoadDataAction.LoadData: 
-						object oMissing = System.Type.Missing;
+						object missing = System.Type.Missing;
 						dtData = bb.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table, 
-							m_queryTable,ref oMissing,"") as System.Data.DataTable;
+							m_queryTable,ref missing,"") as System.Data.DataTable;
 						
 						sheetData.DataSource = dtData;
 						sheetData.SetDataGridStyle();

@@ -272,11 +272,11 @@ namespace EVDEFEN.Project.BaseControl
 				bo=new TSchema.AppBusObjectClass() as TComponentBase.BussinessObject;
 				bb = bo.NewObj(0);
 
-				object oMissing = System.Type.Missing;
+				object missing = System.Type.Missing;
 				// The table's column order matters: without explicit names, column 0 is taken as
 				// the code, 1 as the display name and, for self-referencing trees, 2 as the parent
 				// key.
-				dt=bb.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table, dataID,ref oMissing,"") as DataTable;
+				dt=bb.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table, dataID,ref missing,"") as DataTable;
 				
 				if(dt.Rows.Count>0)
 				{
@@ -349,9 +349,9 @@ namespace EVDEFEN.Project.BaseControl
 				//显示明细数据
 				string strFilter = m_referenceCode+"='"+tree.SelectedNode.Tag.ToString().Replace("'","''")+"'";
 
-				object oMissing = System.Type.Missing;
+				object missing = System.Type.Missing;
 				DataTable dtSub = bb.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table,
-					m_queryTable,ref oMissing, strFilter) as DataTable;
+					m_queryTable,ref missing, strFilter) as DataTable;
 
 				sheetData.DataSource = dtSub;
 				sheetData.SetDataGridStyle();

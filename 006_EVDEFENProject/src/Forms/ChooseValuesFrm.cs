@@ -133,11 +133,11 @@ namespace EVDEFEN.Project.Forms {
 			TComponentBase.BussinessBase bus = null;
 			TComponentBase.BussinessObject  busMan = null;
 			try{
-				object oDef = Type.Missing;
+				object missing = Type.Missing;
 				busMan = (new TSchema.AppBusObjectClass() as TComponentBase.BussinessObject);
 
 				bus = busMan.NewObj(0);
-				this.dgData.DataSource = bus.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table, this.CurrTable, ref oDef, strCondition) as DataTable;
+				this.dgData.DataSource = bus.LoadData(ref EVDEFEN.Data.CDataTable.NewObj.Table, this.CurrTable, ref missing, strCondition) as DataTable;
 				this.dgData.SetDataGridStyle();
 				if(initSelectionObj != null){
 					// A string value is passed straight to Check; any other type besides DataTable
