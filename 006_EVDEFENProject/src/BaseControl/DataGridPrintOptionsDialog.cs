@@ -1881,14 +1881,14 @@ namespace EVDEFEN.Project.BaseControl
 
 		private void labTitle_SizeChanged(object sender, System.EventArgs e)
 		{
-			int top=this.dgDesign.Bottom;
+			int oldBottom=this.dgDesign.Bottom;
 			this.labHeader.Top=this.labTitle.Bottom;
 			this.labDate.Top=labHeader.Bottom+5;
 			this.dgDesign.Top=this.labDate.Bottom+2;
 
-			// The grid's bottom edge stays fixed, and its height shrinks by how far its top moved.
-			// If the top passes the old bottom, the height is left as it was.
-			int tmp=top-this.dgDesign.Top;
+			// The grid's bottom edge stays fixed, and its height shrinks by how far its oldBottom moved.
+			// If the oldBottom passes the old bottom, the height is left as it was.
+			int tmp=oldBottom-this.dgDesign.Top;
 			if(tmp>0)
 			{
 				this.dgDesign.Height=tmp;
@@ -1901,13 +1901,13 @@ namespace EVDEFEN.Project.BaseControl
 		{
 			using(Graphics g=this.labDate.CreateGraphics())
 			{
-				int top=this.dgDesign.Bottom;
+				int oldBottom=this.dgDesign.Bottom;
 				Size size=g.MeasureString(this.labDate.Text,this.labDate.Font).ToSize();
 				// Height follows the measured text so that a larger date font is not clipped.
 				this.labDate.Height=(int)size.Height;
 				this.labDate.Top=this.labHeader.Bottom+5;
 				this.dgDesign.Top=this.labDate.Bottom+2;
-				int tmp=top-this.dgDesign.Top;
+				int tmp=oldBottom-this.dgDesign.Top;
 				if(tmp>0)
 				{
 					this.dgDesign.Height=tmp;
