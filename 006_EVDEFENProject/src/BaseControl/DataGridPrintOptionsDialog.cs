@@ -1888,10 +1888,10 @@ namespace EVDEFEN.Project.BaseControl
 
 			// The grid's bottom edge stays fixed, and its height shrinks by how far its oldBottom moved.
 			// If the oldBottom passes the old bottom, the height is left as it was.
-			int tmp=oldBottom-this.dgDesign.Top;
-			if(tmp>0)
+			int height=oldBottom-this.dgDesign.Top;
+			if(height>0)
 			{
-				this.dgDesign.Height=tmp;
+				this.dgDesign.Height=height;
 			}
 
 			this.dgDesign.Invalidate();
@@ -1907,10 +1907,10 @@ namespace EVDEFEN.Project.BaseControl
 				this.labDate.Height=(int)size.Height;
 				this.labDate.Top=this.labHeader.Bottom+5;
 				this.dgDesign.Top=this.labDate.Bottom+2;
-				int tmp=oldBottom-this.dgDesign.Top;
-				if(tmp>0)
+				int height=oldBottom-this.dgDesign.Top;
+				if(height>0)
 				{
-					this.dgDesign.Height=tmp;
+					this.dgDesign.Height=height;
 				}
 
 				this.dgDesign.Invalidate();
