@@ -163,15 +163,15 @@ namespace EVDEFEN.Project.BaseControl
 					//填满要打印的列,都是打印的列的子集,将该列添加到列集合中
 					foreach(DataGridPrintColumn pc in m_options.PrintColumns)
 					{
-						int tmp=-1;
+						int gridIndex=-1;
 						foreach(DataGridColumnStyle gcs in grdtablestyle.GridColumnStyles)
 						{
-							tmp++;
+							gridIndex++;
 							// Saved columns are matched to grid columns by header text, first
 							// match only. Saved columns with no match are dropped.
 							if(pc.HeaderText==gcs.HeaderText)
 							{
-								columnIndex[tmp]=-1;
+								columnIndex[gridIndex]=-1;
 								pc.NullText=string.Empty;
 								pc.MappingName=gcs.MappingName;
 								pc.WidthChanged+=new EventHandler(ColumnWidthChanged);
