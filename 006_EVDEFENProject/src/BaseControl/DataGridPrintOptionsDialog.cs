@@ -1886,8 +1886,8 @@ namespace EVDEFEN.Project.BaseControl
 			this.labDate.Top=labHeader.Bottom+5;
 			this.dgDesign.Top=this.labDate.Bottom+2;
 
-			// The grid's bottom edge stays fixed, and its height shrinks by how far its oldBottom moved.
-			// If the oldBottom passes the old bottom, the height is left as it was.
+			// The grid's bottom edge stays fixed, and its height shrinks by how far its top moved.
+			// If the top passes the old bottom, the height is left as it was.
 			int height=oldBottom-this.dgDesign.Top;
 			if(height>0)
 			{
