@@ -1374,45 +1374,45 @@ namespace EVDEFEN.Project.BaseControl
 			{
 				case CheckState.Checked:
 				{
-					int inde=0,index2=-1;
-					DataGridPrintColumn[] arr;
+					int next=0,newIndex=-1;
+					DataGridPrintColumn[] columns;
 					//choose the checked items
-					arr=new DataGridPrintColumn[this.chklst.CheckedIndices.Count+1];
+					columns=new DataGridPrintColumn[this.chklst.CheckedIndices.Count+1];
 					foreach(int i in this.chklst.CheckedIndices)
 					{
 						if(i<e.Index)
 						{
-							arr[inde]=(DataGridPrintColumn)this.chklst.Items[i];
+							columns[next]=(DataGridPrintColumn)this.chklst.Items[i];
 						}
 						else
 						{
-							if(index2==-1)
+							if(newIndex==-1)
 							{
-								arr[inde]=(DataGridPrintColumn)chklst.Items[e.Index];
-								index2=inde++;
+								columns[next]=(DataGridPrintColumn)chklst.Items[e.Index];
+								newIndex=next++;
 							}
-							arr[inde]=(DataGridPrintColumn)chklst.Items[i];
+							columns[next]=(DataGridPrintColumn)chklst.Items[i];
 						}
-						inde++;
+						next++;
 					}
-					if(index2==-1)
+					if(newIndex==-1)
 					{
-						arr[inde]=(DataGridPrintColumn)chklst.Items[e.Index];
-						index2=inde;
+						columns[next]=(DataGridPrintColumn)chklst.Items[e.Index];
+						newIndex=next;
 					}
 					//Set Color
-					Color cl=arr[index2].BackColor;
+					Color cl=columns[newIndex].BackColor;
 					// A back colour with R, G and B all zero (black, or Color.Empty) is replaced
 					// by the row back colour before the column is shown.
 					if(cl.R+cl.G+cl.B==0)
-						arr[index2].BackColor=this.m_options.RowBackColor;
+						columns[newIndex].BackColor=this.m_options.RowBackColor;
 					this.dgDesign.SuspendLayout();
 					grdtablestyle.GridColumnStyles.Clear();
-					grdtablestyle.GridColumnStyles.AddRange(arr);
+					grdtablestyle.GridColumnStyles.AddRange(columns);
 					this.dgDesign.ResumeLayout();
 					this.dgDesign.ResetActiveColumn();
 					//for Width  Batch change width by the position
-					SpliteColumnWidth(index2);
+					SpliteColumnWidth(newIndex);
 				}
 					break;
 				case CheckState.Unchecked:
