@@ -1417,17 +1417,17 @@ namespace EVDEFEN.Project.BaseControl
 					break;
 				case CheckState.Unchecked:
 				{
-					int inde=grdtablestyle.GridColumnStyles.IndexOf((DataGridPrintColumn)chklst.Items[e.Index]);
-					if(inde!=-1)
+					int index=grdtablestyle.GridColumnStyles.IndexOf((DataGridPrintColumn)chklst.Items[e.Index]);
+					if(index!=-1)
 					{
-						int width=grdtablestyle.GridColumnStyles[inde].Width;
-						grdtablestyle.GridColumnStyles.RemoveAt(inde);
+						int width=grdtablestyle.GridColumnStyles[index].Width;
+						grdtablestyle.GridColumnStyles.RemoveAt(index);
 						this.dgDesign.ResetActiveColumn();
 						// The removed column's width is spread over the columns from the same
 						// position rightwards. If the last column was removed, it goes to the new
 						// last column. If the only column was removed, the index becomes -1 and
 						// the style is rebuilt instead.
-						SetCursorRightColumnsWidth(inde==grdtablestyle.GridColumnStyles.Count?inde-1:inde);
+						SetCursorRightColumnsWidth(index==grdtablestyle.GridColumnStyles.Count?index-1:index);
 					}
 				}
 					break;
