@@ -98,39 +98,39 @@ namespace EVDEFEN.Project.BaseControl
 		/// example, Bold with Underline gives {Bold, Underline}. ft must not be null.
 		/// </summary>
 		public static System.Drawing.FontStyle[] FontStyles(Font ft) {
-			int num = 0;
-			FontStyle[] fontStyleArray1 = new FontStyle[] {
+			int count = 0;
+			FontStyle[] flags = new FontStyle[] {
                                                               FontStyle.Bold, FontStyle.Italic, FontStyle.Regular, FontStyle.Strikeout, FontStyle.Underline
                                                           };
-			// Matches are packed into the front of the same array. This is safe because num never
+			// Matches are packed into the front of the same array. This is safe because count never
 			// passes the index being read.
-			if ((ft.Style & fontStyleArray1[0]) != 0) {
-				fontStyleArray1[num++] = fontStyleArray1[0];
+			if ((ft.Style & flags[0]) != 0) {
+				flags[count++] = flags[0];
 			}
-			if ((ft.Style & fontStyleArray1[1]) != 0) {
-				fontStyleArray1[num++] = fontStyleArray1[1];
+			if ((ft.Style & flags[1]) != 0) {
+				flags[count++] = flags[1];
 			}
-			if ((ft.Style & fontStyleArray1[2]) != 0) {
-				fontStyleArray1[num++] = fontStyleArray1[2];
+			if ((ft.Style & flags[2]) != 0) {
+				flags[count++] = flags[2];
 			}
-			if ((ft.Style & fontStyleArray1[3]) != 0) {
-				fontStyleArray1[num++] = fontStyleArray1[3];
+			if ((ft.Style & flags[3]) != 0) {
+				flags[count++] = flags[3];
 			}
-			if ((ft.Style & fontStyleArray1[4]) != 0) {
-				fontStyleArray1[num++] = fontStyleArray1[4];
+			if ((ft.Style & flags[4]) != 0) {
+				flags[count++] = flags[4];
 			}
 			// When no listed flag bit is set, the result is a one-item array holding ft.Style
 			// itself, so it is never empty.
-			if (num == 0) {
-				FontStyle[] fontStyleArray2 = new FontStyle[1];
-				fontStyleArray2[0] = ft.Style;
-				return fontStyleArray2;
+			if (count == 0) {
+				FontStyle[] single = new FontStyle[1];
+				single[0] = ft.Style;
+				return single;
 			}
-			FontStyle[] fontStyleArray3 = new FontStyle[num];
-			for (num = 0; num < fontStyleArray3.Length; num++) {
-				fontStyleArray3[num] = fontStyleArray1[num];
+			FontStyle[] styles = new FontStyle[count];
+			for (count = 0; count < styles.Length; count++) {
+				styles[count] = flags[count];
 			}
-			return fontStyleArray3;
+			return styles;
 		}
 
 		public DataGridPrintOption PrintOption {
