@@ -205,18 +205,18 @@ namespace EVDEFEN.BaseControl
 			{
 				// Counts the changed sides so that a single layout pass runs only if at least one
 				// dimension differed.
-				int flag = 0;
+				int changedSides = 0;
 				if (width != value.Width)
 				{
-					flag += 1;
+					changedSides += 1;
 					this.width = value.Width;
 				}
 				if (height != value.Height)
 				{
-					flag += 1;
+					changedSides += 1;
 					this.height = value.Height;
 				}
-				if (flag != 0)
+				if (changedSides != 0)
 				{
 					this.UpdateButtons();
 				}
