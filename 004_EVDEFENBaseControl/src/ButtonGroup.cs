@@ -274,9 +274,9 @@ namespace EVDEFEN.BaseControl
             }
             else if (buttonCount >= (buttons.Length - 1))
             {
-                PopButton[] array = new PopButton[buttonCount + 4];
-                System.Array.Copy(buttons, 0, array, 0, buttonCount);
-                buttons = array;
+                PopButton[] newButtons = new PopButton[buttonCount + 4];
+                System.Array.Copy(buttons, 0, newButtons, 0, buttonCount);
+                buttons = newButtons;
             }
             if (index < buttonCount)
             {
