@@ -131,9 +131,9 @@ namespace EVDEFEN.BaseControl
             }
             else if (groupCount >= groups.Length - 1)
             {
-                ContextGroupBox[] array = new ContextGroupBox[groupCount + 4];
-                System.Array.Copy(groups, 0, array, 0, groupCount);
-                groups = array;
+                ContextGroupBox[] newGroups = new ContextGroupBox[groupCount + 4];
+                System.Array.Copy(groups, 0, newGroups, 0, groupCount);
+                groups = newGroups;
             }
             if (index < groupCount)
             {
