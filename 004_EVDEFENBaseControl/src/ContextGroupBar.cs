@@ -554,8 +554,8 @@ namespace EVDEFEN.BaseControl
 			}
 			public void RemoveAt(int index)
 			{
-				int num = (owner.groups == null) ? 0 : owner.groupCount;
-				if (index < 0 || index >= num)
+				int groupCount = (owner.groups == null) ? 0 : owner.groupCount;
+				if (index < 0 || index >= groupCount)
 				{
 					throw new ArgumentOutOfRangeException("index", "索引超出界限");
 				}
