@@ -633,8 +633,8 @@ namespace EVDEFEN.BaseControl
 			}
 			public void RemoveAt(int index)
 			{
-				int num = (owner.buttons == null) ? 0 : owner.buttonCount;
-				if (index < 0 || index >= num)
+				int buttonCount = (owner.buttons == null) ? 0 : owner.buttonCount;
+				if (index < 0 || index >= buttonCount)
 				{
 					throw new ArgumentOutOfRangeException("index", "索引超出界限");
 				}
