@@ -317,9 +317,9 @@ namespace EVDEFEN.BaseControl
 			{
 				throw new ArgumentNullException("button", "添加的按纽不能为空");
 			}
-			int num = buttonCount;
-			Insert(num, button);
-			return num;
+			int index = buttonCount;
+			Insert(index, button);
+			return index;
 		}
 
 		/// <summary>
