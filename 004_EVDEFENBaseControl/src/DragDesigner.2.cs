@@ -11,7 +11,7 @@ namespace EVDEFEN.BaseControl
         /// </summary>
         private void SetRect()
         {
-            rect = GetRects(new Rectangle(RectSize, RectSize, Width - RectSize * 2, Height - RectSize * 2));
+            m_sizeHandles = GetRects(new Rectangle(RectSize, RectSize, Width - RectSize * 2, Height - RectSize * 2));
         }
 
         /// <summary>

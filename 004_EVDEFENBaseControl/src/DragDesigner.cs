@@ -94,9 +94,9 @@ namespace EVDEFEN.BaseControl
         private DragMode m_dragMode = DragMode.Single;
 
         /// <summary>
-        /// 记录开始设计的矩形区域
+        /// 八个调整大小的方块
         /// </summary>
-        private Rectangle[] rect;
+        private Rectangle[] m_sizeHandles;
 
         /// <summary>
         /// 拖动状态，据此判断拖动是否结束
@@ -953,11 +953,11 @@ namespace EVDEFEN.BaseControl
                         }
                         // Handles exist only after SetRect has run. Until then just the dashed
                         // border is drawn.
-                        if (rect == null) return;
+                        if (m_sizeHandles == null) return;
                         for (int i = 0; i < 8; i++)
                         {
-                            g.FillRectangle(b, rect[i]);
-                            g.DrawRectangle(p, rect[i]);
+                            g.FillRectangle(b, m_sizeHandles[i]);
+                            g.DrawRectangle(p, m_sizeHandles[i]);
                         }
                     }
                 }
@@ -1883,11 +1883,11 @@ namespace EVDEFEN.BaseControl
                     }
                 }
             }
-            else if (rect != null)
+            else if (m_sizeHandles != null)
             {
                 if (m_sizeable)
                 {
-                    if (SetSizeDirection(rect, e))
+                    if (SetSizeDirection(m_sizeHandles, e))
                     {
                         m_mouseState = MouseState.HoverSingle;
                         return;
