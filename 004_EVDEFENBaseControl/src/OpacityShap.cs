@@ -71,25 +71,25 @@ namespace EVDEFEN.BaseControl
 			// The top-left pixel is the background colour. Each run of other colours in a row
 			// becomes a one-pixel-high rectangle: differing pixels at x 5 to 9 in row 3 add
 			// Rectangle(5,3,5,1).
-			Color m = bitmap.GetPixel(0,0);
+			Color backColor = bitmap.GetPixel(0,0);
 
-			int key=0;
+			int runStart=0;
 			for(int i=0;i<bitmap.Height;i++)
 			{
-				key=0;
+				runStart=0;
 				for(int j=0;j<bitmap.Width;j++)
 				{
-					if(bitmap.GetPixel(j,i)!=m)
+					if(bitmap.GetPixel(j,i)!=backColor)
 					{
-						key=j;     
+						runStart=j;     
 						int k = j;
-						k=key;
+						k=runStart;
 						for(;k<bitmap.Width;k++)
 						{
-							if(bitmap.GetPixel(k,i)==m)
+							if(bitmap.GetPixel(k,i)==backColor)
 								break;
 						}
-						gp.AddRectangle(new Rectangle(key,i,k-key,1));
+						gp.AddRectangle(new Rectangle(runStart,i,k-runStart,1));
 						j=k;
 					}
 				}
