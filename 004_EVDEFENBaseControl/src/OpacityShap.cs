@@ -82,8 +82,7 @@ namespace EVDEFEN.BaseControl
 					if(bitmap.GetPixel(j,i)!=backColor)
 					{
 						runStart=j;     
-						int k = j;
-						k=runStart;
+						int k = runStart;
 						for(;k<bitmap.Width;k++)
 						{
 							if(bitmap.GetPixel(k,i)==backColor)
