@@ -1436,7 +1436,7 @@ namespace EVDEFEN.BaseControl
         public TreeNode GetShareStart(TreeNode node1, TreeNode node2, out TreeNode child1,out TreeNode child2)
         {
             //记录节点1、2的深度
-            int m=0,n=0;
+            int depth1=0,depth2=0;
             //共有节点
             TreeNode shareNode=null;
 
@@ -1445,19 +1445,19 @@ namespace EVDEFEN.BaseControl
             while (tmpNode != null)
             {
                 tmpNode = tmpNode.Parent;
-                m++;
+                depth1++;
             }
             //计算节点2的深度
             tmpNode = node2;
             while (tmpNode != null)
             {
                 tmpNode = tmpNode.Parent;
-                n++;
+                depth2++;
             }
 
             //由于两个节点都是最后一级的节点，如果深度相同则肯定只有一个共节的共有节点
             //此共有节点就是两个节点的父节点
-            if (m == n)
+            if (depth1 == depth2)
             {
                 child1 = node1;
                 child2 = node2;
@@ -1469,53 +1469,53 @@ namespace EVDEFEN.BaseControl
                 TreeNode child2Node = null;
 
 
-                TreeNode tmpChild1=null,tmpChild2=null;
+                TreeNode ancestor=null,tmpChild2=null;
 
 
                 //先固定先深度小的节点，以此节点为标准赋值给下一个节点
-                TreeNode larger = m > n ? node1 : node2;
-                TreeNode lower = m > n ? node2 : node1;
+                TreeNode deeper = depth1 > depth2 ? node1 : node2;
+                TreeNode shallower = depth1 > depth2 ? node2 : node1;
 
                 //赋初始值
-                tmpChild2 = lower;
-                child2Node = larger;
+                tmpChild2 = shallower;
+                child2Node = deeper;
 
                 //循环比较，直到找到的位置
-                while (shareNode == null && lower != null)
+                while (shareNode == null && shallower != null)
                 {
-                    tmpChild1 = larger;
+                    ancestor = deeper;
                     //找到相同节点
-                    if (tmpChild1 == lower)
+                    if (ancestor == shallower)
                     {
-                        shareNode = lower;
+                        shareNode = shallower;
                         break;
                     }
                     else
                     {
                         //如果不是则往上查找父节点
-                        while (tmpChild1.Parent != null)
+                        while (ancestor.Parent != null)
                         {
                             // Tracks the node just below the match on the deeper path, returned as
                             // that side's branch under the shared node.
-                            child2Node = tmpChild1;
-                            tmpChild1 = tmpChild1.Parent;
+                            child2Node = ancestor;
+                            ancestor = ancestor.Parent;
                             //找到最近父节点
-                            if (tmpChild1 == lower)
+                            if (ancestor == shallower)
                             {
-                                shareNode = lower;
+                                shareNode = shallower;
                                 break;
                             }
                         }
                         if(shareNode==null){
-                        tmpChild2 = lower;
-                        lower = lower.Parent; 
+                        tmpChild2 = shallower;
+                        shallower = shallower.Parent; 
                         }
                     }
                 }
                 //记录第一次获得的第深度较小节点到根节点的路线最后的位置节点
-                child1 = m > n ? child2Node : tmpChild2;
+                child1 = depth1 > depth2 ? child2Node : tmpChild2;
                 //记录第一次获得的第深度较大节点到根节点的路线最后的位置节点
-                child2 = m > n ? tmpChild2 : child2Node;
+                child2 = depth1 > depth2 ? tmpChild2 : child2Node;
             }
             return shareNode;
         }
@@ -1528,7 +1528,7 @@ namespace EVDEFEN.BaseControl
         public TreeNode GetShareStart(TreeNode node1, TreeNode node2)
         {
             //记录节点1、2的深度
-            int m = 0, n = 0;
+            int depth1 = 0, depth2 = 0;
             //共有节点
             TreeNode shareNode = null;
 
@@ -1537,57 +1537,57 @@ namespace EVDEFEN.BaseControl
             while (tmpNode != null)
             {
                 tmpNode = tmpNode.Parent;
-                m++;
+                depth1++;
             }
             //计算节点2的深度
             tmpNode = node2;
             while (tmpNode != null)
             {
                 tmpNode = tmpNode.Parent;
-                n++;
+                depth2++;
             }
 
             //由于两个节点都是最后一级的节点，如果深度相同则肯定只有一个共节的共有节点
             //此共有节点就是两个节点的父节点
-            if (m == n)
+            if (depth1 == depth2)
             {
                 return node1.Parent;
             }
             else
             {
-                TreeNode tmpChild1= null;
+                TreeNode ancestor= null;
 
 
                 //先固定先深度小的节点，以此节点为标准赋值给下一个节点
-                TreeNode larger = m > n ? node1 : node2;
-                TreeNode lower = m > n ? node2 : node1;
+                TreeNode deeper = depth1 > depth2 ? node1 : node2;
+                TreeNode shallower = depth1 > depth2 ? node2 : node1;
 
                 //循环比较，直到找到的位置
-                while (shareNode == null && lower != null)
+                while (shareNode == null && shallower != null)
                 {
-                    tmpChild1 = larger;
+                    ancestor = deeper;
                     //找到相同节点
-                    if (tmpChild1 == lower)
+                    if (ancestor == shallower)
                     {
-                        shareNode = lower;
+                        shareNode = shallower;
                         break;
                     }
                     else
                     {
                         //如果不是则往上查找父节点
-                        while (tmpChild1.Parent != null)
+                        while (ancestor.Parent != null)
                         {
-                            tmpChild1 = tmpChild1.Parent;
+                            ancestor = ancestor.Parent;
                             //找到最近父节点
-                            if (tmpChild1 == lower)
+                            if (ancestor == shallower)
                             {
-                                shareNode = lower;
+                                shareNode = shallower;
                                 break;
                             }
                         }
                         if (shareNode == null)
                         {
-                            lower = lower.Parent;
+                            shallower = shallower.Parent;
                         }
                     }
                 }
