@@ -680,8 +680,8 @@ namespace EVDEFEN.Project.BaseControl
 			{
 				// Both e.ID and EditTable must unbox to int, or the cast throws. Only
 				// notifications for this control's own table update the grid.
-				int t = (int)e.ID;
-				if (t == (int)this.EditTable)
+				int tableID = (int)e.ID;
+				if (tableID == (int)this.EditTable)
 				{
 					// Deleted keys are removed first, then the changed rows are appended.
 					this.DataGrid.Remove(e.Deleted);
