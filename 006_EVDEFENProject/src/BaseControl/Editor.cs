@@ -2393,7 +2393,7 @@ namespace EVDEFEN.Project.BaseControl
 			}
 
 
-			object obj = null ;
+			object dataString = null ;
 			DataTable dtbl = null ;
 			DBSchema dbSchema = null ;
 			DataStringObject dataObj = null ;
@@ -2402,10 +2402,10 @@ namespace EVDEFEN.Project.BaseControl
 			{
 
 				dbSchema = new DBSchemaClass();
-				obj = curTreeBox.DataStr ;
+				dataString = curTreeBox.DataStr ;
 				dtbl = dbSchema.GetData(
 					ref EVDEFEN.Data.CDataTable.NewObj.Table,
-					ref obj) as DataTable;
+					ref dataString) as DataTable;
 				if( dtbl.Columns.Count == 2)
 				{
 					dataObj = curTreeBox.DataStr as DataStringObject;
@@ -2420,7 +2420,7 @@ namespace EVDEFEN.Project.BaseControl
 			}
 			finally
 			{
-				obj = null ;
+				dataString = null ;
 				dataObj = null ;
 				dbSchema = null ;
 				if( dtbl != null )
