@@ -824,7 +824,7 @@ namespace EVDEFEN.Project.Forms
 		{			
 			// Read once here; changing EnableDataNavigate after the toolbar is built does not add
 			// or remove the navigation buttons.
-			bool b = this.sheet.EnableDataNavigate;
+			bool navigate = this.sheet.EnableDataNavigate;
 			ToolBarButton tbSave = new ToolBarButton( "保存" );
 			tbSave.Tag = "SAVE";
 			ToolBarButton tbNew = new ToolBarButton( "添加" );
@@ -840,7 +840,7 @@ namespace EVDEFEN.Project.Forms
 			ToolBarButton tbNextRow = null;
 			ToolBarButton tbLastRow = null;
 			ToolBarButton tbResep2 = null;
-			if ( b )
+			if ( navigate )
 			{
 				tbFirstRow = new ToolBarButton( "最前" );
 				tbFirstRow.Tag = "FIRSTROW";
@@ -863,7 +863,7 @@ namespace EVDEFEN.Project.Forms
 			tbResep6.Style = ToolBarButtonStyle.Separator;
 			ToolBarButton tbCancel = new ToolBarButton( "退出" );
 			tbCancel.Tag = "CANCEL";			
-			bar.Buttons.AddRange( b ?
+			bar.Buttons.AddRange( navigate ?
 				new ToolBarButton[]{
 									   tbSave , tbNew , tbResep0 , tbDelete , tbResep1 ,
 									   tbFirstRow , tbPreRow , tbNextRow , tbLastRow , tbResep2 ,
