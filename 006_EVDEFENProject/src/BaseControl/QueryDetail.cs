@@ -421,14 +421,14 @@ namespace EVDEFEN.Project.BaseControl
         /// <returns></returns>
         protected int MeasureWidth(string strText)
         {
-            int size1 = 0;
+            int width = 0;
             using (System.Drawing.Graphics g = this.CreateGraphics())
             {
                 // A trailing character is measured too, which widens the result slightly so the
                 // caption text is not clipped.
-                size1 = g.MeasureString(strText + "1", sheetData.CaptionFont).ToSize().Width;
+                width = g.MeasureString(strText + "1", sheetData.CaptionFont).ToSize().Width;
             }
-            return size1;
+            return width;
         }
         /// <summary>
         /// 按条件查询数据
