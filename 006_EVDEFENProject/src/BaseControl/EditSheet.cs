@@ -2352,20 +2352,20 @@ namespace EVDEFEN.Project.BaseControl
 
         internal void OutPutDataOperateExcetion(Exception ex)
         {
-            int index = 0;
-            int index2 = 0;
+            int open = 0;
+            int close = 0;
 			
             string fieldName = "";
             string message = CErr.Message(ex);
 
-            index = message.IndexOf("{");
-            if (index > 0)
+            open = message.IndexOf("{");
+            if (open > 0)
             {
-                index2 = message.IndexOf("}", index);
+                close = message.IndexOf("}", open);
 
-                if (index2 > 0)
+                if (close > 0)
                 {
-                    fieldName = message.Substring(index + 1, index2 - index - 1);
+                    fieldName = message.Substring(open + 1, close - open - 1);
                     BottomBorderRoot checkBox = this[fieldName];
                     message = message.Replace("{" + fieldName + "}", Lab[checkBox.ID].Text + "[" + checkBox.Text + "]");
                 }
