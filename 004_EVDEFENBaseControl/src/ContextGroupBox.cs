@@ -35,7 +35,7 @@ namespace EVDEFEN.BaseControl
 		private bool m_freezeClose = true;
 		private Control mGroupOwner;
 
-		private int m_dispalyHeight = 0;
+		private int m_displayHeight = 0;
 		private int m_displayWidth	= 0;
 
 		public event EventHandler Popup 
@@ -90,8 +90,8 @@ namespace EVDEFEN.BaseControl
 		[Browsable(false)]
 		public int DisplayHeight
 		{
-			get{return m_dispalyHeight;}
-			set{m_dispalyHeight=value;}
+			get{return m_displayHeight;}
+			set{m_displayHeight=value;}
 		}
 
 		[Browsable(false)]
@@ -370,7 +370,7 @@ namespace EVDEFEN.BaseControl
 			// A zero DisplayWidth or DisplayHeight means the panel size plus four 3D border
 			// widths.
 			int w = m_displayWidth==0?Width+SystemInformation.Border3DSize.Width*4:m_displayWidth;
-			int h = m_dispalyHeight==0?Height+SystemInformation.Border3DSize.Width*4:m_dispalyHeight;
+			int h = m_displayHeight==0?Height+SystemInformation.Border3DSize.Width*4:m_displayHeight;
 			// m_location is already in screen coordinates when set manually, and parent-relative
 			// otherwise.
 			Point p = m_manualPopLocation?m_location:mGroupOwner.Parent.PointToScreen(m_location);
