@@ -68,17 +68,17 @@ namespace TSchema
 			{
 				if (IsMissing(item)) continue;
 				if (item is string) { And((string)item); continue; }
-				object[] c = item as object[];
-				if (c == null || c.Length < 4) throw new Exception("条件项格式错误");
-				string field = Convert.ToString(c[0]);
+				object[] condition = item as object[];
+				if (condition == null || condition.Length < 4) throw new Exception("条件项格式错误");
+				string field = Convert.ToString(condition[0]);
 				ColumnDef col = def.Columns.Count > 0 ? def.NeedColumn(field) : null;
 				string f = (alias != "" ? alias + "." : "") + Store.Quote(col != null ? col.Code : field);
-				string type = Convert.ToString(c[1]).ToLowerInvariant();
-				string op = Convert.ToString(c[2]).Trim().ToLowerInvariant();
+				string type = Convert.ToString(condition[1]).ToLowerInvariant();
+				string op = Convert.ToString(condition[2]).Trim().ToLowerInvariant();
 				if (op == "-")
 				{
-					string from = c.Length > 3 ? Convert.ToString(c[3]) : "";
-					string to = c.Length > 4 ? Convert.ToString(c[4]) : "";
+					string from = condition.Length > 3 ? Convert.ToString(condition[3]) : "";
+					string to = condition.Length > 4 ? Convert.ToString(condition[4]) : "";
 					if (from != "") And(f + " >= " + Bind(Value(type, from)));
 					if (to != "")
 					{
@@ -88,7 +88,7 @@ namespace TSchema
 					}
 					continue;
 				}
-				And(Compare(f, op, type, c[3]));
+				And(Compare(f, op, type, condition[3]));
 			}
 		}
 
@@ -147,42 +147,42 @@ namespace TSchema
 			{
 				if (IsMissing(item)) continue;
 				if (item is string) { And((string)item); continue; }
-				object[] c = (object[])item;
-				if (c.Length == 4)
+				object[] condition = (object[])item;
+				if (condition.Length == 4)
 				{
-					ColumnDef col = main.NeedColumn(Convert.ToString(c[0]));
-					DataDef o = schema.Resolve(c[2]);
+					ColumnDef col = main.NeedColumn(Convert.ToString(condition[0]));
+					DataDef otherDef = schema.Resolve(condition[2]);
 					SqlText sub = new SqlText(Params);
-					sub.AndConditions(o, c[3]);
-					string key = o.Key != "" ? o.Key : col.Code;
-					And("t." + Store.Quote(col.Code) + " " + SubOp(c[1]) + " (SELECT t." + Store.Quote(key) + " FROM " + o.Source + " AS t" + (sub.Where != "" ? " WHERE " + sub.Where : "") + ")");
+					sub.AndConditions(otherDef, condition[3]);
+					string key = otherDef.Key != "" ? otherDef.Key : col.Code;
+					And("t." + Store.Quote(col.Code) + " " + SubOp(condition[1]) + " (SELECT t." + Store.Quote(key) + " FROM " + otherDef.Source + " AS t" + (sub.Where != "" ? " WHERE " + sub.Where : "") + ")");
 				}
-				else if (c.Length == 5)
+				else if (condition.Length == 5)
 				{
-					string op1 = SubOp(c[0]);
-					string op2 = Convert.ToString(c[2]).Trim().ToLowerInvariant();
-					DataDef link = ResolveOrNull(schema, c[1]);
+					string op1 = SubOp(condition[0]);
+					string op2 = Convert.ToString(condition[2]).Trim().ToLowerInvariant();
+					DataDef link = ResolveOrNull(schema, condition[1]);
 					if (link != null && link != main)
 					{
 						// 连接表 L：main.key op1 (SELECT L.c1 FROM L WHERE L.c2 op2 值)
 						FkDef toMain = link.Fks.Find(k => ResolveOrNull(schema, k.Parent) == main);
 						if (toMain == null) throw new Exception("连接表" + link.Name + "没有指向" + main.Name + "的外键");
-						string c2 = link.Column(Convert.ToString(c[3]))?.Code;
+						string c2 = link.Column(Convert.ToString(condition[3]))?.Code;
 						if (c2 == null)
 						{
-							DataDef next = schema.Resolve(c[3]);
+							DataDef next = schema.Resolve(condition[3]);
 							FkDef toNext = link.Fks.Find(k => ResolveOrNull(schema, k.Parent) == next);
 							if (toNext == null) throw new Exception("连接表" + link.Name + "没有指向" + next.Name + "的外键");
 							c2 = toNext.Column;
 						}
-						And("t." + Store.Quote(main.Key) + " " + op1 + " (SELECT l." + Store.Quote(toMain.Column) + " FROM " + link.Source + " AS l WHERE " + Compare("l." + Store.Quote(c2), op2, link.NeedColumn(c2).Type, c[4]) + ")");
+						And("t." + Store.Quote(main.Key) + " " + op1 + " (SELECT l." + Store.Quote(toMain.Column) + " FROM " + link.Source + " AS l WHERE " + Compare("l." + Store.Quote(c2), op2, link.NeedColumn(c2).Type, condition[4]) + ")");
 					}
 					else
 					{
 						// A、B 为本对象的列：main.A op1 (SELECT A FROM main WHERE B op2 值)
-						ColumnDef a = main.NeedColumn(Convert.ToString(c[1]));
-						ColumnDef b = main.NeedColumn(Convert.ToString(c[3]));
-						And("t." + Store.Quote(a.Code) + " " + op1 + " (SELECT s." + Store.Quote(a.Code) + " FROM " + main.Source + " AS s WHERE " + Compare("s." + Store.Quote(b.Code), op2, b.Type, c[4]) + ")");
+						ColumnDef a = main.NeedColumn(Convert.ToString(condition[1]));
+						ColumnDef b = main.NeedColumn(Convert.ToString(condition[3]));
+						And("t." + Store.Quote(a.Code) + " " + op1 + " (SELECT s." + Store.Quote(a.Code) + " FROM " + main.Source + " AS s WHERE " + Compare("s." + Store.Quote(b.Code), op2, b.Type, condition[4]) + ")");
 					}
 				}
 				else
