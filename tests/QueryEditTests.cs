@@ -263,7 +263,7 @@ namespace EVDEFEN.Tests
                 string asked = "";
                 Answer(DialogResult.No, t => asked += t);
                 grid.Focus();
-                System.Windows.Forms.Message key = System.Windows.Forms.Message.Create(grid.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
+                System.Windows.Forms.Message key = System.Windows.Forms.Message.Create(grid.Handle, (int)Msgs.WM_KEYDOWN, (IntPtr)Keys.Delete, IntPtr.Zero);
                 grid.PreProcessMessage(ref key);
                 Assert.Equal(3, grid.Table.Rows.Count);
                 Answer(DialogResult.Yes, t => asked += t);
