@@ -29,7 +29,7 @@ namespace TSchema
 		/// </summary>
 		public bool IsLong
 		{
-			get { return KeyKind == 6 || Type == "image" || Type == "varbinary" || Type == "binary"; }
+			get { return KeyKind == TSchema.KeyKind.KK_LONGDATA || Type == "image" || Type == "varbinary" || Type == "binary"; }
 		}
 
 		public Type ClrType
