@@ -127,7 +127,7 @@ namespace EVDEFEN.BaseControl
         /// <summary>
         /// 选择区域大小
         /// </summary>
-        private int SelDragDirect = -1;
+        private int SelDragDirect = (int)SizeDirection.None;
 
         /// <summary>
         /// 锁定X轴
@@ -324,11 +324,11 @@ namespace EVDEFEN.BaseControl
                 {
                     if (!m_selectRangeable)
                     {
-                        SelDragDirect = -1;
+                        SelDragDirect = (int)SizeDirection.None;
                     }
                     else if (MouseState.HoverRange != m_mouseState)
                     {
-                        SelDragDirect = -1;
+                        SelDragDirect = (int)SizeDirection.None;
                     }
 
                     Point p = PointToClient(Control.MousePosition);
@@ -839,7 +839,7 @@ namespace EVDEFEN.BaseControl
                 // A hover on a group handle or ring (SelDragDirect -1 set by the ring test) or on
                 // a single handle keeps Single mode. Any other press while range selection is on
                 // starts a rubber-band drag.
-                if (m_mouseState == MouseState.HoverRange && SelDragDirect != -1 || m_mouseState == MouseState.HoverSingle)
+                if (m_mouseState == MouseState.HoverRange && SelDragDirect != (int)SizeDirection.None || m_mouseState == MouseState.HoverSingle)
                 {
                     mode = 0;
                 }
@@ -995,7 +995,7 @@ namespace EVDEFEN.BaseControl
             {
                 // A value of -1 means the group is moved. Values 0 to 7 resize every selected
                 // control by the same delta, in the handle order of SetSizeDirection.
-                case -1:
+                case (int)SizeDirection.None:
                     Region = null;
                     for (int i = 0; i < ctrls.Length; i++)
                     {
@@ -1412,7 +1412,7 @@ namespace EVDEFEN.BaseControl
         /// <returns></returns>
         private bool SetSizeDirection(Rectangle[] rects, MouseEventArgs e)
         {
-            SelDragDirect = -1;
+            SelDragDirect = (int)SizeDirection.None;
             // The first handle that contains the point wins. The index written matches the
             // SizeDirection value and sets the resize cursor.
             if (rects[0].Contains(e.X, e.Y))
@@ -1722,7 +1722,7 @@ namespace EVDEFEN.BaseControl
                                     // Outside the eight handles the ring means a group move, so
                                     // SelDragDirect is -1.
                                     Cursor = Cursors.SizeAll;
-                                    SelDragDirect = -1;
+                                    SelDragDirect = (int)SizeDirection.None;
                                 }
                                 break;
                             }
@@ -1817,7 +1817,7 @@ namespace EVDEFEN.BaseControl
 
                     switch (SelDragDirect)
                     {
-                        case -1://move
+                        case (int)SizeDirection.None://move
                             //更改双坐标轴锁定
                             //处于拖放状态时，MouseMove导致的Dock不为None时发生错误
                             if (mBindControl == null || mBindControl.Dock != DockStyle.None)
