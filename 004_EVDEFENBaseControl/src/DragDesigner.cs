@@ -1026,7 +1026,7 @@ namespace EVDEFEN.BaseControl
                     m_endPoint.Offset(x, y);
                     DrawSelectedControls();
                     break;
-                case 0://left top
+                case (int)SizeDirection.Left_Top://left top
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Left += x;
@@ -1035,14 +1035,14 @@ namespace EVDEFEN.BaseControl
                         ctrls[i].Height -= y;
                     }
                     break;
-                case 1://top
+                case (int)SizeDirection.Top://top
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Top += y;
                         ctrls[i].Height -= y;
                     }
                     break;
-                case 2://right top
+                case (int)SizeDirection.Right_Top://right top
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Width += x;
@@ -1050,20 +1050,20 @@ namespace EVDEFEN.BaseControl
                         ctrls[i].Height -= y;
                     }
                     break;
-                case 3://left
+                case (int)SizeDirection.Left://left
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Left += x;
                         ctrls[i].Width -= x;
                     }
                     break;
-                case 4://right
+                case (int)SizeDirection.Right://right
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Width += x;
                     }
                     break;
-                case 5://left bottom
+                case (int)SizeDirection.Left_Bottom://left bottom
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Left += x;
@@ -1071,13 +1071,13 @@ namespace EVDEFEN.BaseControl
                         ctrls[i].Height += y;
                     }
                     break;
-                case 6://bottom
+                case (int)SizeDirection.Bottom://bottom
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Height += y;
                     }
                     break;
-                case 7://right bottom
+                case (int)SizeDirection.Right_Bottom://right bottom
                     for (int i = 0; i < ctrls.Length; i++)
                     {
                         ctrls[i].Width += x;
@@ -1846,31 +1846,31 @@ namespace EVDEFEN.BaseControl
                             break;
                         // Cases 0 to 7 follow the handle order in SetSizeDirection: corners and
                         // edges from top-left to bottom-right.
-                        case 0:
+                        case (int)SizeDirection.Left_Top:
                             ChangeLeft(e.X);
                             ChangeTop(e.Y);
                             break;
-                        case 1:
+                        case (int)SizeDirection.Top:
                             ChangeTop(e.Y);
                             break;
-                        case 2:
+                        case (int)SizeDirection.Right_Top:
                             ChangeWidth(e.X);
                             ChangeTop(e.Y);
                             break;
-                        case 3:
+                        case (int)SizeDirection.Left:
                             ChangeLeft(e.X);
                             break;
-                        case 4:
+                        case (int)SizeDirection.Right:
                             ChangeWidth(e.X);
                             break;
-                        case 5:
+                        case (int)SizeDirection.Left_Bottom:
                             ChangeLeft(e.X);
                             ChangeHeight(e.Y);
                             break;
-                        case 6:
+                        case (int)SizeDirection.Bottom:
                             ChangeHeight(e.Y);
                             break;
-                        case 7:
+                        case (int)SizeDirection.Right_Bottom:
                             ChangeWidth(e.X);
                             ChangeHeight(e.Y);
                             break;
