@@ -439,10 +439,10 @@ namespace EVDEFEN.BaseControl
 
                     // This uses the same 6-pixel margin as SetThisSize. Rectangle.Empty is
                     // ignored, so an empty value leaves position and size unchanged.
-                    Left = value.Left - 6;
-                    Top = value.Top - 6;
-                    Width = value.Width + 12;
-                    Height = value.Height + 12;
+                    Left = value.Left - RectSize;
+                    Top = value.Top - RectSize;
+                    Width = value.Width + RectSize * 2;
+                    Height = value.Height + RectSize * 2;
                 }
             }
         }
@@ -540,8 +540,8 @@ namespace EVDEFEN.BaseControl
                 {
                     // The designer's location plus the 6-pixel margin gives the bound control's
                     // location.
-                    int x = Left + 6;
-                    int y = Top + 6;
+                    int x = Left + RectSize;
+                    int y = Top + RectSize;
 
                     if (x != mBindControl.Left || y != mBindControl.Top)
                     {
@@ -803,8 +803,8 @@ namespace EVDEFEN.BaseControl
             if (Parent != null && mBindControl != null)
             {
                 mBindControl.Parent = Parent;
-                mBindControl.Top = Top + 6;
-                mBindControl.Left = Left + 6;
+                mBindControl.Top = Top + RectSize;
+                mBindControl.Left = Left + RectSize;
                 mBindControl = null;
             }
 
@@ -1291,7 +1291,7 @@ namespace EVDEFEN.BaseControl
                 Rectangle wall = Rectangle.Empty;
                 wall = this.ClientRectangle;
                 // The rubber band is kept inside the 6-pixel border of the designer.
-                wall.Inflate(-6, -6);
+                wall.Inflate(-RectSize, -RectSize);
                 // The previous frame is clipped exactly as it was when drawn, so redrawing it here
                 // erases it before the new one is drawn.
                 recentRange.Intersect(wall);
@@ -1326,7 +1326,7 @@ namespace EVDEFEN.BaseControl
             // rectangle is drawn instead of the range.
             Rectangle r = m_endPoint.Equals(Point.Empty) ? Rectangle.Empty : SelectedRange;
             Rectangle wall = this.ClientRectangle;
-            wall.Inflate(-6, -6);
+            wall.Inflate(-RectSize, -RectSize);
             r.Intersect(wall);
 
             // This repeats the last dashed frame drawn by DrawSelectedRange, which erases it when
@@ -1357,8 +1357,8 @@ namespace EVDEFEN.BaseControl
             // side. Example: a 92x32 designer sizes the control to 80x20.
             if (mBindControl != null)
             {
-                mBindControl.Width = Width - 12;
-                mBindControl.Height = Height - 12;
+                mBindControl.Width = Width - RectSize * 2;
+                mBindControl.Height = Height - RectSize * 2;
 
                 Invalidate();
             }
@@ -1372,7 +1372,7 @@ namespace EVDEFEN.BaseControl
             // Only the 6-pixel border of the designer is hit-testable. The inner rectangle is cut
             // out of the region, so clicks there reach the bound control underneath. Example: a
             // 92x32 designer keeps only the band outside (6,6,80,20).
-            Region r = new Region(new Rectangle(6, 6, Width - 12, Height - 12));
+            Region r = new Region(new Rectangle(RectSize, RectSize, Width - RectSize * 2, Height - RectSize * 2));
             Region mask = new Region(DisplayRectangle);
             mask.Exclude(r);
             Region = mask;
@@ -1386,10 +1386,10 @@ namespace EVDEFEN.BaseControl
         {
             // This keeps the 6-pixel frame on every side. Example: a control at (100,50) sized
             // 80x20 puts the designer at (94,44) sized 92x32.
-            Top = ctrl.Top - 6;
-            Left = ctrl.Left - 6;
-            Width = ctrl.Width + 12;
-            Height = ctrl.Height + 12;
+            Top = ctrl.Top - RectSize;
+            Left = ctrl.Left - RectSize;
+            Width = ctrl.Width + RectSize * 2;
+            Height = ctrl.Height + RectSize * 2;
         }
 
         /// <summary>
