@@ -1013,8 +1013,8 @@ namespace EVDEFEN.Project.BaseControl
 					//设置印章
 					if( m_stampLabel != null )
 					{
-						m_stampLabel.CreateManBox.Text = ((TEnvironment._Param)Current.Param).UserName  ;
-						m_stampLabel.CreateManBox.Value = ((TEnvironment._Param)Current.Param).UserID ;
+						m_stampLabel.CreateManBox.Text = Current.Param.UserName  ;
+						m_stampLabel.CreateManBox.Value = Current.Param.UserID ;
 						m_stampLabel.CreateDateBox.Text = DateTime.Now.GetDateTimeFormats()[4] ;
 						m_stampLabel.CreateDateBox.Value = DateTime.Now.ToString() ;
 						m_stampLabel.Refresh() ;
@@ -1279,16 +1279,16 @@ namespace EVDEFEN.Project.BaseControl
 				bool hasModifyMan = true ;
 
 				if( m_stampLabel.CreateManBox.Value.Trim() == "" || 
-					m_stampLabel.CreateManBox.Value.Trim() == ((TEnvironment._Param)Current.Param).UserID  )
+					m_stampLabel.CreateManBox.Value.Trim() == Current.Param.UserID  )
 				{
 					hasCreateMan = false ;
-					m_stampLabel.CreateManBox.Text = ((TEnvironment._Param)Current.Param).UserName ;
+					m_stampLabel.CreateManBox.Text = Current.Param.UserName ;
 
 				}
-				if( m_stampLabel.ModifyManBox.Value.Trim() == ((TEnvironment._Param)Current.Param).UserID )
+				if( m_stampLabel.ModifyManBox.Value.Trim() == Current.Param.UserID )
 				{
 					hasModifyMan = false ;
-					m_stampLabel.ModifyManBox.Text = ((TEnvironment._Param)Current.Param).UserName ;
+					m_stampLabel.ModifyManBox.Text = Current.Param.UserName ;
 				}
 
 				if( m_stampLabel.ModifyManBox.Value.Trim() == "" )
@@ -1929,8 +1929,8 @@ namespace EVDEFEN.Project.BaseControl
 				case -1: //创建人印章
 					dataControl = new BottomBorderTextBox() ;
 					dataControl.ValueTextDiff = true ; 
-					dataControl.Text = ((TEnvironment._Param)Current.Param).UserName ;
-					dataControl.Value = ((TEnvironment._Param)Current.Param).UserID ;
+					dataControl.Text = Current.Param.UserName ;
+					dataControl.Value = Current.Param.UserID ;
 					this.SheetStamp.CreateManBox = dataControl ;
 					break ;
 				case -2: //创建日期印章
@@ -1959,9 +1959,9 @@ namespace EVDEFEN.Project.BaseControl
 				{
 					dataControl = new BottomBorderTextBox() ;
 					dataControl.ValueTextDiff = true ; 
-					dataControl.Text = ((TEnvironment._Param)Current.Param).UserName ;
-					dataControl.Value = ((TEnvironment._Param)Current.Param).UserID ;
-					dataControl.KeptValue = ((TEnvironment._Param)Current.Param).UserID ;
+					dataControl.Text = Current.Param.UserName ;
+					dataControl.Value = Current.Param.UserID ;
+					dataControl.KeptValue = Current.Param.UserID ;
 					dataControl.Enabled = false ;
 					break ;
 				}
@@ -2489,8 +2489,8 @@ namespace EVDEFEN.Project.BaseControl
 					modifyManText = this.m_stampLabel.ModifyManBox.Text ;
 					modifyDateText = this.m_stampLabel.ModifyDateBox.Value ;
 
-					this.m_stampLabel.ModifyManBox.Text = ((TEnvironment._Param)Current.Param).UserName ;
-					this.m_stampLabel.ModifyManBox.Value = ((TEnvironment._Param)Current.Param).UserID ;
+					this.m_stampLabel.ModifyManBox.Text = Current.Param.UserName ;
+					this.m_stampLabel.ModifyManBox.Value = Current.Param.UserID ;
 					this.m_stampLabel.ModifyDateBox.Value = DateTime.Now.ToString() ;
 
 					this.m_stampLabel.ModifyDateBox.Text = DateTime.Now.ToString() ;
