@@ -181,9 +181,9 @@ namespace EVDEFEN.Project.BaseControl
 				tbbAppend.Tag="ADD";
 				tbbAppend.Text = "添加";
 				tbbModify.Tag="EDIT";
-				tbbModify.Text =(string) "修改";
+				tbbModify.Text = "修改";
 				tbbDelete.Tag="DELETE";
-				tbbDelete.Text =(string) "删除";
+				tbbDelete.Text = "删除";
 				//操作状态栏
 				associateToolBar.Buttons.AddRange(
 					new System.Windows.Forms.ToolBarButton[] 
