@@ -305,7 +305,7 @@ namespace EVDEFEN.Project.BaseControl
 				}
 				string sqlCondition = "";
 				object inputParams = editQuery.CollectCondition(ref sqlCondition);
-				object viewTable = (m_queryViewEnum == null || m_queryViewEnum.Equals("") || m_queryViewEnum.Equals((object)0))  ? m_editTable : m_queryViewEnum;
+				object viewTable = (m_queryViewEnum == null || m_queryViewEnum.Equals("") || m_queryViewEnum.Equals(0))  ? m_editTable : m_queryViewEnum;
 				sheetDg.DataSource = EVDEFEN.Data.DataGet.Load(viewTable, inputParams, sqlCondition);
 
 				// 设置Grid样式
@@ -602,7 +602,7 @@ namespace EVDEFEN.Project.BaseControl
 					}
 					// A null, empty-string or zero QueryViewEnum falls back to EditTable, so only
 					// a real view value replaces the table being queried.
-					object viewTable = (m_queryViewEnum == null || m_queryViewEnum.Equals("") || m_queryViewEnum.Equals((object)0))  ? m_editTable : m_queryViewEnum;
+					object viewTable = (m_queryViewEnum == null || m_queryViewEnum.Equals("") || m_queryViewEnum.Equals(0))  ? m_editTable : m_queryViewEnum;
 					sheetDg.DataSource = EVDEFEN.Data.DataGet.Load(viewTable, inputParams, sqlWhere);
 
 					sheetDg.SetDataGridStyle();
