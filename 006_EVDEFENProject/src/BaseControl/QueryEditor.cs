@@ -216,7 +216,7 @@ namespace EVDEFEN.Project.BaseControl
       object[] retValue = new object[this.dataControls.Length];
       for( int i = iStart ; i <= iEnd ; i++ )
       {
-        DataLabel label = (DataLabel)this.Lab[i];
+        DataLabel label = this.Lab[i];
         EVDEFEN.BaseControl.BottomBorderRoot ctl = this.dataControls[i];
         EVDEFEN.BaseControl.BottomBorderRoot cs = (EVDEFEN.BaseControl.BottomBorderRoot)this.m_symBox[i];
         // 收集校验数据
