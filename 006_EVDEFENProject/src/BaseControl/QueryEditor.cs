@@ -218,7 +218,7 @@ namespace EVDEFEN.Project.BaseControl
       {
         DataLabel label = this.Lab[i];
         EVDEFEN.BaseControl.BottomBorderRoot ctl = this.dataControls[i];
-        EVDEFEN.BaseControl.BottomBorderRoot cs = (EVDEFEN.BaseControl.BottomBorderRoot)this.m_symBox[i];
+        EVDEFEN.BaseControl.BottomBorderRoot cs = this.m_symBox[i];
         // 收集校验数据
         if( ctl.IsCheckPoint && ctl.Value.Trim() != "" )
         {
@@ -307,7 +307,7 @@ namespace EVDEFEN.Project.BaseControl
       object[] retValue = new object[1];
       DataLabel label = Lab[itemIndex];
       EVDEFEN.BaseControl.BottomBorderRoot ctl = this.dataControls[itemIndex];
-      EVDEFEN.BaseControl.BottomBorderRoot cs = (EVDEFEN.BaseControl.BottomBorderRoot)this.m_symBox[itemIndex];
+      EVDEFEN.BaseControl.BottomBorderRoot cs = this.m_symBox[itemIndex];
       // 排除主键项
       if( ctl.KeyKind == 1 && label.RowIndex <= 0 )
       {
@@ -536,7 +536,7 @@ namespace EVDEFEN.Project.BaseControl
           {
             this.m_symBox[index] = new BottomBorderComboBox();
             this.m_symBox[index].BodyBorderStyle = BodyBorderStyle.RadioButton;
-            this.FillSelectSymbol( (EVDEFEN.BaseControl.BottomBorderComboBox)m_symBox[index] );
+            this.FillSelectSymbol( m_symBox[index] );
             break;
           }
           default:
@@ -555,14 +555,14 @@ namespace EVDEFEN.Project.BaseControl
               {
                 this.m_symBox[index] = new BottomBorderComboBox();
                 this.m_symBox[index].BodyBorderStyle = BodyBorderStyle.RadioButton;
-                this.FillNumberSymbol( (EVDEFEN.BaseControl.BottomBorderComboBox)m_symBox[index] );
+                this.FillNumberSymbol( m_symBox[index] );
                 break;
               }
               case "varchar": // 文本型
               {
                 this.m_symBox[index] = new BottomBorderComboBox();
                 this.m_symBox[index].BodyBorderStyle = BodyBorderStyle.RadioButton;
-                this.FillStringSymbol( (EVDEFEN.BaseControl.BottomBorderComboBox)m_symBox[index] );
+                this.FillStringSymbol( m_symBox[index] );
                 break;
               }
               // Unlisted data types fall back to the numeric operator list.
@@ -570,7 +570,7 @@ namespace EVDEFEN.Project.BaseControl
               {
                 this.m_symBox[index] = new BottomBorderComboBox();
                 this.m_symBox[index].BodyBorderStyle = BodyBorderStyle.RadioButton;
-                this.FillNumberSymbol( (EVDEFEN.BaseControl.BottomBorderComboBox)m_symBox[index] );
+                this.FillNumberSymbol( m_symBox[index] );
                 break;
               }
             }
@@ -644,7 +644,7 @@ namespace EVDEFEN.Project.BaseControl
         // box width, so the pair keeps the original width. E.g. a control at Left 100 and Width
         // 200 with a 40-wide box gives a box from 100 to 140 and a control at Left 140 with Width
         // 160.
-        dataCtrl.Left = (int)m_symBox[index].Right;
+        dataCtrl.Left = m_symBox[index].Right;
         dataCtrl.Width -= this.m_symBox[index].Width;
         this.m_symBox[index].Visible = true;
       }
