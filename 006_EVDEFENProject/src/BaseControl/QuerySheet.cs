@@ -67,34 +67,34 @@ namespace EVDEFEN.Project.BaseControl
             // on each click.
             newButton = new ToolBarButton(buttonCaption);
             newButton.Tag = m_minState ? "SHOW" : "HIDE";
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
 
             //清除
             newButton = new ToolBarButton("清空");
             newButton.Tag = "CLEAR";
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
 
             //查询
             newButton = new ToolBarButton("查询");
             // QUERY and RETURN fall to the default branch of MenuButtonClick and go to the base
             // handler.
             newButton.Tag = "QUERY";
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
 
             //返回列表
             newButton = new ToolBarButton("返回");
             newButton.Tag = "RETURN";
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
 
             //分隔条
             newButton = new ToolBarButton("");
             newButton.Style = ToolBarButtonStyle.Separator;
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
 
             //退出按钮
             newButton = new ToolBarButton("退出");
             newButton.Tag = "CANCEL";
-            ((ToolBar)tbMenu).Buttons.Add(newButton);
+            tbMenu.Buttons.Add(newButton);
         }
 
         /// <summary>
