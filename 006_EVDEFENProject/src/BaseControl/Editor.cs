@@ -2303,7 +2303,7 @@ namespace EVDEFEN.Project.BaseControl
 				if( comb.DataSource == null )
 				{
 					string currentValue = sender.Value ;
-					obj = ((BottomBorderRoot)comb).DataStr as DataStringObject;
+					obj = comb.DataStr as DataStringObject;
 					if( obj.IsEmpty == true )
 					{
 						return ;
@@ -2320,7 +2320,7 @@ namespace EVDEFEN.Project.BaseControl
 
 					this.m_senderUseful = false ;
 					comb.DataSource = items ;
-					((BottomBorderRoot)comb).Value = currentValue;
+					comb.Value = currentValue;
 					this.m_senderUseful = true ;
 				}
 			}
