@@ -321,7 +321,7 @@ namespace EVDEFEN.BaseControl
         /// <param name="btn">参数，按纽</param>
         public void Add(ButtonList btn)
         {
-            this.BaseAdd(btn.ID, (ButtonList)btn);
+            this.BaseAdd(btn.ID, btn);
         }
 
         /// <summary>
