@@ -1904,7 +1904,7 @@ namespace EVDEFEN.Project.BaseControl
 				int oldBottom=this.dgDesign.Bottom;
 				Size size=g.MeasureString(this.labDate.Text,this.labDate.Font).ToSize();
 				// Height follows the measured text so that a larger date font is not clipped.
-				this.labDate.Height=(int)size.Height;
+				this.labDate.Height=size.Height;
 				this.labDate.Top=this.labHeader.Bottom+5;
 				this.dgDesign.Top=this.labDate.Bottom+2;
 				int height=oldBottom-this.dgDesign.Top;
