@@ -421,7 +421,7 @@ namespace EVDEFEN.BaseControl
 					item.MouseDown = true;
 				}
 				else if (mouseOverItem != null)
-					((IListBarViewItemMouse)mouseOverItem).MouseOver = false;
+					mouseOverItem.MouseOver = false;
 			}
 		}
 		
@@ -438,9 +438,9 @@ namespace EVDEFEN.BaseControl
 			
 			if (mouseDownItem != null)
 			{
-				if (((IListBarViewItemMouse)mouseDownItem).HitTest(point, ClientRectangle.Width, VerticalScrollBar.Visible))
+				if (mouseDownItem.HitTest(point, ClientRectangle.Width, VerticalScrollBar.Visible))
 				{
-					((IListBarViewItemFocus)mouseDownItem).Focused = true;
+					mouseDownItem.Focused = true;
 					ActionFocusItem(e.Button, point);
 					
 					hitItem = true;
@@ -452,7 +452,7 @@ namespace EVDEFEN.BaseControl
 				
 			if (mouseDownItem != null)
 			{
-				((IListBarViewItemMouse)mouseDownItem).MouseDown = false;
+				mouseDownItem.MouseDown = false;
 				mouseDownItem = null;
 			}
 		}
@@ -468,13 +468,13 @@ namespace EVDEFEN.BaseControl
 		/// </summary>
 		private void ActionFocusItem(MouseButtons button, Point location)
 		{
-			if (focusItem != null && ((IListBarViewItemMouse)focusItem).Clickable)
+			if (focusItem != null && focusItem.Clickable)
 			{
 				if (typeof(ListBar).IsAssignableFrom(focusItem.GetType()))
 				{
 					if (button == MouseButtons.None || button == MouseButtons.Left)
 					{
-						if (((IListBarViewItemMouse)focusItem).Clickable)
+						if (focusItem.Clickable)
 							InternalChangeBarState((ListBar)focusItem);
 					}
 
@@ -491,7 +491,7 @@ namespace EVDEFEN.BaseControl
 			
 			if (mouseOverItem != null)
 			{
-				((IListBarViewItemMouse)mouseOverItem).MouseOver = false;
+				mouseOverItem.MouseOver = false;
 				mouseOverItem = null;
 			}
 		}
@@ -702,7 +702,7 @@ namespace EVDEFEN.BaseControl
 		internal void InternalOnItemMouseOver(IListBar item)
 		{
 			if (mouseOverItem != null && mouseOverItem != item)
-				((IListBarViewItemMouse)mouseOverItem).MouseOver = false;
+				mouseOverItem.MouseOver = false;
 				
 			mouseOverItem = item;
 		}
@@ -710,7 +710,7 @@ namespace EVDEFEN.BaseControl
 		internal void InternalOnItemMouseDown(IListBar item)
 		{
 			if (mouseDownItem != null && mouseDownItem != item)
-				((IListBarViewItemMouse)mouseDownItem).MouseDown = false;
+				mouseDownItem.MouseDown = false;
 
 			mouseDownItem = item;
 		}
@@ -721,7 +721,7 @@ namespace EVDEFEN.BaseControl
 		internal void InternalOnItemFocus(IListBar item)
 		{
 			if (focusItem != null && focusItem != item)
-				((IListBarViewItemFocus)focusItem).Focused = false;
+				focusItem.Focused = false;
 
 			if (item is ListBarItem)
 				selectedItem = item as ListBarItem;
