@@ -641,8 +641,7 @@ namespace EVDEFEN.Project.Forms
                 return;
             }
             Point position = this.ImagePanel.AutoScrollPosition;
-            ImageItem item = null;
-            item = item = GetImageItem(m_currentImageIndex);
+            ImageItem item = GetImageItem(m_currentImageIndex);
             if (e.Delta < 0)
             {
                 //向下
