@@ -1160,8 +1160,6 @@ namespace EVDEFEN.Project.BaseControl
 			gridtablestyle.ForeColor=m_options.RowForeColor;
 			gridtablestyle.GridLineColor=m_options.RowGridLineColor;
 
-			int width=(this.dgDesign.ClientSize.Width);
-			int PrintCount=this.chklst.Items.Count;
 			int countIndex=0;
 			if(this.m_options.PrintColumns!=null)
 			{
@@ -1420,7 +1418,6 @@ namespace EVDEFEN.Project.BaseControl
 					int index=grdtablestyle.GridColumnStyles.IndexOf((DataGridPrintColumn)chklst.Items[e.Index]);
 					if(index!=-1)
 					{
-						int width=grdtablestyle.GridColumnStyles[index].Width;
 						grdtablestyle.GridColumnStyles.RemoveAt(index);
 						this.dgDesign.ResetActiveColumn();
 						// The removed column's width is spread over the columns from the same
