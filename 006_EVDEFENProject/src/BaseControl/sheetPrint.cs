@@ -142,7 +142,6 @@ namespace EVDEFEN.Project.BaseControl
 		private void PrintPage(object sender,System.Drawing.Printing.PrintPageEventArgs e)
 		{
 			int y=0;
-			bool isMutiPrint=m_sheet.IsEditMode;
 			// Width of the on-screen body used for layout. Control positions are scaled from this
 			// width to MarginBounds.Width.
 			int workWidth=m_sheet.Body.Width-m_sheet.LeftMargin-m_sheet.RightMargin;
