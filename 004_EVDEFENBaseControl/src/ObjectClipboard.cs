@@ -157,7 +157,6 @@ namespace EVDEFEN.BaseControl
 		{
 			ArrayList items = new ArrayList(collection) ;
 			serializedObjects.Add(collection , this) ;
-			ObjectFormater[] ofs = new ObjectFormater[items.Count] ;
 			for(int i=0 ; i < items.Count ; i++)
 			{
 				Object obItem = serializedObjects[items[i]] ;
@@ -166,14 +165,12 @@ namespace EVDEFEN.BaseControl
 		}
 		private ObjectFormater(IList list , Hashtable serializedObjects)
 		{
-			IList items = list  ;
 			serializedObjects.Add(list , this) ;
-			ObjectFormater[] ofs = new ObjectFormater[items.Count] ;
 			
-			for(int i=0 ; i < items.Count ; i++)
+			for(int i=0 ; i < list.Count ; i++)
 			{
-				Object obItem = serializedObjects[items[i]] ;
-				this.propertyList.Add(i ,(obItem == null)? new ObjectFormater(items[i] , serializedObjects) :(ObjectFormater) obItem) ;
+				Object obItem = serializedObjects[list[i]] ;
+				this.propertyList.Add(i ,(obItem == null)? new ObjectFormater(list[i] , serializedObjects) :(ObjectFormater) obItem) ;
 			}
 		}
 		private void SerializeObject(Object obj, Hashtable serializedObjects)
