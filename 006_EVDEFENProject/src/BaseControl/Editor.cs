@@ -2340,7 +2340,6 @@ namespace EVDEFEN.Project.BaseControl
 
 		private void InternalInputBoxButtonClicked(BottomInputDataBox inputTextBox)
 		{
-			object o= null;
 			Form theForm = null;
 			IInputProviderCreator inputProviderCreator = null ;
 			IInputProvider inputProvider = null ;
@@ -2353,16 +2352,14 @@ namespace EVDEFEN.Project.BaseControl
 				if( theForm is IInputProviderCreator )
 				{
 					inputProviderCreator = theForm as IInputProviderCreator ;
-					o = inputTextBox ;		
-					inputProvider = inputProviderCreator.InputProvider( o ) ;
+					inputProvider = inputProviderCreator.InputProvider( inputTextBox ) ;
 
 					//设置提供者属性
 					inputProvider.DataID = Current.Paser.CastAsDigestData(
 						inputTextBox.NameTable  );
 					inputProvider.Text = this.lab[inputTextBox.ID].Text ;
 
-					o = this ;
-					inputProvider.Show( o ) ;
+					inputProvider.Show( this ) ;
 				}
 				if( this.QueryButtonClick != null )
 				{
@@ -2375,7 +2372,6 @@ namespace EVDEFEN.Project.BaseControl
 			}
 			finally
 			{
-				o = null ;
 				inputProvider = null ;
 				inputProviderCreator = null ;
 				theForm = null ;
