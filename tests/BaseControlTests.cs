@@ -131,6 +131,10 @@ namespace EVDEFEN.Tests
                 date.Value = date.Text = "2026-12-14";
                 Assert.Equal("2026.12.14", date.Value);
                 Assert.Equal("2026年12月14日", date.TextBox.Text);
+                // 粘贴到只读的日期框: 文字不变
+                Clipboard.SetDataObject("abc");
+                Raise(date.TextBox, "WndProc", System.Windows.Forms.Message.Create(date.TextBox.Handle, 0x302 /* WM_PASTE */, IntPtr.Zero, IntPtr.Zero));
+                Assert.Equal("2026年12月14日", date.TextBox.Text);
 
                 tree.DataSource = Table("3", "ID", "NAME", "PID", "1", "华北", "", "11", "北京", "1");
                 Assert.Equal("北京", tree.Tree.Nodes[0].Nodes[0].Text);
@@ -141,19 +145,6 @@ namespace EVDEFEN.Tests
 
                 check.Value = "1";
                 Assert.Equal("1", check.Value);
-            }
-        }
-
-        [Fact]
-        public void BorderBoxes_PasteLeavesTheReadOnlyDateText()
-        {
-            DateTimeTextBox date = new DateTimeTextBox() { DataType = "smalldatetime" };
-            using (Shown(600, 400, date))
-            {
-                date.Text = "2026-12-14";
-                Clipboard.SetDataObject("abc");
-                Raise(date.TextBox, "WndProc", System.Windows.Forms.Message.Create(date.TextBox.Handle, 0x302 /* WM_PASTE */, IntPtr.Zero, IntPtr.Zero));
-                Assert.Equal("2026年12月14日", date.TextBox.Text);
             }
         }
 
@@ -240,11 +231,8 @@ namespace EVDEFEN.Tests
                 Assert.Equal(1, bar.Buttons.Count);
                 Assert.Null(sort.Parent);
             }
-        }
 
-        [Fact]
-        public void GroupBar_ListGroupTakesTheExactItem_AndThePickedRowsValue()
-        {
+            // 列表组: 值选中与它相同的项; 绑定的列表取选中行的值
             ContextGroupListBox plain = new ContextGroupListBox() { Size = new Size(160, 100) };
             ContextGroupListBox bound = new ContextGroupListBox() { Size = new Size(160, 100), Left = 200 };
             using (Shown(600, 400, plain, bound))
@@ -269,7 +257,8 @@ namespace EVDEFEN.Tests
         {
             UserTree byParent = new UserTree() { CheckBoxes = true };
             CpTree byGrade = new CpTree() { Left = 200 };
-            using (Shown(600, 400, byParent, byGrade))
+            CpTree byCatalog = new CpTree() { Left = 400 };
+            using (Shown(600, 400, byParent, byGrade, byCatalog))
             {
                 byParent.BindTreeCatalog(Table("3", "ID", "NAME", "PID", "1", "华北", "", "11", "北京", "1", "12", "天津", "1", "2", "华东", ""), "ID", "NAME", "PID");
                 Assert.Equal(2, byParent.Nodes.Count);
@@ -289,25 +278,18 @@ namespace EVDEFEN.Tests
                 byParent.UserCheck(byParent.Nodes[0], true);
                 Assert.True(byParent.Nodes[0].Nodes[1].Checked);
                 Assert.False(byParent.Nodes[1].Checked);
-            }
-        }
 
-        [Fact]
-        public void Tree_BindsByCatalog_OneNodePerCatalogCode()
-        {
-            CpTree tree = new CpTree();
-            using (Shown(600, 400, tree))
-            {
+                // 按类别: 每个类别码一个节点
                 DataTable dt = Table("4", "CAT", "CATNAME", "CODE", "NAME", "A", "文具", "01", "纸", "B", "电脑", "02", "主机", "A", "文具", "03", "笔");
-                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false);
-                Assert.Equal(2, tree.Nodes.Count);
-                Assert.Equal(2, tree.Nodes[0].Nodes.Count);
-                tree.Nodes.Clear();
-                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false, true);
-                Assert.Equal(2, tree.Nodes.Count);
-                tree.Nodes.Clear();
-                tree.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "CODE", "NAME", false, false, true);
-                Assert.Equal(2, tree.Nodes.Count);
+                byCatalog.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false);
+                Assert.Equal(2, byCatalog.Nodes.Count);
+                Assert.Equal(2, byCatalog.Nodes[0].Nodes.Count);
+                byCatalog.Nodes.Clear();
+                byCatalog.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false, true);
+                Assert.Equal(2, byCatalog.Nodes.Count);
+                byCatalog.Nodes.Clear();
+                byCatalog.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "CODE", "NAME", false, false, true);
+                Assert.Equal(2, byCatalog.Nodes.Count);
             }
         }
 
@@ -372,20 +354,11 @@ namespace EVDEFEN.Tests
                 designer.Drag(new Point(30, 2), new Point(40, 7));
                 Assert.Equal(new Point(70, 65), button.Location);
                 Assert.Equal(new Size(120, 40), button.Size);
-            }
-        }
 
-        [Fact]
-        public void Designer_KeyDuringAMoveLeavesTheControlWhereItWas()
-        {
-            Button button = new Button() { Location = new Point(60, 60), Size = new Size(100, 30) };
-            using (Shown(600, 400, button))
-            {
-                UserDesigner designer = new UserDesigner();
-                designer.Design(button);
+                // a key during a move leaves the control where it was, framed again
                 designer.Drag(new Point(30, 2), new Point(40, 7), '\u001b');
-                Assert.Equal(new Point(60, 60), button.Location);
-                Assert.Equal(new Rectangle(54, 54, 112, 42), designer.Bounds);
+                Assert.Equal(new Point(70, 65), button.Location);
+                Assert.Equal(new Rectangle(64, 59, 132, 52), designer.Bounds);
             }
         }
 
