@@ -499,7 +499,7 @@ namespace EVDEFEN.Project.BaseControl
 									// finished, so continued rows keep their shading.
 									g.FillRectangle(brush, new Rectangle((int) m_columnLefts[i], y, column.Width, height));
 
-									if (!column.PrintOver || !m_options.MultiLine)
+									if (!column.PrintOver)
 									{
 										brush.Color = column.ForeColor;
 										string text = FormatCellString(rowView.Row[column.MappingName], column.Format);
