@@ -19,7 +19,6 @@ namespace EVDEFEN.BaseControl
         /// value.
         /// </summary>
         private int m_ownerFormId;
-        private object m_tag;
         #endregion
         #region//Construction;
         public SymMenutItem()
@@ -109,7 +108,6 @@ namespace EVDEFEN.BaseControl
             }
             set
             {
-                m_tag = value;
                 base.Tag = value;
             }
         }
