@@ -308,20 +308,25 @@ namespace FrameWorkConfig
 
 		/// <summary>
 		/// The writer is flushed before it is closed. Every field is nulled so that the next
-		/// SwitchStream reopens the file.
+		/// SwitchStream reopens the file, and the base stream is closed even when the flush failed
+		/// (a full disk), so the file is released for a rollback.
 		/// </summary>
 		protected void SetStreamNull(){
-			if(m_streamReader != null)
-				m_streamReader.Close();
-			if(m_streamWritter != null){
-				m_streamWritter.Flush();
-				m_streamWritter.Close();
+			Stream stream = m_stream;
+			try{
+				if(m_streamReader != null)
+					m_streamReader.Close();
+				if(m_streamWritter != null){
+					m_streamWritter.Flush();
+					m_streamWritter.Close();
+				}
+			}finally{
+				m_stream = null;
+				m_streamReader = null;
+				m_streamWritter = null;
+				if(stream != null)
+					stream.Close();
 			}
-			if(m_stream != null)
-				m_stream.Close();
-			m_stream = null;
-			m_streamReader = null;
-			m_streamWritter = null;
 		}
 		
 		/// <summary>
@@ -467,8 +472,8 @@ namespace FrameWorkConfig
 			return str;
 		}
 		/// <summary>
-		/// Reads one byte at a time up to a CR, which is consumed but not returned. The buffer
-		/// grows in 500-byte steps.
+		/// Reads one byte at a time up to a CR, which is consumed but not returned, together with
+		/// an LF right after it. The buffer grows in 500-byte steps.
 		/// </summary>
 		public string ReadLine(FileStream fs){
 			if(fs == null){
@@ -486,7 +491,11 @@ namespace FrameWorkConfig
 				byte[] lineBytes1 = null;
 				userd = fs.Read(bt, 0, size);
 				while(userd > 0){
-					if(bt[0] == 0x0d) break;
+					if(bt[0] == 0x0d){
+						int next = fs.ReadByte();
+						if(next != 0x0a && next != -1) fs.Position--;
+						break;
+					}
 					num ++;
 					if(num > lineBytes.Length){
 						lineBytes1 = lineBytes;
@@ -507,6 +516,7 @@ namespace FrameWorkConfig
 				}else{
 					stIntoBytes = lineBytes;
 				}
+				m_eof = userd <= 0;
 				result = System.Text.Encoding.Default.GetString(stIntoBytes);
 			}catch (Exception  e){
 				throw new Exception("读取文件", e);
@@ -564,7 +574,7 @@ namespace FrameWorkConfig
 				}else{
 					stIntoBytes = lineBytes;
 				}
-				m_eof = stIntoBytes == null;
+				m_eof = userd <= 0;
 				return stIntoBytes;
 			}catch (Exception  e){
 				throw new Exception("读取文件", e);
@@ -786,7 +796,7 @@ namespace FrameWorkConfig
 			if(!bl) return bl;
 			try{
 				FileStream fss= new FileStream(strFileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-				StreamReader sr = new StreamReader(fss);
+				StreamReader sr = new StreamReader(fss, System.Text.Encoding.Default);
 				string str = sr.ReadToEnd();
 				m_streamWritter.WriteLine(str);
 			}catch(Exception e){
@@ -957,7 +967,7 @@ namespace FrameWorkConfig
 			return this.m_streamReader.BaseStream.Length;
 		}
 		public string SizeString(){
-			if(this.m_streamReader == null) this.Read();
+			if(this.m_streamReader == null) SwitchStream(false);
 			double i = m_streamReader.BaseStream.Length;
 			// For example, 1,572,864 bytes gives "1.5M" and 2,048 bytes gives "2KB".
 			if(i >= 1024 * 1024)
@@ -987,7 +997,9 @@ namespace FrameWorkConfig
 				f.Bak(true);
 				for(int i=0; i < lines.Length; i++)
 				{
-					f.WriteLine(lines[i]);
+					// false is a write error (a full disk): the catch restores the backup.
+					if(!f.WriteLine(lines[i]))
+						throw new IOException("写入文件");
 				}
 				f.Close();
 			}
@@ -997,9 +1009,12 @@ namespace FrameWorkConfig
 				if(f != null)
 				{
 					// Closed before RollBack so the file is released before the backup is copied
-					// over it.
-					f.Close();
-					f.RollBack();
+					// over it. The rollback runs even when Close fails on its flush.
+					try{
+						f.Close();
+					}finally{
+						f.RollBack();
+					}
 				}
 				throw;
 			}

@@ -299,8 +299,12 @@ namespace FrameWorkConfig
                     if (iModel == 0)
                     {
                         // Lines in the [ole] part are copied unchanged; every line is written back
-                        // so the file keeps its full content.
-                        txtFile.WriteLine(txtFile.Lines[i]);
+                        // so the file keeps its full content. A write error (a full disk) goes to
+                        // the catch, which restores the backup.
+                        if (!txtFile.WriteLine(txtFile.Lines[i]))
+                        {
+                            throw new IOException("写入文件");
+                        }
                         continue;
                     }
 
@@ -330,17 +334,29 @@ namespace FrameWorkConfig
                         this.OnStepChanged();
                     }
 
-                    txtFile.WriteLine(txtFile.Lines[i]);
+                    if (!txtFile.WriteLine(txtFile.Lines[i]))
+                    {
+                        throw new IOException("写入文件");
+                    }
                 }
+                // Closed here so that a failed flush also reaches the catch.
+                txtFile.Close();
             }
             catch
             {
                 if (txtFile != null)
                 {
-                    // The file is closed before rollback; the finally block then runs Close and
-                    // Bak(false) again on the same object.
-                    txtFile.Close();
-                    txtFile.RollBack();
+                    // The file is closed before rollback, and the rollback runs even when Close
+                    // fails on its flush; the finally block then runs Close and Bak(false) again
+                    // on the same object.
+                    try
+                    {
+                        txtFile.Close();
+                    }
+                    finally
+                    {
+                        txtFile.RollBack();
+                    }
                 }
 
                 throw;

@@ -53,27 +53,35 @@ namespace EVDEFEN.IO
 		/// </summary>
 		private void SetStreamNull() 
 		{
-            if(m_streamReader != null)
+            Stream stream = m_stream;
+            try
             {
-                m_streamReader.Close();
-            }
-			
-            if(m_streamWritter != null)
-            {
-                // The writer is flushed before it is closed so that buffered text reaches the
-                // file.
-                m_streamWritter.Flush();
-                m_streamWritter.Close();
-            }
+                if(m_streamReader != null)
+                {
+                    m_streamReader.Close();
+                }
 
-            if (m_stream != null)
-            {
-                m_stream.Close();
+                if(m_streamWritter != null)
+                {
+                    // The writer is flushed before it is closed so that buffered text reaches the
+                    // file.
+                    m_streamWritter.Flush();
+                    m_streamWritter.Close();
+                }
             }
-			// Clearing all three fields makes the next SwitchStream open the file again.
-			m_stream = null;
-			m_streamReader = null;
-			m_streamWritter = null;
+            finally
+            {
+                // Clearing all three fields makes the next SwitchStream open the file again. The
+                // base stream is closed even when the flush failed (a full disk), so the file is
+                // released and WriteFile can roll it back.
+                m_stream = null;
+                m_streamReader = null;
+                m_streamWritter = null;
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+            }
 		}
 
 		/// <summary>
@@ -306,10 +314,15 @@ namespace EVDEFEN.IO
                 int bytesRead = fs.Read(bytes, 0, len);
 				while(bytesRead > 0)
 				{
-					// Reading stops at a CR, so the following LF byte stays unread and becomes the
-					// first byte of the next call's line.
+					// Reading stops at a CR, and an LF right after it is read with it, so the next
+					// call starts at the next line.
 					if (bytes[0] == 13)
 					{
+						int next = fs.ReadByte();
+						if (next != 10 && next != -1)
+						{
+							fs.Position--;
+						}
 						break;
 					}
 					count++;
@@ -340,6 +353,8 @@ namespace EVDEFEN.IO
 				{
 					outBytes2 = outBytes;
 				}
+				// As in ReadLineBytes, running out of bytes marks the end of the file.
+				this.m_eof = bytesRead <= 0;
                 strRet = Encoding.Default.GetString(outBytes2);
 			}
 			catch(System.Exception ex)
@@ -417,8 +432,9 @@ namespace EVDEFEN.IO
                 {
                     outBytes2 = outBytes;
                 }
-                // outBytes2 is never null here, so each call sets m_eof to false.
-                m_eof = outBytes2 == null ? true : false;
+                // The end of the stream was reached when the loop ran out of bytes rather than
+                // stopping at a CRLF.
+                m_eof = bytesRead <= 0;
                 return outBytes2;
             }
             catch (System.Exception ex)
@@ -736,9 +752,9 @@ namespace EVDEFEN.IO
 			{
                 using (FileStream fs = new FileStream(strFileName, FileMode.Open, FileAccess.Read))
                 {
-                    // The source file is decoded by StreamReader's default UTF-8 with BOM
-                    // detection, but it is written out with Encoding.Default.
-                    using (StreamReader sr = new StreamReader(fs))
+                    // The source file is decoded with Encoding.Default, the encoding it is written
+                    // out with, unless a BOM names another.
+                    using (StreamReader sr = new StreamReader(fs, Encoding.Default))
                     {
                         string strContent = sr.ReadToEnd();
                         m_streamWritter.WriteLine(strContent);
@@ -1028,7 +1044,7 @@ namespace EVDEFEN.IO
         {
             if (m_streamReader == null)
             {
-                this.Read();
+                this.SwitchStream(false);
             }
             double size = m_streamReader.BaseStream.Length;
 			// Example: 500 gives "500Bytes", 1536 gives "1.5KB", and 1048576 gives "1M". The
@@ -1073,18 +1089,30 @@ namespace EVDEFEN.IO
                 file.Bak(true);
                 for (int i = 0; i < lines.Length; i++)
                 {
-                    file.WriteLine(lines[i]);
+                    // WriteLine returns false on a write error (a full disk); the catch restores
+                    // the backup.
+                    if (!file.WriteLine(lines[i]))
+                    {
+                        throw new IOException("写入文件");
+                    }
                 }
                 file.Close();
             }
             catch
             {
                 // The file is closed before RollBack, because the open handle shares nothing and
-                // the copy back onto it would fail.
+                // the copy back onto it would fail. Close releases the file even when its flush
+                // fails, and the rollback runs then too.
                 if (file != null)
                 {
-                    file.Close();
-                    file.RollBack();
+                    try
+                    {
+                        file.Close();
+                    }
+                    finally
+                    {
+                        file.RollBack();
+                    }
                 }
                 throw;
             }
