@@ -102,11 +102,12 @@ namespace EVDEFEN.Tests
             BottomBorderTreeBox tree = new BottomBorderTreeBox() { Top = 90 };
             BottomBorderRadios radios = new BottomBorderRadios() { Top = 120 };
             BottomBorderCheckBox check = new BottomBorderCheckBox("已审核") { Top = 150 };
+            BottomBorderFileUploadBox upload = new BottomBorderFileUploadBox() { Top = 210 };
             ArrayList sexes = new ArrayList();
             sexes.Add(new ArrayItem("男", "M"));
             sexes.Add(new ArrayItem("女", "F"));
             radios.ListNames = sexes;
-            using (Shown(600, 400, text, combo, date, tree, radios, check))
+            using (Shown(600, 400, text, combo, date, tree, radios, check, upload))
             {
                 string changed = "";
                 text.ValueChanged += delegate(BottomBorderRoot s) { changed += s.FieldName + "=" + s.Value + ";"; };
@@ -145,6 +146,12 @@ namespace EVDEFEN.Tests
 
                 check.Value = "1";
                 Assert.Equal("1", check.Value);
+
+                // 删除按钮: 值清空, 状态为已删除
+                upload.Value = "/tmp/a.txt";
+                Find<Button>(upload, b => b.Name == "this.btnDelete").PerformClick();
+                Assert.Equal("", upload.Value);
+                Assert.Equal(LongDataBoxDataState.Deleted, upload.DataState);
             }
         }
 
@@ -284,6 +291,12 @@ namespace EVDEFEN.Tests
                 byCatalog.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false);
                 Assert.Equal(2, byCatalog.Nodes.Count);
                 Assert.Equal(2, byCatalog.Nodes[0].Nodes.Count);
+                // 同一深度的两个节点的共有节点: 同一父节点下是它, 不同根下没有
+                TreeNode paperNode = byCatalog.Nodes[0].Nodes[0], pen = byCatalog.Nodes[0].Nodes[1], host = byCatalog.Nodes[1].Nodes[0];
+                Assert.Same(byCatalog.Nodes[0], byCatalog.GetShareStart(paperNode, pen));
+                Assert.Null(byCatalog.GetShareStart(paperNode, host));
+                Assert.Null(byCatalog.GetShareStart(paperNode, host, out TreeNode side1, out TreeNode side2));
+                Assert.Same(byCatalog.Nodes[1], side2);
                 byCatalog.Nodes.Clear();
                 byCatalog.BindTreeCatalog(dt, "2", "CAT", "CATNAME", "CODE", "NAME", false, true);
                 Assert.Equal(2, byCatalog.Nodes.Count);
@@ -389,6 +402,14 @@ namespace EVDEFEN.Tests
                 undo.Redo();
                 Assert.Equal("A", box.Text);
                 Assert.Equal("B", undo.GetRedoData());
+                // 重做栈不空时再加一条命令: 新命令留在历史中, 撤销后可以重做回它
+                box.Text = "C";
+                undo.AddUndoCommand(new TextCommand(box, "C"));
+                Assert.False(undo.CanRedo);
+                undo.Undo();
+                Assert.Equal("A", box.Text);
+                undo.Redo();
+                Assert.Equal("C", box.Text);
 
                 // 剪贴板空时 (Mono 的 GetDataObject 给 null) 不可用, 粘贴得不到控件
                 Clipboard.Clear();
@@ -422,6 +443,11 @@ namespace EVDEFEN.Tests
                 ((GradientPanel)widgets[0]).Gradient = false;
                 Assert.Null(widgets[0].BackgroundImage);
                 using (Bitmap b = new Bitmap(200, 100)) widgets[4].DrawToBitmap(b, new Rectangle(0, 0, 200, 100));
+                // 阴影绘制器读入自己的阴影图, 画在它的控件上
+                Type drawerType = typeof(CpPanel).Assembly.GetType("EVDEFEN.BaseControl.ShadowDrawer");
+                object drawer = Activator.CreateInstance(drawerType, true);
+                drawerType.GetProperty("OwnerControl").SetValue(drawer, widgets[1]);
+                using (Bitmap b = new Bitmap(200, 100)) widgets[1].DrawToBitmap(b, new Rectangle(0, 0, 200, 100));
 
                 string picked = null;
                 domain.SelectedIndexChanged += delegate { picked = domain.Text; };
@@ -468,6 +494,22 @@ namespace EVDEFEN.Tests
                 Assert.True(file.ReadAllLines());
                 Assert.Equal(new[] { "一", "二", "" }, file.Lines);
                 file.Close();
+                // 先取大小不读掉第一个字; 按字节逐行读到文件尾为止 (CanRead 变为 false)
+                File.WriteAllText(txt, "一\r\n二\r\n");
+                Assert.Equal("10Bytes", file.SizeString());
+                Assert.Equal("一", file.ReadLine());
+                file.Close();
+                file.Size();
+                string read = "";
+                for (int n = 0; n < 5 && file.CanRead; n++) read += System.Text.Encoding.Default.GetString(file.ReadLineBytes()) + "|";
+                Assert.Equal("一|二||", read);
+                // 从文件流逐行读: 行尾的 CR LF 不带进下一行
+                file.Close();
+                EVDEFEN.IO.DevFile byStream = new EVDEFEN.IO.DevFile(txt);
+                read = "";
+                using (FileStream fs = File.OpenRead(txt))
+                    for (int n = 0; n < 5 && byStream.CanRead; n++) read += byStream.ReadLine(fs) + "|";
+                Assert.Equal("一|二||", read);
                 // 覆盖一行: 新行写在该行, 旧行不再留下
                 File.WriteAllText(txt, "一\r\n二\r\n三\r\n");
                 Assert.True(file.OverWriteLine(0, "二二", file.Writter));

@@ -192,12 +192,11 @@ namespace EVDEFEN.BaseControl
             // Subscribers are notified while Text and Value still hold the old file name. The
             // state and both values are cleared only afterwards.
             this.OnDelete(e);
-            this.m_fileState = LongDataBoxDataState.Deleted;
-            // Deleted is set before Text is cleared. The Text setter in this class would reset it
-            // to None, so base.Text is used instead. OnTextChanged may still run on the blank text
-            // and reset the state to None.
+            // The Text setter in this class would reset the state to None, so base.Text is used
+            // instead. OnTextChanged still resets it on the blank text, so Deleted is set last.
             base.Text = "";
             base.Value = "";
+            this.m_fileState = LongDataBoxDataState.Deleted;
         }
         #endregion
 

@@ -1455,13 +1455,18 @@ namespace EVDEFEN.BaseControl
                 depth2++;
             }
 
-            //由于两个节点都是最后一级的节点，如果深度相同则肯定只有一个共节的共有节点
-            //此共有节点就是两个节点的父节点
+            //深度相同时两个节点一起往上查找, 直到它们的父节点相同
+            //此共有节点就是这个父节点 (没有共有节点时为空)
             if (depth1 == depth2)
             {
                 child1 = node1;
                 child2 = node2;
-                shareNode = node1.Parent;
+                while (child1.Parent != child2.Parent)
+                {
+                    child1 = child1.Parent;
+                    child2 = child2.Parent;
+                }
+                shareNode = child1.Parent;
             }
             else
             {
@@ -1547,10 +1552,15 @@ namespace EVDEFEN.BaseControl
                 depth2++;
             }
 
-            //由于两个节点都是最后一级的节点，如果深度相同则肯定只有一个共节的共有节点
-            //此共有节点就是两个节点的父节点
+            //深度相同时两个节点一起往上查找, 直到它们的父节点相同
+            //此共有节点就是这个父节点 (没有共有节点时为空)
             if (depth1 == depth2)
             {
+                while (node1.Parent != node2.Parent)
+                {
+                    node1 = node1.Parent;
+                    node2 = node2.Parent;
+                }
                 return node1.Parent;
             }
             else

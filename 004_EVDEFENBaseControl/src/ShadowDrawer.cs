@@ -12,11 +12,12 @@ namespace EVDEFEN.BaseControl
 		#region 私有变量
 
 		//控件组件
-		static Image shadowDownRight = new Bitmap(@"F:\客户关系管理\IXVALIA\Components\CpPanel\Images.tshadowdownright.png");
-		static Image shadowDownLeft = new Bitmap(@"F:\客户关系管理\IXVALIA\Components\CpPanel\Images.tshadowdownleft.png");
-		static Image shadowDown = new Bitmap(@"F:\客户关系管理\IXVALIA\Components\CpPanel\Images.tshadowdown.png");
-		static Image shadowRight = new Bitmap(@"F:\客户关系管理\IXVALIA\Components\CpPanel\Images.tshadowright.png");
-		static Image shadowTopRight = new Bitmap(@"F:\客户关系管理\IXVALIA\Components\CpPanel\Images.tshadowtopright.png");
+		// The same embedded images as CpPanel's (EVDEFEN.BaseControl.PanelPics.Images.*).
+		static Image shadowDownRight = new Bitmap(typeof(ShadowDrawer), "PanelPics.Images.tshadowdownright.png");
+		static Image shadowDownLeft = new Bitmap(typeof(ShadowDrawer), "PanelPics.Images.tshadowdownleft.png");
+		static Image shadowDown = new Bitmap(typeof(ShadowDrawer), "PanelPics.Images.tshadowdown.png");
+		static Image shadowRight = new Bitmap(typeof(ShadowDrawer), "PanelPics.Images.tshadowright.png");
+		static Image shadowTopRight = new Bitmap(typeof(ShadowDrawer), "PanelPics.Images.tshadowtopright.png");
 
 		#endregion
 

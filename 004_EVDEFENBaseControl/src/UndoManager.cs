@@ -109,11 +109,11 @@ namespace EVDEFEN.BaseControl
 				// 当前操作
 				m_undoList.Add(m_currentUndo);
 			}
+			/////////////////////////////////////////
+			// Redo操作 (ClearRedo clears the current entry, so it runs before the new one is set)
+			ClearRedo();
 			// 指定当前对象
 			m_currentUndo = undoInfo;
-			/////////////////////////////////////////
-			// Redo操作
-			ClearRedo();
 		}
 		#endregion
 		#region 添加Undo操作
