@@ -240,6 +240,7 @@ namespace EVDEFEN.Tests
             int pages = 0, inked = 0, multiInked = 0, longPages = 0, manyPages = 0;
             string printErrors = null;
             bool singleLine = false;
+            Exception noColumnsResized = null;
             using (Form form = new Form())
             {
                 CpDataGrid grid = ProjectControlTests.ShowGrid(form);
@@ -273,6 +274,9 @@ namespace EVDEFEN.Tests
                             printErrors += CloseMessages(() => Preview((PrintPreviewDialog)p, out manyPages));
                         }
                         p.Close();
+                        // 全不选之后改变窗口大小
+                        for (int i = 0; i < columns.Items.Count; i++) columns.SetItemChecked(i, false);
+                        noColumnsResized = Record.Exception(() => f.Width += 20);
                     });
                     CpToolBar bar = Find<CpToolBar>(f, t => t.IndexOf("PRINT") >= 0);
                     bar.SelectButton("SAVE");
@@ -296,6 +300,7 @@ namespace EVDEFEN.Tests
             Assert.Equal(new ArrayList { "工号", "姓名" }, ticked);
             Assert.Equal(new ArrayList { "工号", "姓名" }, printed);
             Assert.True(singleLine);
+            Assert.Null(noColumnsResized);
             Assert.Equal(1, pages);
             Assert.True(inked > 100);
             // 行高不同, 墨迹相差无几; 只打第一行的文字时少了约八分之一

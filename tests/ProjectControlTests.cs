@@ -103,7 +103,9 @@ namespace EVDEFEN.Tests
         [Fact]
         public void SimpleDataFrmListsEditsAndDeletes()
         {
-            NewData();
+            // 第二个类别 (项目) 的表是空的: 它不加入类别栏, 部门那一栏仍然显示
+            NewData(Schema.Replace("<row id='E0001'", "<column code='proj' type='varchar' len='10'/><fk column='proj' parent='proj' referid='code' refercode='name' showInQuery='1'/><row id='E0001'")
+                .Replace("</schema>", "<table id='3' name='proj' key='code'><column code='code'/><column code='name'/></table></schema>"));
             ProjectInfo.AlertBeforeDelete = false;
             using (EVDEFEN.Project.Forms.SimpleDataFrm frm = new EVDEFEN.Project.Forms.SimpleDataFrm())
             {
@@ -112,6 +114,8 @@ namespace EVDEFEN.Tests
                 frm.ShowSheet();
                 frm.Show();
                 BarQueryDetail qe = (BarQueryDetail)frm.Controls[0];
+                Assert.Equal(1, qe.AccDataBar.Bars.Count);
+                Assert.True(qe.AccDataBar.Visible && qe.VerSplitter.Visible);
                 qe.QueryData(true);
                 CpDataGrid grid = qe.DataGrid;
                 Assert.Equal(3, grid.Table.Rows.Count);

@@ -215,7 +215,8 @@ namespace EVDEFEN.Tests
             {
                 DataTable table = DataGet.Load(2);
                 CurrencyManager cm = (CurrencyManager)caller.BindingContext[table];
-                string first = null, next = null, firstStamps = null, nextStamps = null;
+                string first = null, next = null, firstStamps = null, nextStamps = null, notDate = null, usDate = null;
+                Exception dateError = null;
                 WhenOpen("EditFrm", f =>
                 {
                     EditSheet sheet = ((EditFrm)f).Sheet;
@@ -228,6 +229,19 @@ namespace EVDEFEN.Tests
                     // 印章行 (画出时取文字) 显示这一行的印章, 不是上一行的
                     Application.DoEvents();
                     nextStamps = stamps.Text;
+                    // 修改日期框: 不是日期的文字留着; en-US 的第五种格式 (yy/MM/dd) 读回是别的日期, 只写一次
+                    BottomBorderRoot modified = sheet["modifydate"];
+                    System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                    dateError = Record.Exception(() =>
+                    {
+                        modified.Text = "不是日期";
+                        notDate = modified.Text;
+                        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                        modified.Text = "2011-05-03";
+                        usDate = modified.Text;
+                    });
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                    modified.Text = "";
                     sheet["name"].Value = "李四改";
                     Answer(DialogResult.OK, t => { });
                     Click(sheet, "SAVE");
@@ -239,6 +253,9 @@ namespace EVDEFEN.Tests
                 Assert.Equal("E0002", next);
                 Assert.Contains("修改人:经理", firstStamps);
                 Assert.Contains("修改人:无", nextStamps);
+                Assert.Null(dateError);
+                Assert.Equal("不是日期", notDate);
+                Assert.Equal("11/05/03", usDate);
                 Assert.Equal("李四改", DataGet.Load(2, "id='E0002'").Rows[0]["name"]);
                 Assert.Equal("李四改", caller.Changed.Rows[0]["name"]);
             }

@@ -313,12 +313,12 @@ namespace EVDEFEN.Project.BaseControl
 							string wlID=row[WLID]==System.DBNull.Value?"":row[WLID].ToString().Trim();
 							string wlCode=row[WLCODE]==System.DBNull.Value?"":row[WLCODE].ToString().Trim();
 							dt1 = schema.GetTableData(ref CDataTable.NewObj.Table, parentTable) as DataTable;
-							// An empty parent table hides the whole bar and splitter even if an
-							// earlier group showed them; a later group with rows shows them again.
+							// An empty parent table adds no group; the bar and splitter stay shown
+							// when an earlier group was added.
 							if (dt1.Rows.Count == 0)
 							{
-								this.accDataBar.Visible=false;
-								this.VerSplitter.Visible=false;
+								this.accDataBar.Visible=this.accDataBar.Bars.Count>0;
+								this.VerSplitter.Visible=this.accDataBar.Bars.Count>0;
 								continue;
 							}
 							if (wlID!="")

@@ -1195,13 +1195,17 @@ namespace EVDEFEN.Project.BaseControl
 		{
 			int width=(this.dgDesign.ClientSize.Width);
 			int PrintCount=this.m_options.PrintColumns.Count;
+			if(PrintCount==0)
+			{
+				return;
+			}
 			int lastColumnWidth=0;
 			int i=0;
 			foreach(DataGridPrintColumn pc in this.m_options.PrintColumns)
 			{
 				// The widths come from the stored fractions, and the last column takes the
 				// rounding remainder. For example, 272 × 0.333 gives 90 and 90, and the last gets
-				// 92. At least one print column is expected.
+				// 92. With no print column there is nothing to size.
 				pc.Width=(int)(width*pc.WidthPercent);
 				if(i<PrintCount-1)
 				{

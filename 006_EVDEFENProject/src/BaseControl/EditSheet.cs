@@ -180,6 +180,11 @@ namespace EVDEFEN.Project.BaseControl
 							{
 								m_currentValidate = false;
 							}
+							else if (nIndex < m_historyIndex)
+							{
+								m_historyIndex --;
+							}
+							m_list.RemoveAt(nIndex);
 							return;
 						}
 						nIndex ++;

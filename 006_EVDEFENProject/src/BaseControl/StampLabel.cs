@@ -101,10 +101,10 @@ namespace EVDEFEN.Project.BaseControl
 		private void DateTextFromValue(object sender,EventArgs e)
 		{
 			BottomBorderRoot boxs=sender as BottomBorderRoot;
-			if(boxs.Text.Trim()!="")
+			DateTime ck;
+			// Text that is not a date is left as it is.
+			if(boxs.Text.Trim()!="" && DateTime.TryParse(boxs.Text,out ck))
 			{
-				// Throws if the box holds non-empty text that is not a date.
-				DateTime ck=DateTime.Parse(boxs.Text);
 				// Years before 1990 are cleared and shown as empty.
 				if(ck.Year<1990)
 				{
@@ -113,9 +113,11 @@ namespace EVDEFEN.Project.BaseControl
 				else
 				{
 					// The standard format list is indexed at position 4, which depends on culture.
-					// Setting Text fires TextChanged again; that second pass reparses the
-					// formatted value.
-					boxs.Text=DateTime.Parse(boxs.Text).GetDateTimeFormats()[04];
+					// The handler is off while the text is set: in some cultures the formatted
+					// value does not parse back to the same date.
+					boxs.TextChanged-=new EventHandler(DateTextFromValue);
+					boxs.Text=ck.GetDateTimeFormats()[04];
+					boxs.TextChanged+=new EventHandler(DateTextFromValue);
 				}
 			}
 		}

@@ -396,16 +396,16 @@ namespace EVDEFEN.Project.BaseControl
 							m_mutilPrints.Remove(mpe);
 						}
 					}
-
-
-					m_stringFormat.FormatFlags=StringFormatFlags.NoWrap;
-					m_stringFormat.LineAlignment=StringAlignment.Center;
-					gp.DrawString(lab.Text,f,sb,bound,m_stringFormat);
-					m_stringFormat.LineAlignment=StringAlignment.Near;
-
-					m_stringFormat.FormatFlags=prevStrFormat|StringFormatFlags.MeasureTrailingSpaces|StringFormatFlags.NoClip;
-					gp.DrawString(editValue,m_sheet.Font,sb,new Rectangle(new Point(ex,ey+STRING_DRAWING_TOP_MARGIN),new Size(ew,eh)),m_stringFormat);
 				}
+
+				// The label is printed also when the field is empty.
+				m_stringFormat.FormatFlags=StringFormatFlags.NoWrap;
+				m_stringFormat.LineAlignment=StringAlignment.Center;
+				gp.DrawString(lab.Text,f,sb,bound,m_stringFormat);
+				m_stringFormat.LineAlignment=StringAlignment.Near;
+
+				m_stringFormat.FormatFlags=prevStrFormat|StringFormatFlags.MeasureTrailingSpaces|StringFormatFlags.NoClip;
+				gp.DrawString(editValue,m_sheet.Font,sb,new Rectangle(new Point(ex,ey+STRING_DRAWING_TOP_MARGIN),new Size(ew,eh)),m_stringFormat);
 
 				heightOfItem=eh;
 				// For a continued field the position is not advanced, so fields that follow print
